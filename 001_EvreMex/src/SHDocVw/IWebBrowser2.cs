@@ -1,0 +1,21 @@
+using System;
+using System.Reflection;
+using System.Runtime.InteropServices;
+
+namespace SHDocVw
+{
+	/// <summary>
+	/// The GUID, TypeIdentifier and ComImport make this a local copy of the COM interface type,
+	/// matched to the real one by identity.
+	/// </summary>
+	[Guid("D30C1661-CDAF-11D0-8A3E-00C04FC9E26E"), TypeIdentifier, ComImport, DefaultMember("Name")]
+	public interface IWebBrowser2 : IWebBrowserApp, IWebBrowser
+	{
+		/// <summary>
+		/// The dispatch ID and the ref object parameters must match the COM definition, or
+		/// late-bound calls reach the wrong member.
+		/// </summary>
+		[DispId(0x1f4)]
+		void Navigate2([In, MarshalAs(UnmanagedType.Struct)] ref object URL, [In, Optional, MarshalAs(UnmanagedType.Struct)] ref object Flags, [In, Optional, MarshalAs(UnmanagedType.Struct)] ref object TargetFrameName, [In, Optional, MarshalAs(UnmanagedType.Struct)] ref object PostData, [Optional, In, MarshalAs(UnmanagedType.Struct)] ref object Headers);
+	}
+}
