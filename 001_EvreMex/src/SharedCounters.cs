@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using EvreMex.Config;
 using EvreMex.Component;
 using EvreMex.Plugin;
 using EvreMex.Tool;

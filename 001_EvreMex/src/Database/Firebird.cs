@@ -422,8 +422,8 @@ namespace EvreMex.Database
 				Firebird.RDB_RELATIONS);
 
 			// The name is upper-cased to match how unquoted identifiers are stored. COUNT never
-			// returns NULL, so the cast always receives a value.
-			int count = (int)ExecScalar(refs, "@tablename", tablename.ToUpper());
+			// returns NULL, so the conversion always receives a value.
+			int count = Convert.ToInt32(ExecScalar(refs, "@tablename", tablename.ToUpper()));
 			return count > 0;
 		}
 
@@ -563,7 +563,7 @@ namespace EvreMex.Database
 
 			// where_key and tablename are inserted into the SQL text, and only the compared value
 			// is passed as a parameter.
-			return (int)ExecScalar(cmd, "@where_value", where_value) > 0;
+			return Convert.ToInt32(ExecScalar(cmd, "@where_value", where_value)) > 0;
 
 		}
 		/// <summary>

@@ -87,8 +87,8 @@ namespace EvreMex.Database
 
             if (database.ConnectServer)
             {//FBサーバの場合は情報の読み込み権を持ったグループ上にテーブルの権限を設定
-                string.Format("GRANT SELECT ON {0} TO {1};",
-                    tablename, Firebird.READING);
+                database.ExecNonQuery(string.Format("GRANT SELECT ON {0} TO {1};",
+                    tablename, Firebird.READING));
             }
         }
 
@@ -338,7 +338,7 @@ namespace EvreMex.Database
             }
             catch (FbException ex)
             {
-                if (ex.Errors[0].Number == 335544466)
+                if (System.Linq.Enumerable.First(ex.Errors).Number == 335544466)
                 {
                     string kname = GetReferenceKeyName(str_id);
                     if (!string.IsNullOrEmpty(kname))
@@ -396,8 +396,8 @@ namespace EvreMex.Database
             get
             {
                 object result = database.ExecScalar(string.Format("SELECT COUNT(*) FROM {0};", tablename));
-                if (!(result is int)) return 0;
-                return (int)result;
+                if (result == null) return 0;
+                return Convert.ToInt32(result);
             }
         }
 
@@ -949,8 +949,8 @@ namespace EvreMex.Database
                                                     if (image.Width > 256 || image.Height > 256)
                                                     {
                                                         Size imgsize = GraphicUtility.
-                                                            GetThumbnailSize(image.Size,
-                                                            new Size(256, 256));
+                                                            GetThumbnailSize(new Size(256, 256),
+                                                            image.Size);
                                                         data.thumbnail = image.GetThumbnailImage(imgsize.Width, imgsize.Height, null, IntPtr.Zero);
                                                     }
                                                     else
