@@ -162,13 +162,12 @@ namespace EvreMex
 		{
 			lstShortcut.Items.Clear();
 
-			// None and EndOfFile are skipped, so they never appear as rows.
+			// None is skipped, so it never appears as a row.
 			foreach (EvreMex.Shortcuts.ShortcutType type in Enum.GetValues(typeof(EvreMex.Shortcuts.ShortcutType)))
 			{
 				switch (type)
 				{
 				case EvreMex.Shortcuts.ShortcutType.None:
-				case EvreMex.Shortcuts.ShortcutType.EndOfFile:
 					continue;
 				default:
 					break;
@@ -185,77 +184,77 @@ namespace EvreMex
 				string typeName;
 				switch (type)
 				{
-				case EvreMex.Shortcuts.ShortcutType.FileNew : typeName = EvreMex.Properties.Resources.str_sc_New; break;
-				case EvreMex.Shortcuts.ShortcutType.FileOpen: typeName = EvreMex.Properties.Resources.str_sc_Open; break;
-				case EvreMex.Shortcuts.ShortcutType.FileOpenDB: typeName = EvreMex.Properties.Resources.str_sc_Connect; break;
-				case EvreMex.Shortcuts.ShortcutType.FileSave: typeName = EvreMex.Properties.Resources.str_sc_Save; break;
-				case EvreMex.Shortcuts.ShortcutType.FileSaveAs: typeName = EvreMex.Properties.Resources.str_sc_SaveAs; break;
-				case EvreMex.Shortcuts.ShortcutType.EditUndo: typeName = EvreMex.Properties.Resources.str_sc_Undo; break;
-				case EvreMex.Shortcuts.ShortcutType.EditRedo: typeName = EvreMex.Properties.Resources.str_sc_Redo; break;
-				case EvreMex.Shortcuts.ShortcutType.FilePrint: typeName = EvreMex.Properties.Resources.str_sc_Print; break;
-				case EvreMex.Shortcuts.ShortcutType.FileStatus: typeName = EvreMex.Properties.Resources.str_sc_Property; break;
-				case EvreMex.Shortcuts.ShortcutType.FileHelp: typeName = EvreMex.Properties.Resources.str_sc_Help; break;
-				case EvreMex.Shortcuts.ShortcutType.EditCut: typeName = EvreMex.Properties.Resources.str_sc_Cut; break;
-				case EvreMex.Shortcuts.ShortcutType.EditCopy: typeName = EvreMex.Properties.Resources.str_sc_Copy; break;
-				case EvreMex.Shortcuts.ShortcutType.EditPaste: typeName = EvreMex.Properties.Resources.str_sc_Paste; break;
-				case EvreMex.Shortcuts.ShortcutType.EditSelectAll: typeName = EvreMex.Properties.Resources.str_sc_SelectAll; break;
-				case EvreMex.Shortcuts.ShortcutType.EditSearch: typeName = EvreMex.Properties.Resources.str_sc_Search; break;
-				case EvreMex.Shortcuts.ShortcutType.EditReplace: typeName = EvreMex.Properties.Resources.str_sc_Replace; break;
-				case EvreMex.Shortcuts.ShortcutType.EditLineJump: typeName = EvreMex.Properties.Resources.str_sc_LineJump; break;
-				case EvreMex.Shortcuts.ShortcutType.EditChangeHtmlMode: typeName = EvreMex.Properties.Resources.str_sc_ChangeHtmlMode; break;
-				case EvreMex.Shortcuts.ShortcutType.EditRemoveFormat: typeName = EvreMex.Properties.Resources.str_sc_RemoveFormat; break;
-				case EvreMex.Shortcuts.ShortcutType.EditBold: typeName = EvreMex.Properties.Resources.str_sc_Bold; break;
-				case EvreMex.Shortcuts.ShortcutType.EditItalic: typeName = EvreMex.Properties.Resources.str_sc_Italic; break;
-				case EvreMex.Shortcuts.ShortcutType.EditUnderline: typeName = EvreMex.Properties.Resources.str_sc_Underline; break;
-				case EvreMex.Shortcuts.ShortcutType.EditStrikeout: typeName = EvreMex.Properties.Resources.str_sc_Strike; break;
-				case EvreMex.Shortcuts.ShortcutType.EditSubscript: typeName = EvreMex.Properties.Resources.str_sc_Subscript; break;
-				case EvreMex.Shortcuts.ShortcutType.EditSuperscript: typeName = EvreMex.Properties.Resources.str_sc_Superscript; break;
-				case EvreMex.Shortcuts.ShortcutType.EditOutdent: typeName = EvreMex.Properties.Resources.str_sc_Outdent; break;
-				case EvreMex.Shortcuts.ShortcutType.EditIndent: typeName = EvreMex.Properties.Resources.str_sc_Indent; break;
-				case EvreMex.Shortcuts.ShortcutType.EditOrderedList: typeName = EvreMex.Properties.Resources.str_sc_OrderedList; break;
-				case EvreMex.Shortcuts.ShortcutType.EditUnorderedList: typeName = EvreMex.Properties.Resources.str_sc_UnorderedList; break;
-				case EvreMex.Shortcuts.ShortcutType.EditInsHorizon: typeName = EvreMex.Properties.Resources.str_sc_InsHorizon; break;
-				case EvreMex.Shortcuts.ShortcutType.EditInsLink: typeName = EvreMex.Properties.Resources.str_sc_InsLink; break;
-				case EvreMex.Shortcuts.ShortcutType.EditInsImage: typeName = EvreMex.Properties.Resources.str_sc_InsImage; break;
-				case EvreMex.Shortcuts.ShortcutType.EditJustifyLeft: typeName = EvreMex.Properties.Resources.str_sc_JustifyLeft; break;
-				case EvreMex.Shortcuts.ShortcutType.EditJustifyRight: typeName = EvreMex.Properties.Resources.str_sc_JustifyRight; break;
-				case EvreMex.Shortcuts.ShortcutType.EditJustifyCenter: typeName = EvreMex.Properties.Resources.str_sc_JustifyCenter; break;
-				case EvreMex.Shortcuts.ShortcutType.EditJustifyTop: typeName = EvreMex.Properties.Resources.str_sc_JustifyTop; break;
-				case EvreMex.Shortcuts.ShortcutType.EditJustifyBottom: typeName = EvreMex.Properties.Resources.str_sc_JustifyBottom; break;
-				case EvreMex.Shortcuts.ShortcutType.EditJustifyMiddle: typeName = EvreMex.Properties.Resources.str_sc_JustifyMiddle; break;
-				case EvreMex.Shortcuts.ShortcutType.EditJustifyWidth: typeName = EvreMex.Properties.Resources.str_sc_JustifyWidth; break;
-				case EvreMex.Shortcuts.ShortcutType.EditJustifyHeight: typeName = EvreMex.Properties.Resources.str_sc_JustifyHeight; break;
-				case EvreMex.Shortcuts.ShortcutType.EditJustifySize: typeName = EvreMex.Properties.Resources.str_sc_JustifySize; break;
-				case EvreMex.Shortcuts.ShortcutType.DBMoveTop: typeName = EvreMex.Properties.Resources.str_sc_MoveTop; break;
-				case EvreMex.Shortcuts.ShortcutType.DBSkipPrev: typeName = EvreMex.Properties.Resources.str_sc_SkipPrev; break;
-				case EvreMex.Shortcuts.ShortcutType.DBMovePrev: typeName = EvreMex.Properties.Resources.str_sc_MovePrev; break;
-				case EvreMex.Shortcuts.ShortcutType.DBMoveNext: typeName = EvreMex.Properties.Resources.str_sc_MoveNext; break;
-				case EvreMex.Shortcuts.ShortcutType.DBSkipNext: typeName = EvreMex.Properties.Resources.str_sc_SkipForward; break;
-				case EvreMex.Shortcuts.ShortcutType.DBMoveLast: typeName = EvreMex.Properties.Resources.str_sc_MoveLast; break;
-				case EvreMex.Shortcuts.ShortcutType.DBJump: typeName = EvreMex.Properties.Resources.str_sc_Jump; break;
-				case EvreMex.Shortcuts.ShortcutType.DBApplyCard: typeName = EvreMex.Properties.Resources.str_sc_ApplyCard; break;
-				case EvreMex.Shortcuts.ShortcutType.DBDeleteCard: typeName = EvreMex.Properties.Resources.str_sc_DeleteCard; break;
-				case EvreMex.Shortcuts.ShortcutType.DBResetCard: typeName = EvreMex.Properties.Resources.str_sc_ResetCard; break;
-				case EvreMex.Shortcuts.ShortcutType.DBRecordStopMacro: typeName = EvreMex.Properties.Resources.str_sc_RecordStopMacro; break;
-				case EvreMex.Shortcuts.ShortcutType.DBPausePlayMacro: typeName = EvreMex.Properties.Resources.str_sc_PausePlayMacro; break;
-				case EvreMex.Shortcuts.ShortcutType.DBLoadMacro: typeName = EvreMex.Properties.Resources.str_sc_LoadMacro; break;
-				case EvreMex.Shortcuts.ShortcutType.DBSaveMacro: typeName = EvreMex.Properties.Resources.str_sc_SaveMacro; break;
-				case EvreMex.Shortcuts.ShortcutType.EditShowRuler: typeName = EvreMex.Properties.Resources.str_sc_ShowRuler; break;
-				case EvreMex.Shortcuts.ShortcutType.EditShowGrid: typeName = EvreMex.Properties.Resources.str_sc_ShowGrid; break;
-				case EvreMex.Shortcuts.ShortcutType.EditAdjustGrid: typeName = EvreMex.Properties.Resources.str_sc_AdjustGrid; break;
-				case EvreMex.Shortcuts.ShortcutType.User1:
-				case EvreMex.Shortcuts.ShortcutType.User2:
-				case EvreMex.Shortcuts.ShortcutType.User3:
-				case EvreMex.Shortcuts.ShortcutType.User4:
-				case EvreMex.Shortcuts.ShortcutType.User5:
-				case EvreMex.Shortcuts.ShortcutType.User6:
-				case EvreMex.Shortcuts.ShortcutType.User7:
-				case EvreMex.Shortcuts.ShortcutType.User8:
-				case EvreMex.Shortcuts.ShortcutType.User9:
-				case EvreMex.Shortcuts.ShortcutType.User10:
+				case EvreMex.Shortcuts.ShortcutType.New : typeName = EvreMex.Properties.Resources.str_sc_New; break;
+				case EvreMex.Shortcuts.ShortcutType.Open: typeName = EvreMex.Properties.Resources.str_sc_Open; break;
+				case EvreMex.Shortcuts.ShortcutType.Connect: typeName = EvreMex.Properties.Resources.str_sc_Connect; break;
+				case EvreMex.Shortcuts.ShortcutType.Save: typeName = EvreMex.Properties.Resources.str_sc_Save; break;
+				case EvreMex.Shortcuts.ShortcutType.SaveAs: typeName = EvreMex.Properties.Resources.str_sc_SaveAs; break;
+				case EvreMex.Shortcuts.ShortcutType.Undo: typeName = EvreMex.Properties.Resources.str_sc_Undo; break;
+				case EvreMex.Shortcuts.ShortcutType.Redo: typeName = EvreMex.Properties.Resources.str_sc_Redo; break;
+				case EvreMex.Shortcuts.ShortcutType.Print: typeName = EvreMex.Properties.Resources.str_sc_Print; break;
+				case EvreMex.Shortcuts.ShortcutType.Property: typeName = EvreMex.Properties.Resources.str_sc_Property; break;
+				case EvreMex.Shortcuts.ShortcutType.Help: typeName = EvreMex.Properties.Resources.str_sc_Help; break;
+				case EvreMex.Shortcuts.ShortcutType.Cut: typeName = EvreMex.Properties.Resources.str_sc_Cut; break;
+				case EvreMex.Shortcuts.ShortcutType.Copy: typeName = EvreMex.Properties.Resources.str_sc_Copy; break;
+				case EvreMex.Shortcuts.ShortcutType.Paste: typeName = EvreMex.Properties.Resources.str_sc_Paste; break;
+				case EvreMex.Shortcuts.ShortcutType.SelectAll: typeName = EvreMex.Properties.Resources.str_sc_SelectAll; break;
+				case EvreMex.Shortcuts.ShortcutType.Search: typeName = EvreMex.Properties.Resources.str_sc_Search; break;
+				case EvreMex.Shortcuts.ShortcutType.Replace: typeName = EvreMex.Properties.Resources.str_sc_Replace; break;
+				case EvreMex.Shortcuts.ShortcutType.LineJump: typeName = EvreMex.Properties.Resources.str_sc_LineJump; break;
+				case EvreMex.Shortcuts.ShortcutType.ChangeHtmlMode: typeName = EvreMex.Properties.Resources.str_sc_ChangeHtmlMode; break;
+				case EvreMex.Shortcuts.ShortcutType.RemoveFormat: typeName = EvreMex.Properties.Resources.str_sc_RemoveFormat; break;
+				case EvreMex.Shortcuts.ShortcutType.Bold: typeName = EvreMex.Properties.Resources.str_sc_Bold; break;
+				case EvreMex.Shortcuts.ShortcutType.Italic: typeName = EvreMex.Properties.Resources.str_sc_Italic; break;
+				case EvreMex.Shortcuts.ShortcutType.Underline: typeName = EvreMex.Properties.Resources.str_sc_Underline; break;
+				case EvreMex.Shortcuts.ShortcutType.Strike: typeName = EvreMex.Properties.Resources.str_sc_Strike; break;
+				case EvreMex.Shortcuts.ShortcutType.Subscript: typeName = EvreMex.Properties.Resources.str_sc_Subscript; break;
+				case EvreMex.Shortcuts.ShortcutType.Superscript: typeName = EvreMex.Properties.Resources.str_sc_Superscript; break;
+				case EvreMex.Shortcuts.ShortcutType.Outdent: typeName = EvreMex.Properties.Resources.str_sc_Outdent; break;
+				case EvreMex.Shortcuts.ShortcutType.Indent: typeName = EvreMex.Properties.Resources.str_sc_Indent; break;
+				case EvreMex.Shortcuts.ShortcutType.OrderedList: typeName = EvreMex.Properties.Resources.str_sc_OrderedList; break;
+				case EvreMex.Shortcuts.ShortcutType.UnorderedList: typeName = EvreMex.Properties.Resources.str_sc_UnorderedList; break;
+				case EvreMex.Shortcuts.ShortcutType.InsHorizon: typeName = EvreMex.Properties.Resources.str_sc_InsHorizon; break;
+				case EvreMex.Shortcuts.ShortcutType.InsLink: typeName = EvreMex.Properties.Resources.str_sc_InsLink; break;
+				case EvreMex.Shortcuts.ShortcutType.InsImage: typeName = EvreMex.Properties.Resources.str_sc_InsImage; break;
+				case EvreMex.Shortcuts.ShortcutType.JustifyLeft: typeName = EvreMex.Properties.Resources.str_sc_JustifyLeft; break;
+				case EvreMex.Shortcuts.ShortcutType.JustifyRight: typeName = EvreMex.Properties.Resources.str_sc_JustifyRight; break;
+				case EvreMex.Shortcuts.ShortcutType.JustifyCenter: typeName = EvreMex.Properties.Resources.str_sc_JustifyCenter; break;
+				case EvreMex.Shortcuts.ShortcutType.JustifyTop: typeName = EvreMex.Properties.Resources.str_sc_JustifyTop; break;
+				case EvreMex.Shortcuts.ShortcutType.JustifyBottom: typeName = EvreMex.Properties.Resources.str_sc_JustifyBottom; break;
+				case EvreMex.Shortcuts.ShortcutType.JustifyMiddle: typeName = EvreMex.Properties.Resources.str_sc_JustifyMiddle; break;
+				case EvreMex.Shortcuts.ShortcutType.JustifyWidth: typeName = EvreMex.Properties.Resources.str_sc_JustifyWidth; break;
+				case EvreMex.Shortcuts.ShortcutType.JustifyHeight: typeName = EvreMex.Properties.Resources.str_sc_JustifyHeight; break;
+				case EvreMex.Shortcuts.ShortcutType.JustifySize: typeName = EvreMex.Properties.Resources.str_sc_JustifySize; break;
+				case EvreMex.Shortcuts.ShortcutType.MoveTop: typeName = EvreMex.Properties.Resources.str_sc_MoveTop; break;
+				case EvreMex.Shortcuts.ShortcutType.SkipPrev: typeName = EvreMex.Properties.Resources.str_sc_SkipPrev; break;
+				case EvreMex.Shortcuts.ShortcutType.MovePrev: typeName = EvreMex.Properties.Resources.str_sc_MovePrev; break;
+				case EvreMex.Shortcuts.ShortcutType.MoveNext: typeName = EvreMex.Properties.Resources.str_sc_MoveNext; break;
+				case EvreMex.Shortcuts.ShortcutType.SkipForward: typeName = EvreMex.Properties.Resources.str_sc_SkipForward; break;
+				case EvreMex.Shortcuts.ShortcutType.MoveLast: typeName = EvreMex.Properties.Resources.str_sc_MoveLast; break;
+				case EvreMex.Shortcuts.ShortcutType.Jump: typeName = EvreMex.Properties.Resources.str_sc_Jump; break;
+				case EvreMex.Shortcuts.ShortcutType.ApplyCard: typeName = EvreMex.Properties.Resources.str_sc_ApplyCard; break;
+				case EvreMex.Shortcuts.ShortcutType.DeleteCard: typeName = EvreMex.Properties.Resources.str_sc_DeleteCard; break;
+				case EvreMex.Shortcuts.ShortcutType.ResetCard: typeName = EvreMex.Properties.Resources.str_sc_ResetCard; break;
+				case EvreMex.Shortcuts.ShortcutType.RecordStopMacro: typeName = EvreMex.Properties.Resources.str_sc_RecordStopMacro; break;
+				case EvreMex.Shortcuts.ShortcutType.PausePlayMacro: typeName = EvreMex.Properties.Resources.str_sc_PausePlayMacro; break;
+				case EvreMex.Shortcuts.ShortcutType.LoadMacro: typeName = EvreMex.Properties.Resources.str_sc_LoadMacro; break;
+				case EvreMex.Shortcuts.ShortcutType.SaveMacro: typeName = EvreMex.Properties.Resources.str_sc_SaveMacro; break;
+				case EvreMex.Shortcuts.ShortcutType.ShowRuler: typeName = EvreMex.Properties.Resources.str_sc_ShowRuler; break;
+				case EvreMex.Shortcuts.ShortcutType.ShowGrid: typeName = EvreMex.Properties.Resources.str_sc_ShowGrid; break;
+				case EvreMex.Shortcuts.ShortcutType.AdjustGrid: typeName = EvreMex.Properties.Resources.str_sc_AdjustGrid; break;
+				case EvreMex.Shortcuts.ShortcutType.Extra1:
+				case EvreMex.Shortcuts.ShortcutType.Extra2:
+				case EvreMex.Shortcuts.ShortcutType.Extra3:
+				case EvreMex.Shortcuts.ShortcutType.Extra4:
+				case EvreMex.Shortcuts.ShortcutType.Extra5:
+				case EvreMex.Shortcuts.ShortcutType.Extra6:
+				case EvreMex.Shortcuts.ShortcutType.Extra7:
+				case EvreMex.Shortcuts.ShortcutType.Extra8:
+				case EvreMex.Shortcuts.ShortcutType.Extra9:
+				case EvreMex.Shortcuts.ShortcutType.Extra10:
 					// This assumes User1 to User10 are consecutive enum values. User3 gives 3, so
 					// its label is the Extra string followed by "3".
-					int num = (int)type - (int)EvreMex.Shortcuts.ShortcutType.User1 + 1;
+					int num = (int)type - (int)EvreMex.Shortcuts.ShortcutType.Extra1 + 1;
 					typeName = EvreMex.Properties.Resources.str_sc_Extra + num.ToString();
 					break;
 				default:

@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Drawing.Drawing2D;
-using VVTool;
 using EvreMex.Properties;
 
 namespace EvreMex

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Windows.Forms;
 using System.Drawing;
-using EvreMex.Common;
 
 namespace EvreMex.DBForm
 {

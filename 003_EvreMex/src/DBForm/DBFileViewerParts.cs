@@ -255,8 +255,8 @@ namespace EvreMex.DBForm
 			{
 				// The save item is enabled only when the sub table holds a binary for the current
 				// record. This check queries the database each time the menu opens.
-				int str_count = (Int32) subtable.Database.ExecScalar("SELECT COUNT("+FirebirdTable.str_binary+") FROM "+
-					subtable.TableName+" WHERE "+ FirebirdTable.str_id +" = "+ current_id +";");
+				int str_count = Convert.ToInt32(subtable.Database.ExecScalar("SELECT COUNT("+FirebirdTable.str_binary+") FROM "+
+					subtable.TableName+" WHERE "+ FirebirdTable.str_id +" = "+ current_id +";"));
 				this.menu_savedata.Enabled = ( str_count > 0 );
 			}
 		}

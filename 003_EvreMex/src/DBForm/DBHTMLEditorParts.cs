@@ -9,7 +9,6 @@ using System.Drawing.Imaging;
 using EvreMex.Database;
 using EvreMex.Tool;
 using EvreMex.Plugin;
-using EvreMex.Structure;
 
 namespace EvreMex.DBForm
 {

@@ -3,10 +3,8 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows.Forms;
 using System.Drawing;
-using EvreMex.Common;
 using EvreMex.Database;
 using EvreMex.Tool;
-using VVTool;
 
 namespace EvreMex.DBForm
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using EvreMex.Plugin;
-using EvreMex.Structure;
 
 namespace EvreMex.DBForm
 {

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using EvreMex.Database;
 using EvreMex.DBForm.Properties;
 using EvreMex.Plugin;
-using EvreMex.Structure;
 
 namespace EvreMex.DBForm
 {

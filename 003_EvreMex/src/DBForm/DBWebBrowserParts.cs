@@ -152,19 +152,19 @@ namespace EvreMex.DBForm
 			{
 				switch (type)
 				{
-					case Shortcuts.ShortcutType.TextUndo:
+					case Shortcuts.ShortcutType.Undo:
 						textbox.Undo();
 						break;
-					case Shortcuts.ShortcutType.TextCut:
+					case Shortcuts.ShortcutType.Cut:
 						textbox.Cut();
 						break;
-					case Shortcuts.ShortcutType.TextCopy:
+					case Shortcuts.ShortcutType.Copy:
 						textbox.Copy();
 						break;
-					case Shortcuts.ShortcutType.TextPaste:
+					case Shortcuts.ShortcutType.Paste:
 						textbox.Paste();
 						break;
-					case Shortcuts.ShortcutType.TextSelectAll:
+					case Shortcuts.ShortcutType.SelectAll:
 						textbox.SelectAll();
 						break;
 				}

@@ -606,15 +606,15 @@ namespace EvreMex.DBForm
         /// <summary>ショートカットを設定する</summary>
         public void SetDefaultShortcut()
         {
-            Shortcuts.ShortcutExecutor.ModifyMenu(this.menuCopy, Shortcuts.ShortcutType.COPY);
-            Shortcuts.ShortcutExecutor.ModifyMenu(this.menuCut, Shortcuts.ShortcutType.CUT);
-            Shortcuts.ShortcutExecutor.ModifyMenu(this.menuDel, Shortcuts.ShortcutType.DELETE);
-            Shortcuts.ShortcutExecutor.ModifyMenu(this.menuFind, Shortcuts.ShortcutType.FIND);
-            Shortcuts.ShortcutExecutor.ModifyMenu(this.menuPaste, Shortcuts.ShortcutType.PASTE);
-            Shortcuts.ShortcutExecutor.ModifyMenu(this.menuRedo, Shortcuts.ShortcutType.REDO);
-            Shortcuts.ShortcutExecutor.ModifyMenu(this.menuReplace, Shortcuts.ShortcutType.REPLACE);
-            Shortcuts.ShortcutExecutor.ModifyMenu(this.menuSelAll, Shortcuts.ShortcutType.SELECT_ALL);
-            Shortcuts.ShortcutExecutor.ModifyMenu(this.menuUndo, Shortcuts.ShortcutType.UNDO);
+            Shortcuts.ShortcutExecutor.ModifyMenu(this.menuCopy, Shortcuts.ShortcutType.Copy);
+            Shortcuts.ShortcutExecutor.ModifyMenu(this.menuCut, Shortcuts.ShortcutType.Cut);
+            Shortcuts.ShortcutExecutor.ModifyMenu(this.menuDel, Shortcuts.ShortcutType.Delete);
+            Shortcuts.ShortcutExecutor.ModifyMenu(this.menuFind, Shortcuts.ShortcutType.Search);
+            Shortcuts.ShortcutExecutor.ModifyMenu(this.menuPaste, Shortcuts.ShortcutType.Paste);
+            Shortcuts.ShortcutExecutor.ModifyMenu(this.menuRedo, Shortcuts.ShortcutType.Redo);
+            Shortcuts.ShortcutExecutor.ModifyMenu(this.menuReplace, Shortcuts.ShortcutType.Replace);
+            Shortcuts.ShortcutExecutor.ModifyMenu(this.menuSelAll, Shortcuts.ShortcutType.SelectAll);
+            Shortcuts.ShortcutExecutor.ModifyMenu(this.menuUndo, Shortcuts.ShortcutType.Undo);
         }
         #region メンバ変数
 
@@ -1504,76 +1504,76 @@ namespace EvreMex.DBForm
             bool suc = true;
             switch (Shortcuts.ShortcutExecutor.GetShortcutType((Shortcut)e.KeyData))
             {
-                case Shortcuts.ShortcutType.VIEW:
+                case Shortcuts.ShortcutType.ChangeHtmlMode:
                     cmMode_Click(this, null);
                     break;
-                case Shortcuts.ShortcutType.UNDO:
+                case Shortcuts.ShortcutType.Undo:
                     this.OnClickUndo(this, null);
                     break;
-                case Shortcuts.ShortcutType.REDO:
+                case Shortcuts.ShortcutType.Redo:
                     this.OnClickRedo(this, null);
                     break;
-                case Shortcuts.ShortcutType.CUT:
+                case Shortcuts.ShortcutType.Cut:
                     this.OnClickCut(this, null);
                     break;
-                case Shortcuts.ShortcutType.COPY:
+                case Shortcuts.ShortcutType.Copy:
                     this.OnClickCopy(this, null);
                     break;
-                case Shortcuts.ShortcutType.PASTE:
+                case Shortcuts.ShortcutType.Paste:
                     this.OnClickPaste(this, null);
                     break;
-                case Shortcuts.ShortcutType.SELECT_ALL:
+                case Shortcuts.ShortcutType.SelectAll:
                     this.OnClickSelectAll(this, null);
                     break;
-                case Shortcuts.ShortcutType.FIND:
+                case Shortcuts.ShortcutType.Search:
                     this.OnClickSearch(this, null);
                     break;
-                case Shortcuts.ShortcutType.REPLACE:
+                case Shortcuts.ShortcutType.Replace:
                     this.OnClickReplace(this, null);
                     break;
-                case Shortcuts.ShortcutType.REMOVE_FORMAT:
+                case Shortcuts.ShortcutType.RemoveFormat:
                     this.OnClickRemoveFormat(this, null);
                     break;
-                case Shortcuts.ShortcutType.BOLD:
+                case Shortcuts.ShortcutType.Bold:
                     this.OnClickBold(this, null);
                     break;
-                case Shortcuts.ShortcutType.ITALIC:
+                case Shortcuts.ShortcutType.Italic:
                     this.OnClickItalic(this, null);
                     break;
-                case Shortcuts.ShortcutType.UNDER_LINE:
+                case Shortcuts.ShortcutType.Underline:
                     this.OnClickUnderline(this, null);
                     break;
-                case Shortcuts.ShortcutType.STRIKE:
+                case Shortcuts.ShortcutType.Strike:
                     this.OnClickStrike(this, null);
                     break;
-                case Shortcuts.ShortcutType.SUB_SCRIPT:
+                case Shortcuts.ShortcutType.Subscript:
                     this.OnClickSubscript(this, null);
                     break;
-                case Shortcuts.ShortcutType.SUPER_SCRIPT:
+                case Shortcuts.ShortcutType.Superscript:
                     this.OnClickSuperscript(this, null);
                     break;
-                case Shortcuts.ShortcutType.INSERT_HORI_RULE:
+                case Shortcuts.ShortcutType.InsHorizon:
                     this.OnClickInsHorizon(this, null);
                     break;
-                case Shortcuts.ShortcutType.ALIGN_LEFT:
+                case Shortcuts.ShortcutType.JustifyLeft:
                     this.OnClickJustifyLeft(this, null);
                     break;
-                case Shortcuts.ShortcutType.ALIGN_RIGHT:
+                case Shortcuts.ShortcutType.JustifyRight:
                     this.OnClickJustifyRight(this, null);
                     break;
-                case Shortcuts.ShortcutType.ALIGN_CENTER:
+                case Shortcuts.ShortcutType.JustifyCenter:
                     this.OnClickJustifyCenter(this, null);
                     break;
-                case Shortcuts.ShortcutType.OUT_DENT:
+                case Shortcuts.ShortcutType.Outdent:
                     this.OnClickOutdent(this, null);
                     break;
-                case Shortcuts.ShortcutType.IN_DENT:
+                case Shortcuts.ShortcutType.Indent:
                     this.OnClickIndent(this, null);
                     break;
-                case Shortcuts.ShortcutType.ORDERED_LIST:
+                case Shortcuts.ShortcutType.OrderedList:
                     this.OnClickOrderedList(this, null);
                     break;
-                case Shortcuts.ShortcutType.UN_ORDERED_LIST:
+                case Shortcuts.ShortcutType.UnorderedList:
                     this.OnClickUnorderedList(this, null);
                     break;
                 default:

@@ -187,6 +187,15 @@ namespace EvreMex.DBForm {
     }
 
     //----------------------------------------------------------------------
+    // 部品のクラスをスクリプトに定義します (派生クラスが自分のプロパティを加えます)
+    protected virtual void SetScriptDefines( ScriptEngine script ) {
+      List<JSFunctionSpec> funcs, static_funcs;
+      List<JSPropertySpec> props, static_props;
+      GetScriptBaseDefines( out funcs, out props, out static_funcs, out static_props );
+      script.DefineClass( parts.Name, null, funcs.ToArray(), props.ToArray(), static_funcs.ToArray(), static_props.ToArray() );
+    }
+
+    //----------------------------------------------------------------------
     protected virtual void GetScriptBaseDefines(
       out List<JSFunctionSpec> function, out List<JSPropertySpec> property,
       out List<JSFunctionSpec> s_function, out List<JSPropertySpec> s_property ) {

@@ -662,7 +662,7 @@ namespace EvreMex.DBForm
 						break;
 					}
 					comstr = string.Format( "SELECT COUNT(*) FROM {0};", bt );
-					slist = ( int )database.ExecScalar( comstr );
+					slist = Convert.ToInt32( database.ExecScalar( comstr ) );
 
 					if( bt.Length > rootlength )
 					{

@@ -294,20 +294,20 @@ namespace EvreMex.DBForm
 
         bool OnReadCard(int id)
         {
-            ScriptEngine.CallFunction(eventtable[event_readcard], id);
+            ScriptEngine.CallFunction(eventtable[event_readcard], new object[] { id });
             // The readcard handler's return value is ignored and reading always continues.
             return true;
         }
         bool OnWriteCard(int id)
         {
-            object ret = ScriptEngine.CallFunction(eventtable[event_writecard], id);
+            object ret = ScriptEngine.CallFunction(eventtable[event_writecard], new object[] { id });
             // A write handler that returns a non-boolean value lets the write go ahead; only an
             // explicit false from the script is passed back as a veto.
             return ret is bool ? (bool)ret : true;
         }
         bool OnDeleteCard(int id)
         {
-            object ret = ScriptEngine.CallFunction(eventtable[event_deletecard], id);
+            object ret = ScriptEngine.CallFunction(eventtable[event_deletecard], new object[] { id });
             // Same rule as writecard: only a boolean false from the script returns false; anything
             // else returns true.
             return ret is bool ? (bool)ret : true;

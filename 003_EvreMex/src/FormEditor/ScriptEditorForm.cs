@@ -11,7 +11,6 @@ using QWhale.Common;
 
 using EvreMex.Plugin;
 using EvreMex.Component;
-using EvreMex.Collection;
 using EvreMex.Database;
 using EvreMex.Tool;
 using EvreMex.DBForm;

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Xml.Serialization;
 
-using EvreMex.IO;
 using EvreMex.Controls;
 using EvreMex.PartsState;
 

@@ -7,7 +7,7 @@ using Microsoft.VisualBasic.FileIO;
 using System.Data;
 
 namespace EvreMex.ImportExport {
-	public class ExcelImport : Database.IImportData {
+	public class ExcelImport : IImportData {
 		private OleDbConnection ocn;
 		private OleDbCommand com;
 		private OleDbDataReader reader;
@@ -83,7 +83,7 @@ namespace EvreMex.ImportExport {
 		}
 	}
 
-	public class CSVImport : Database.IImportData {
+	public class CSVImport : IImportData {
 		private TextFieldParser parser;
 		private string[] fieldnames;
 
@@ -130,7 +130,7 @@ namespace EvreMex.ImportExport {
 		}
 	}
 
-	public class XmlImport : Database.IImportData {
+	public class XmlImport : IImportData {
 		private XmlDocument doc;
 		private XmlNodeList nl;
 		private int npos;

@@ -107,8 +107,8 @@ namespace EvreMex.Menu {
 
 		/// <summary>
 		/// A neighbour on both sides gives ConnectSide, left only gives ConnectLeft, right only
-		/// gives ConnectRight, and none gives Independent. A vertical layout yields the 90R
-		/// variants.
+		/// gives ConnectRight, and none gives Independent. A vertical layout yields the rotated
+		/// variants (ConnectUpDown, ConnectTop, ConnectBottom).
 		/// </summary>
 		private VVButtonType GetButtonType(ToolStripItem item, ToolStrip strip) {
 			bool is_left;
@@ -122,10 +122,10 @@ namespace EvreMex.Menu {
 			VVButtonType type = VVButtonType.Independent;
 
 			bool vert = strip.LayoutStyle == ToolStripLayoutStyle.VerticalStackWithOverflow;
-			if (is_left && is_right != false) type = (vert ? VVButtonType.ConnectSide90R : VVButtonType.ConnectSide);
-			else if (is_left && !is_right) type = (vert ? VVButtonType.ConnectLeft90R : VVButtonType.ConnectLeft);
+			if (is_left && is_right != false) type = (vert ? VVButtonType.ConnectUpDown : VVButtonType.ConnectSide);
+			else if (is_left && !is_right) type = (vert ? VVButtonType.ConnectTop : VVButtonType.ConnectLeft);
 			else if (!is_left) {
-				if (is_right) type = (vert ? VVButtonType.ConnectRight90R : VVButtonType.ConnectRight);
+				if (is_right) type = (vert ? VVButtonType.ConnectBottom : VVButtonType.ConnectRight);
 			}
 			return type;
 		}
@@ -140,7 +140,7 @@ namespace EvreMex.Menu {
 			Image img = null;
 			// State precedence: disabled, then pressed or checked, then selected, then normal.
 			// ConnectLeft is the right end of a group, so it uses the "_r" images, and
-			// ConnectRight uses "_l". The 90R types match no case and fall to the "_i" images.
+			// ConnectRight uses "_l". The vertical types match no case and fall to the "_i" images.
 			if (!e.Item.Enabled) {
 				if (type == VVButtonType.ConnectLeft) img = VVStripRenderer.dimg_r;
 				else if (type == VVButtonType.ConnectSide) img = VVStripRenderer.dimg_m;

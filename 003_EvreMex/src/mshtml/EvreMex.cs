@@ -239,7 +239,7 @@ namespace EvreMex.FormEditor
   public struct PartsStatus
   {
     public PartsStateType type;
-    public PartsState.PartsBase parts;  //編集してるクラスのインスタンスのポインタ
+    public global::EvreMex.PartsState.PartsBase parts;  //編集してるクラスのインスタンスのポインタ
     public int index;
   }
   public enum PartsStateType

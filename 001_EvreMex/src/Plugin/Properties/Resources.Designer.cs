@@ -45,6 +45,13 @@ namespace EvreMex.Plugin.Properties {
             }
         }
         
+        public static global::System.Drawing.Icon ico_script {
+            get {
+                object obj = ResourceManager.GetObject("ico_script", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
+            }
+        }
+        
         public static global::System.Drawing.Bitmap img_Copy {
             get {
                 object obj = ResourceManager.GetObject("img_Copy", resourceCulture);
@@ -73,9 +80,37 @@ namespace EvreMex.Plugin.Properties {
             }
         }
         
+        public static global::System.Drawing.Bitmap img_Form {
+            get {
+                object obj = ResourceManager.GetObject("img_Form", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        public static global::System.Drawing.Bitmap img_List {
+            get {
+                object obj = ResourceManager.GetObject("img_List", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        public static global::System.Drawing.Bitmap img_Open {
+            get {
+                object obj = ResourceManager.GetObject("img_Open", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         public static global::System.Drawing.Bitmap img_Paste {
             get {
                 object obj = ResourceManager.GetObject("img_Paste", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        public static global::System.Drawing.Bitmap img_Property {
+            get {
+                object obj = ResourceManager.GetObject("img_Property", resourceCulture);
                 return ((global::System.Drawing.Bitmap)(obj));
             }
         }
@@ -94,6 +129,13 @@ namespace EvreMex.Plugin.Properties {
             }
         }
         
+        public static global::System.Drawing.Bitmap img_Save {
+            get {
+                object obj = ResourceManager.GetObject("img_Save", resourceCulture);
+                return ((global::System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         public static global::System.Drawing.Bitmap img_Undo {
             get {
                 object obj = ResourceManager.GetObject("img_Undo", resourceCulture);
@@ -104,6 +146,12 @@ namespace EvreMex.Plugin.Properties {
         public static string str_AllFilesFilter {
             get {
                 return ResourceManager.GetString("str_AllFilesFilter", resourceCulture);
+            }
+        }
+        
+        public static string str_AlreadyExist {
+            get {
+                return ResourceManager.GetString("str_AlreadyExist", resourceCulture);
             }
         }
         
@@ -131,6 +179,12 @@ namespace EvreMex.Plugin.Properties {
             }
         }
         
+        public static string str_Confirm {
+            get {
+                return ResourceManager.GetString("str_Confirm", resourceCulture);
+            }
+        }
+        
         public static string str_Copy {
             get {
                 return ResourceManager.GetString("str_Copy", resourceCulture);
@@ -155,9 +209,21 @@ namespace EvreMex.Plugin.Properties {
             }
         }
         
+        public static string str_DBForm {
+            get {
+                return ResourceManager.GetString("str_DBForm", resourceCulture);
+            }
+        }
+        
         public static string str_Delete {
             get {
                 return ResourceManager.GetString("str_Delete", resourceCulture);
+            }
+        }
+        
+        public static string str_Error {
+            get {
+                return ResourceManager.GetString("str_Error", resourceCulture);
             }
         }
         
@@ -179,9 +245,33 @@ namespace EvreMex.Plugin.Properties {
             }
         }
         
+        public static string str_HttpError {
+            get {
+                return ResourceManager.GetString("str_HttpError", resourceCulture);
+            }
+        }
+        
         public static string str_Information {
             get {
                 return ResourceManager.GetString("str_Information", resourceCulture);
+            }
+        }
+        
+        public static string str_JSFilter {
+            get {
+                return ResourceManager.GetString("str_JSFilter", resourceCulture);
+            }
+        }
+        
+        public static string str_List {
+            get {
+                return ResourceManager.GetString("str_List", resourceCulture);
+            }
+        }
+        
+        public static string str_NotUse {
+            get {
+                return ResourceManager.GetString("str_NotUse", resourceCulture);
             }
         }
         
@@ -215,9 +305,33 @@ namespace EvreMex.Plugin.Properties {
             }
         }
         
+        public static string str_TPartsFilter {
+            get {
+                return ResourceManager.GetString("str_TPartsFilter", resourceCulture);
+            }
+        }
+        
+        public static string str_TemplateFilter {
+            get {
+                return ResourceManager.GetString("str_TemplateFilter", resourceCulture);
+            }
+        }
+        
         public static string str_Undo {
             get {
                 return ResourceManager.GetString("str_Undo", resourceCulture);
+            }
+        }
+        
+        public static string str_Warning {
+            get {
+                return ResourceManager.GetString("str_Warning", resourceCulture);
+            }
+        }
+        
+        public static string str_WebImageFilter {
+            get {
+                return ResourceManager.GetString("str_WebImageFilter", resourceCulture);
             }
         }
     }

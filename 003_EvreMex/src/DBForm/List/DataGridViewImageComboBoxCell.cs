@@ -195,7 +195,7 @@ namespace EvreMex.DBForm.List
             // Set the value of the editing control to the current cell value.
             base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
 
-            ComboBoxEditingControl ctrl = DataGridView.EditingControl as ComboBoxEditingControl;
+            DataGridViewImageComboBoxEditingControl ctrl = DataGridView.EditingControl as DataGridViewImageComboBoxEditingControl;
 
             if (ctrl != null)
             {
@@ -235,7 +235,7 @@ namespace EvreMex.DBForm.List
             {
                 // Return the type of the editing contol that
                 // DataGridViewImageComboBoxCell uses.
-                return typeof(ComboBoxEditingControl);
+                return typeof(DataGridViewImageComboBoxEditingControl);
             }
         }
 

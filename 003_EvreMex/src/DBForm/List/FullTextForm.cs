@@ -39,7 +39,7 @@ namespace EvreMex.DBForm.List {
 			foreach (DBPartsOnForm parts in list) {
 				// Only code, HTML, mask and free-input text parts are offered, so the chosen
 				// target is always one of these kinds.
-				if (parts is DBCodeEditorParts || parts is DBHTMLEditorParts || parts is DBMaskParts || parts is DBTextParts && ((DBTextParts)parts).InputType == TextInputType.Free) {
+				if (parts is DBCodeEditorParts || parts is DBHTMLEditorParts || parts is DBMaskParts || parts is DBTextParts && ((DBTextParts)parts).InputType == SimpleTextType.String) {
 					cmbTarget.Items.Add(parts);
 				}
 			}

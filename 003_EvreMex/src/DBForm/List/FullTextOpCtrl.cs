@@ -67,31 +67,31 @@ namespace EvreMex.DBForm.List {
 				// Zero means no fuzzy rule is set; each checked box adds one flag.
 				Tool.AmbigiousOption ambioption = 0;
 				if (chkSokuon.Checked) {
-					ambioption |= Tool.AmbigiousOption.Sokuon;
+					ambioption |= Tool.AmbigiousOption.DblConsonant;
 				}
 				if (chkHantai.Checked) {
-					ambioption |= Tool.AmbigiousOption.Handaku;
+					ambioption |= Tool.AmbigiousOption.Chinese;
 				}
 				if (chkKigo.Checked) {
-					ambioption |= Tool.AmbigiousOption.KigouNoKyuten;
+					ambioption |= Tool.AmbigiousOption.Symbol;
 				}
 				if (chkKana.Checked) {
-					ambioption |= Tool.AmbigiousOption.KanaKanji;
+					ambioption |= Tool.AmbigiousOption.KanaSymbol;
 				}
 				if (chkHuVu.Checked) {
 					ambioption |= Tool.AmbigiousOption.HuVu;
 				}
 				if (chkSaTa.Checked) {
-					ambioption |= Tool.AmbigiousOption.ShaTha;
+					ambioption |= Tool.AmbigiousOption.SaTa;
 				}
 				if (chkDodan.Checked) {
-					ambioption |= Tool.AmbigiousOption.Dodan;
+					ambioption |= Tool.AmbigiousOption.DouDan;
 				}
 				if (chkIEAYA.Checked) {
-					ambioption |= Tool.AmbigiousOption.IEAYA;
+					ambioption |= Tool.AmbigiousOption.IEAYa;
 				}
 				if (chkKansuzi.Checked) {
-					ambioption |= Tool.AmbigiousOption.KansuziOperand;
+					ambioption |= Tool.AmbigiousOption.KanSuzi;
 				}
 				return ambioption;
 			}

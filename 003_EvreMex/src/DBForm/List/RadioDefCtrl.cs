@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Text;
-using EvreMex.IO;
 
 namespace EvreMex.DBForm.List
 {

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;
-using EvreMex.IO;
 using EvreMex.Plugin.Properties;
 
 namespace EvreMex.DBForm.List

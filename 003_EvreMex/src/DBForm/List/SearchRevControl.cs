@@ -188,7 +188,7 @@ namespace EvreMex.DBForm.List
 					defcmb.Visible = true;
 					ctrl = defcmb;
 				}
-				else if (item is DBTextParts && ((DBTextParts)item).InputType != SimpleTextType.None)	// Number
+				else if (item is DBTextParts && ((DBTextParts)item).InputType != SimpleTextType.String)	// Number
 				{
 					defnum.Reset(((DBTextParts)item).InputType);
 					defnum.Visible = true;
@@ -727,7 +727,7 @@ namespace EvreMex.DBForm.List
 			WordScene sc = this.Scene;
 			// An exact match uses =, which does not treat % and _ as wildcards, so only quotes are
 			// escaped.
-			if (sc == WordScene.Perfect)
+			if (sc == WordScene.Entirety)
 			{
 				// 完全一致
 				sqlcmd.AppendFormat("{0}.{1}='{2}'", tablename, fieldname, val);

@@ -91,7 +91,7 @@ namespace EvreMex.DBForm.List
 				if ((item is DBCodeEditorParts) ||
 				    (item is DBHTMLEditorParts) ||
 				    (item is DBMaskParts) ||
-				    (item is DBTextParts && ((DBTextParts)item).InputType == DBTextParts.EInpType.Text))
+				    (item is DBTextParts && ((DBTextParts)item).InputType == SimpleTextType.String))
 				{
 					this.cmbTarget.Items.Add(item);
 				}
