@@ -7,6 +7,8 @@ dotnet build EvreMex.sln -nologo -v q 2>&1 | grep -E "error|Build succeeded|Time
 runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 out=$(mktemp -d)
 export LANG=C.UTF-8 MONO_IOMAP=all
+# 設定ファイル (configure.xml, shortcut.xml, login.xml) はテスト用の一時フォルダへ
+export XDG_CONFIG_HOME="$out/config" XDG_DATA_HOME="$out/data"
 xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" tests/EvreMex.Tests/bin/Debug/EvreMex.Tests.dll -noshadow -xml "$out/result.xml" "$@"
 rc=$?
 python3 - "$out/result.xml" <<'PY'
