@@ -97,6 +97,14 @@ namespace EvreMex
             FormUtility.OnSubToolChange += tool => submenu.ToolStrip = tool;
             FormUtility.OnStatusStripChange += SetStatusStrip;
             MdiChildActivate += OnMdiChildActivate;
+            // 開いたデータベースは終了時に閉じます (ファイナライザに任せない)
+            FormClosed += (s, e) =>
+            {
+                foreach (TreeNode node in tree.Nodes)
+                {
+                    if (node.Tag is Firebird) ((Firebird)node.Tag).Dispose();
+                }
+            };
         }
 
         private void AddCommand(string text, Image image, ShortcutType type)
