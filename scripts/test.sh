@@ -9,6 +9,9 @@ out=$(mktemp -d)
 export LANG=C.UTF-8 MONO_IOMAP=all
 # 設定ファイル (configure.xml, shortcut.xml, login.xml) はテスト用の一時フォルダへ
 export XDG_CONFIG_HOME="$out/config" XDG_DATA_HOME="$out/data"
+# Firebird の組み込みエンジンのロックファイルもこの実行だけのものにします (他のプロセスの古いロックに左右されない)
+export FIREBIRD_LOCK="$out/fblock"
+mkdir -p "$FIREBIRD_LOCK"
 xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" tests/EvreMex.Tests/bin/Debug/EvreMex.Tests.dll -noshadow -xml "$out/result.xml" "$@"
 rc=$?
 python3 - "$out/result.xml" <<'PY'
