@@ -190,6 +190,9 @@ namespace EvreMex.Database
 			// round-trips the same way in either mode.
 			csb.Charset = "UNICODE_FSS";
 			csb.Port = Firebird.port;
+			// FirebirdClient 10.3's pool deadlocks under Mono when ClearPool meets its own cleanup
+			// timer, so each connection closes its attachment itself.
+			csb.Pooling = false;
 
 			return csb.ToString();
 		}
