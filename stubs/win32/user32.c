@@ -9,7 +9,9 @@
  * ウィンドウに対して行います (自分の X 接続で)。Mono のコントロールの Handle は X の
  * 「クライアント窓」で、その外側に枠の窓があるため、SetParent では枠ごと付け替えます。
  * ウィンドウスタイルなど GetWindowLong/SetWindowLong の値は X にないので、ハンドルごとに
- * ここで覚えて返します (Mono の TabControl はこのスタイルビットを読みません)。
+ * ここで覚えて返します。Mono の TabControl の窓では、タブの位置と段のスタイル (TCS_VERTICAL,
+ * TCS_BOTTOM, TCS_MULTILINE) をその Alignment・Multiline と読み書きします (Windows の
+ * タブコントロールがスタイルで配置を変えるのと同じ働き)。
  * SendMessage は、この代替が作ったダイアログ (comdlg32.c) にはそのダイアログ関数を呼び、
  * それ以外は 0 を返します。
  * Mono 本体の関数 (Application.DoEvents, XplatUIX11 の X 接続) は Mono の埋め込み API で
@@ -187,6 +189,94 @@ void stub_pump_mono(void)
 		invoke(doevents, NULL, NULL, &exc);
 }
 
+/* ---- Mono のコントロール ---- */
+static void *(*m_invoke)(void *, void *, void **, void **);
+static void *(*m_method)(void *, const char *, int);
+static void *(*m_isinst)(void *, void *);
+static void *(*m_unbox)(void *);
+
+static void *call(void *klass, const char *name, void *obj, void **args, int nargs)
+{
+	void *m, *exc = NULL, *r;
+	if (!m_invoke) {
+		m_invoke = mono_sym("mono_runtime_invoke");
+		m_method = mono_sym("mono_class_get_method_from_name");
+		m_isinst = mono_sym("mono_object_isinst");
+		m_unbox = mono_sym("mono_object_unbox");
+	}
+	if (!klass || !m_invoke || !m_method || !(m = m_method(klass, name, nargs)))
+		return NULL;
+	r = m_invoke(m, obj, args, &exc);
+	return exc ? NULL : r;
+}
+
+/* h が Mono の TabControl の Handle ならそのオブジェクト */
+static void *tab_control(HWND h)
+{
+	void *args[1] = { &h };
+	void *k = swf_class("System.Windows.Forms", "TabControl");
+	void *obj = call(swf_class("System.Windows.Forms", "Control"), "FromHandle", NULL, args, 1);
+	return (obj && k && m_isinst && m_isinst(obj, k)) ? obj : NULL;
+}
+
+#define WS_CHILD        0x40000000
+#define WS_VISIBLE      0x10000000
+#define WS_CLIPSIBLINGS 0x04000000
+#define TCS_BOTTOM      0x0002
+#define TCS_VERTICAL    0x0080
+#define TCS_MULTILINE   0x0200
+
+/* Windows のタブコントロールはスタイルのビットでタブの位置と段を決める。
+ * Mono の TabControl はそれを Alignment と Multiline で持つので、相互に写す。 */
+static int tab_style(void *tab)
+{
+	void *k = swf_class("System.Windows.Forms", "TabControl");
+	void *a = call(k, "get_Alignment", tab, NULL, 0), *ml = call(k, "get_Multiline", tab, NULL, 0);
+	int style = WS_CHILD | WS_VISIBLE | WS_CLIPSIBLINGS, align = a ? *(int *)m_unbox(a) : 0;
+	if (align == 1 || align == 3) style |= TCS_BOTTOM;    /* Bottom, Right */
+	if (align == 2 || align == 3) style |= TCS_VERTICAL;  /* Left, Right */
+	if (ml && *(unsigned char *)m_unbox(ml)) style |= TCS_MULTILINE;
+	return style;
+}
+
+static void set_tab_style(void *tab, intptr_t style)
+{
+	void *k = swf_class("System.Windows.Forms", "TabControl");
+	int align = (style & TCS_VERTICAL) ? ((style & TCS_BOTTOM) ? 3 : 2) : ((style & TCS_BOTTOM) ? 1 : 0);
+	unsigned char ml = (style & TCS_MULTILINE) != 0;
+	void *a1[1] = { &align }, *a2[1] = { &ml };
+	/* Mono は左右のタブを複数段でしか置かない (Multiline を先に、Alignment を後に) */
+	call(k, "set_Multiline", tab, a2, 1);
+	call(k, "set_Alignment", tab, a1, 1);
+}
+
+static int has_long(HWND h, int index)
+{
+	int i;
+	for (i = 0; i < nlongs; i++)
+		if (longs[i].h == h && longs[i].index == index)
+			return 1;
+	return 0;
+}
+
+static intptr_t get_long(HWND h, int index)
+{
+	void *tab;
+	if (index == GWL_STYLE && !has_long(h, index) && (tab = tab_control(h)))
+		return tab_style(tab);
+	return stub_get_long(h, index);
+}
+
+static intptr_t set_long(HWND h, int index, intptr_t v)
+{
+	void *tab;
+	intptr_t old = get_long(h, index);
+	stub_set_long(h, index, v);
+	if (index == GWL_STYLE && (tab = tab_control(h)))
+		set_tab_style(tab, v);
+	return old;
+}
+
 /* ---- X の窓の親子 ---- */
 static Window x_parent(Window w, int *nchildren_of_parent)
 {
@@ -256,18 +346,18 @@ void stub_forget(HWND h)
 
 /* ---- user32 の関数 ---- */
 
-intptr_t GetWindowLongPtr(HWND h, int index) { return stub_get_long(h, index); }
-intptr_t GetWindowLongPtrA(HWND h, int index) { return stub_get_long(h, index); }
-intptr_t GetWindowLongPtrW(HWND h, int index) { return stub_get_long(h, index); }
-int GetWindowLong(HWND h, int index) { return (int)stub_get_long(h, index); }
-int GetWindowLongA(HWND h, int index) { return (int)stub_get_long(h, index); }
-int GetWindowLongW(HWND h, int index) { return (int)stub_get_long(h, index); }
-intptr_t SetWindowLongPtr(HWND h, int index, intptr_t v) { return stub_set_long(h, index, v); }
-intptr_t SetWindowLongPtrA(HWND h, int index, intptr_t v) { return stub_set_long(h, index, v); }
-intptr_t SetWindowLongPtrW(HWND h, int index, intptr_t v) { return stub_set_long(h, index, v); }
-int SetWindowLong(HWND h, int index, int v) { return (int)stub_set_long(h, index, v); }
-int SetWindowLongA(HWND h, int index, int v) { return (int)stub_set_long(h, index, v); }
-int SetWindowLongW(HWND h, int index, int v) { return (int)stub_set_long(h, index, v); }
+intptr_t GetWindowLongPtr(HWND h, int index) { return get_long(h, index); }
+intptr_t GetWindowLongPtrA(HWND h, int index) { return get_long(h, index); }
+intptr_t GetWindowLongPtrW(HWND h, int index) { return get_long(h, index); }
+int GetWindowLong(HWND h, int index) { return (int)get_long(h, index); }
+int GetWindowLongA(HWND h, int index) { return (int)get_long(h, index); }
+int GetWindowLongW(HWND h, int index) { return (int)get_long(h, index); }
+intptr_t SetWindowLongPtr(HWND h, int index, intptr_t v) { return set_long(h, index, v); }
+intptr_t SetWindowLongPtrA(HWND h, int index, intptr_t v) { return set_long(h, index, v); }
+intptr_t SetWindowLongPtrW(HWND h, int index, intptr_t v) { return set_long(h, index, v); }
+int SetWindowLong(HWND h, int index, int v) { return (int)set_long(h, index, v); }
+int SetWindowLongA(HWND h, int index, int v) { return (int)set_long(h, index, v); }
+int SetWindowLongW(HWND h, int index, int v) { return (int)set_long(h, index, v); }
 
 #define GW_HWNDFIRST 0
 #define GW_HWNDLAST  1
