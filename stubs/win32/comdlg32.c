@@ -12,8 +12,10 @@
  *   4. ファイルが決まったら WM_NOTIFY (CDN_FILEOK) をフックへ送る。フックが取り消した
  *      (戻り値 1 または DWL_MSGRESULT) ときは選択に戻る。
  *   5. WM_DESTROY をフックへ送り、埋め込んだコントロールを元の親へ戻して窓を消す。
- * 選んだパスは lpstrFile のバッファに書き、選んだ拡張子に合うフィルタを nFilterIndex に入れます。
- * 文字列は Mono の既定 (CharSet.Auto = UTF-8) で受け取ります。
+ * 選んだパスは lpstrFile に返し、選んだ拡張子に合うフィルタを nFilterIndex に入れます。
+ * 文字列は Mono の既定 (CharSet.Auto = UTF-8) で受け取ります。Mono は文字列の中の \0 で切るので、
+ * フィルタ ("名前\0パターン\0...") は最初の名前しか届きません: そのかっこ内のパターンと
+ * 「すべてのファイル」を選択肢にします (ほかの形式も拡張子を打てば選べます)。
  */
 #define _GNU_SOURCE
 #include <errno.h>
@@ -89,6 +91,17 @@ static char *filter_arg(const char *name, const char *pat)
 	for (p = s + strlen("--file-filter=") + strlen(name); *p; p++)
 		if (*p == ';') *p = ' ';
 	return s;
+}
+
+/* "CSV (*.csv)" -> "*.csv"。かっこがなければ "*" */
+static void first_pattern(const char *name, char *pat, size_t len)
+{
+	const char *a = strrchr(name, '('), *b = a ? strchr(a, ')') : NULL;
+	if (a && b && b > a + 1 && (size_t)(b - a - 1) < len) {
+		memcpy(pat, a + 1, b - a - 1);
+		pat[b - a - 1] = 0;
+	} else
+		snprintf(pat, len, "*");
 }
 
 static int ext_matches(const char *pat, const char *ext)
@@ -175,16 +188,14 @@ static int choose_file(OPENFILENAME *ofn, int save, Display *d, Window dlg, char
 		sprintf(owned[nowned], "--filename=%s", start);
 		argv[argc++] = owned[nowned++];
 	}
-	/* フィルタ: "名前\0パターン\0...\0\0" */
-	if (ofn->lpstrFilter) {
-		const char *f = ofn->lpstrFilter;
-		while (*f && argc < 56) {
-			const char *name = f, *pat = f + strlen(f) + 1;
-			if (!*pat) break;
-			owned[nowned] = filter_arg(name, pat);
-			argv[argc++] = owned[nowned++];
-			f = pat + strlen(pat) + 1;
-		}
+	/* フィルタ: Mono は文字列を最初の \0 までしか渡さないので、届くのは最初のフィルタの名前だけ。
+	 * そのかっこ内のパターン ("CSV (*.csv)" の *.csv) で絞り、すべてのファイルも選べるようにする */
+	if (ofn->lpstrFilter && *ofn->lpstrFilter) {
+		char pat[256];
+		first_pattern(ofn->lpstrFilter, pat, sizeof(pat));
+		owned[nowned] = filter_arg(ofn->lpstrFilter, pat);
+		argv[argc++] = owned[nowned++];
+		argv[argc++] = "--file-filter=* | *";
 	}
 	argv[argc++] = "--width=" "640";
 	argv[argc++] = "--height=" "440";
@@ -194,6 +205,9 @@ static int choose_file(OPENFILENAME *ofn, int save, Display *d, Window dlg, char
 		return -1;
 	pid = fork();
 	if (pid == 0) {
+		/* dbus のない環境で GTK が設定の保存に失敗して警告を出し続けないように */
+		if (!getenv("DBUS_SESSION_BUS_ADDRESS"))
+			setenv("GSETTINGS_BACKEND", "memory", 0);
 		dup2(fds[1], 1);
 		close(fds[0]);
 		close(fds[1]);
@@ -240,13 +254,13 @@ static int choose_file(OPENFILENAME *ofn, int save, Display *d, Window dlg, char
 	return WEXITSTATUS(status) == 0 && got > 0;
 }
 
-/* 選んだパスを OPENFILENAME に書く。バッファが足りなければ 0 */
-static int store_result(OPENFILENAME *ofn, const char *path)
+/* 選んだパスを OPENFILENAME に書く。Mono が渡す lpstrFile のバッファは初期ファイル名の長さしか
+ * ないので、新しいバッファ (malloc: Mono が戻りで文字列を読んだ後 free する) に置き換える */
+static int store_result(OPENFILENAME *ofn, const char *path, char **mine)
 {
-	char buf[4096];
+	char buf[4096], pat[256];
 	const char *base, *dot;
 	size_t n;
-	int i, idx;
 
 	snprintf(buf, sizeof(buf), "%s", path);
 	base = strrchr(buf, '/');
@@ -261,27 +275,21 @@ static int store_result(OPENFILENAME *ofn, const char *path)
 		dot = strrchr(base, '.');
 	}
 	n = strlen(buf);
-	if (!ofn->lpstrFile || (int)n + 1 > ofn->nMaxFile) {
+	if ((int)n + 1 > ofn->nMaxFile) {
 		last_error = FNERR_BUFFERTOOSMALL;
 		return 0;
 	}
-	memcpy(ofn->lpstrFile, buf, n + 1);
+	free(*mine);
+	*mine = malloc(n + 1);
+	memcpy(*mine, buf, n + 1);
+	ofn->lpstrFile = *mine;
 	ofn->nFileOffset = (short)(base - buf);
 	ofn->nFileExtension = dot ? (short)(dot - buf + 1) : 0;
-	/* 選んだ拡張子に合う最初のフィルタの番号 (1 から) */
-	if (ofn->lpstrFilter) {
-		const char *f = ofn->lpstrFilter;
-		for (idx = 1; *f; idx++) {
-			const char *pat = f + strlen(f) + 1;
-			if (!*pat) break;
-			if (ext_matches(pat, dot)) {
-				ofn->nFilterIndex = idx;
-				break;
-			}
-			f = pat + strlen(pat) + 1;
-		}
+	/* 選んだ拡張子が最初のフィルタに合えば 1、ほかは「すべてのファイル」の 2 */
+	if (ofn->lpstrFilter && *ofn->lpstrFilter) {
+		first_pattern(ofn->lpstrFilter, pat, sizeof(pat));
+		ofn->nFilterIndex = ext_matches(pat, dot) ? 1 : 2;
 	}
-	(void)i;
 	return 1;
 }
 
@@ -292,7 +300,7 @@ static int file_dialog(OPENFILENAME *ofn, int save)
 	HWND dlg, hdlg;
 	LPOFNHOOKPROC hook = (ofn->Flags & OFN_ENABLEHOOK) ? ofn->lpfnHook : NULL;
 	OFNOTIFY *note;
-	char path[4096];
+	char path[4096], *mine = NULL;
 	int ok = 0, r;
 
 	last_error = 0;
@@ -335,7 +343,7 @@ static int file_dialog(OPENFILENAME *ofn, int save)
 			last_error = CDERR_GENERALCODES;
 			break;
 		}
-		if (r == 0 || !store_result(ofn, path))
+		if (r == 0 || !store_result(ofn, path, &mine))
 			break;
 		if (hook) {
 			memset(note, 0, sizeof(*note));
