@@ -1,0 +1,92 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using EvreMex.Component;
+using EvreMex.DBForm;
+using EvreMex.ImportExport;
+using EvreMex.Tool;
+using Xunit;
+
+namespace EvreMex.Tests
+{
+    /// <summary>
+    /// Windows の DLL を呼ぶ部分が stubs/win32 の代替 (libwin32stub.so) で動くこと
+    /// </summary>
+    public class NativeStandInTests
+    {
+        [Fact]
+        public void AmbiguousSearchMatchesAcrossKanaWidthCaseAndVoicing()
+        {
+            // kernel32 LCMapString: カタカナ・全角・大文字に揃え、濁点を無視する
+            Assert.True(new AmbigiousSearch("カタカナ", null, 0).Search("ひらがなとかたかな"));
+            Assert.True(new AmbigiousSearch("ｶﾀｶﾅ", null, 0).Search("かたかな"));
+            Assert.True(new AmbigiousSearch("ＥｖｒｅＭｅｘ", null, 0).Search("about evremex"));
+            Assert.True(new AmbigiousSearch("はは", null, 0).Search("ぱぱ"));
+            Assert.False(new AmbigiousSearch("カタカナ", null, 0).Search("ひらがな"));
+            Assert.Equal("キX", new AmbigiousSearch("ャノン", null, 0).Replase("キヤノン", "X"));
+        }
+
+        [Fact]
+        public void TabPartPlacesItsTabsOnTheRight()
+        {
+            // user32 GetWindowLongPtr / SetWindowLongPtr / GetWindow / GetClassName (OnHandleCreated, OnCreateControl)
+            using (Form form = new Form { ClientSize = new Size(400, 300) })
+            {
+                AllRoundTabControl tab = new AllRoundTabControl { Alignment = TabAlignment.Right, Dock = DockStyle.Fill };
+                tab.TabPages.Add("First");
+                tab.TabPages.Add("Second");
+                form.Controls.Add(tab);
+                form.Show();
+                Application.DoEvents();
+                Assert.Equal(TabAlignment.Right, ((TabControl)tab).Alignment);
+                Assert.True(tab.GetTabRect(1).Left > 300);
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void SaveDialogReturnsTheChosenFileAndTheEmbeddedOptions()
+        {
+            // comdlg32 GetSaveFileName with the hook that embeds ExOptControl (Export.ExportToFile)
+            string path = Path.Combine(Path.GetTempPath(), "evremex-native-" + Guid.NewGuid().ToString("N") + ".csv");
+            using (Form form = new Form())
+            {
+                form.Show();
+                FileDialogEx fd = new FileDialogEx(false) { Filter = "CSV (*.csv)|*.csv", FileName = path };
+                ExOptControl options = new ExOptControl(fd);
+                // 選択の間も Mono のメッセージが回るので、タイマーで利用者の代わりに操作する
+                Timer user = new Timer { Interval = 1500 };
+                user.Tick += (s, e) => {
+                    user.Stop();
+                    ((CheckBox)options.Controls["chkFiles"]).Checked = true;
+                    Process.Start("xdotool", "search --sync --onlyvisible --class zenity windowfocus --sync key Return");
+                };
+                user.Start();
+                Assert.Equal(DialogResult.OK, fd.ShowDialog(form));
+                Assert.Equal(path, fd.FileName);
+                Assert.True(options.WithFiles);
+                Assert.False(options.Inlist);
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void ReconvertAndBrowserDisposeRunWithoutImeOrUrlCache()
+        {
+            // imm32 (CodeEditor の「再変換」) と wininet DeleteUrlCacheEntry (CustomBrowser.Dispose)
+            using (Form form = new Form())
+            {
+                CodeEditor editor = new CodeEditor();
+                form.Controls.Add(editor);
+                form.Show();
+                ToolStripMenuItem selection = editor.CreateMenu().Items.OfType<ToolStripMenuItem>().First(i => i.HasDropDownItems);
+                selection.DropDown.Items[selection.DropDown.Items.Count - 1].PerformClick();
+                new CustomBrowser().Dispose();
+                form.Close();
+            }
+        }
+    }
+}
