@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using EvreMex.Component;
 using EvreMex.DBForm;
 using EvreMex.ImportExport;
+using EvreMex.Script;
 using EvreMex.Tool;
 using Xunit;
 
@@ -74,19 +75,31 @@ namespace EvreMex.Tests
         }
 
         [Fact]
-        public void ReconvertAndBrowserDisposeRunWithoutImeOrUrlCache()
+        public void ScriptYomiganaGivesTheReadingAndEditorReconvertRuns()
         {
-            // imm32 (CodeEditor の「再変換」) と wininet DeleteUrlCacheEntry (CustomBrowser.Dispose)
+            // imm32: ImmGetConversionList の逆変換 (StrConv.yomigana) と CodeEditor の「再変換」
             using (Form form = new Form())
             {
                 CodeEditor editor = new CodeEditor();
                 form.Controls.Add(editor);
                 form.Show();
+                form.ActiveControl = editor;
+                ScriptEngine.Init();
+                VVScript script = new VVScript(null, form, "function y(s) { return StrConv.yomigana(s); }");
+                Assert.True(script.EvaluateScript());
+                Assert.Equal("かんじのよみ", script.CallFunction("y", new object[] { "漢字の読み" }));
+
                 ToolStripMenuItem selection = editor.CreateMenu().Items.OfType<ToolStripMenuItem>().First(i => i.HasDropDownItems);
                 selection.DropDown.Items[selection.DropDown.Items.Count - 1].PerformClick();
-                new CustomBrowser().Dispose();
                 form.Close();
             }
+        }
+
+        [Fact]
+        public void BrowserPartIsDisposed()
+        {
+            // wininet DeleteUrlCacheEntry (CustomBrowser.Dispose)
+            new CustomBrowser().Dispose();
         }
     }
 }
