@@ -28,6 +28,7 @@
 #include <sys/wait.h>
 #include <unistd.h>
 #include <X11/Xatom.h>
+extern char **environ;
 #include <X11/Xlib.h>
 #include "win32stub.h"
 
@@ -155,7 +156,8 @@ static int choose_file(OPENFILENAME *ofn, int save, Display *d, Window dlg, char
 {
 	const char *argv[64];
 	char *owned[64];
-	int argc = 0, nowned = 0, fds[2], status = 0, embedded = 0, i;
+	int argc = 0, nowned = 0, fds[2], status = 0, embedded = 0, i, nenv;
+	char **env;
 	size_t got = 0;
 	pid_t pid;
 	char start[4096];
@@ -201,19 +203,28 @@ static int choose_file(OPENFILENAME *ofn, int save, Display *d, Window dlg, char
 	argv[argc++] = "--height=" "440";
 	argv[argc] = NULL;
 
-	if (pipe(fds) != 0)
+	/* dbus のない環境で GTK が設定の保存に失敗して警告を出し続けないように。
+	 * fork の後は exec まで何も確保しないよう、環境は先に作る */
+	for (nenv = 0; environ[nenv]; nenv++)
+		;
+	env = malloc(sizeof(char *) * (nenv + 2));
+	memcpy(env, environ, sizeof(char *) * nenv);
+	if (!getenv("DBUS_SESSION_BUS_ADDRESS") && !getenv("GSETTINGS_BACKEND"))
+		env[nenv++] = "GSETTINGS_BACKEND=memory";
+	env[nenv] = NULL;
+	if (pipe(fds) != 0) {
+		free(env);
 		return -1;
+	}
 	pid = fork();
 	if (pid == 0) {
-		/* dbus のない環境で GTK が設定の保存に失敗して警告を出し続けないように */
-		if (!getenv("DBUS_SESSION_BUS_ADDRESS"))
-			setenv("GSETTINGS_BACKEND", "memory", 0);
 		dup2(fds[1], 1);
 		close(fds[0]);
 		close(fds[1]);
-		execvp("zenity", (char *const *)argv);
+		execvpe("zenity", (char *const *)argv, env);
 		_exit(127);
 	}
+	free(env);
 	for (i = 0; i < nowned; i++)
 		free(owned[i]);
 	close(fds[1]);
