@@ -1,0 +1,162 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using EvreMex.Database;
+using EvreMex.DBForm.List;
+using EvreMex.Plugin;
+using Xunit;
+
+namespace EvreMex.Tests
+{
+    public class ListFormTests
+    {
+        /// <summary>
+        /// 文字部品 TITLE, AUTHOR のフォームを持つテーブルに本のカードを入れます
+        /// </summary>
+        static FirebirdTable CreateBooks(Firebird db, params string[] titleauthor)
+        {
+            MemoryStream ms = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(ms);
+            w.Write((byte)0); w.Write(9u); w.Write((byte)0); w.Write(4u); w.Write((ushort)400); w.Write((ushort)300); w.Write((byte)255);
+            foreach (string name in new[] { "Title", "Author" })
+            {
+                byte[] n = Encoding.UTF8.GetBytes(name);
+                w.Write((byte)DBForm.PartsType.SimpleText); w.Write((uint)(2 * (5 + n.Length) + 1));
+                w.Write((byte)129); w.Write((uint)n.Length); w.Write(n);
+                w.Write((byte)130); w.Write((uint)n.Length); w.Write(n);
+                w.Write((byte)255);
+            }
+            w.Write((byte)255);
+            FirebirdTable table = new FirebirdTable(db, "BOOKS");
+            table.StoreFormDefine(ms.ToArray(), string.Empty, new Dictionary<DBAttrType, string>());
+            new DBForm.DBFormData(table);
+            for (int i = 0; i < titleauthor.Length / 2; i++)
+                table.Merge(i + 1, new List<DictionaryEntry> { new DictionaryEntry("TITLE", titleauthor[2 * i]), new DictionaryEntry("AUTHOR", titleauthor[2 * i + 1]) });
+            return table;
+        }
+
+        static T Find<T>(Control parent, string name) where T : Control
+        {
+            return parent.Controls.Find(name, true).OfType<T>().First();
+        }
+
+        static void Click(object form, string handler)
+        {
+            form.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { null, EventArgs.Empty });
+        }
+
+        /// <summary>検索条件の 1 行 (部品、文字、一致位置) を設定します</summary>
+        static SearchRevControl SetCondition(SearchRevControl row, string part, string text, WordScene scene)
+        {
+            ComboBox target = Find<ComboBox>(row, "cmbTarget");
+            target.SelectedItem = target.Items.OfType<DBForm.DBPartsOnForm>().First(p => p.Name == part);
+            StringDefCtrl def = row.Controls.OfType<StringDefCtrl>().First();
+            Find<TextBox>(def, "txtCondition").Text = text;
+            Find<ComboBox>(def, "cmbPos").SelectedIndex = (int)scene;
+            return row;
+        }
+
+        static string[] Titles(ListForm list)
+        {
+            return list.GridView.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["TITLE"].Value).ToArray();
+        }
+
+        static readonly string[] books = { "Kokoro", "Soseki", "Rashomon", "Akutagawa", "Botchan", "Soseki", "50% Off", "Shop", "1000 Cranes", "Kawabata" };
+
+        [Fact]
+        public void ListShowsTheCardsAndWritesEditsBack()
+        {
+            using (TestDatabase files = new TestDatabase())
+            using (Firebird db = files.Open("books.vv"))
+            {
+                FirebirdTable table = CreateBooks(db, books);
+                using (ListForm list = (ListForm)new ListFormPlugin().CreateVVForm(new TreeNode(), table))
+                {
+                    Assert.Equal(new[] { "Kokoro", "Rashomon", "Botchan", "50% Off", "1000 Cranes" }, Titles(list));
+                    Assert.Equal("Author", list.GridView.Columns["AUTHOR"].HeaderText);
+
+                    list.GridView.Rows[1].Cells["AUTHOR"].Value = "Ryunosuke";
+                    Assert.Equal("Ryunosuke", table.GetSingleFieldData(2)["AUTHOR"]);
+                }
+            }
+        }
+
+        [Fact]
+        public void ConditionSearchNarrowsTheCards()
+        {
+            using (TestDatabase files = new TestDatabase())
+            using (Firebird db = files.Open("books.vv"))
+            {
+                FirebirdTable table = CreateBooks(db, books);
+                using (ListForm list = new ListForm(new TreeNode(), table))
+                using (SearchForm search = new SearchForm(table, new DBForm.DBFormData(table).EnumAllParts()))
+                {
+                    SetCondition(search.Controls.Find("pnlsearch", true)[0].Controls.OfType<SearchRevControl>().First(), "Author", "Soseki", WordScene.Entirety);
+                    Click(search, "btnSearch_Click");
+                    list.ApplySearch(search);
+                    Assert.Equal(new[] { "Kokoro", "Botchan" }, Titles(list));
+                }
+            }
+        }
+
+        [Fact]
+        public void ReplaceChangesOnlyWhatMatches()
+        {
+            using (TestDatabase files = new TestDatabase())
+            using (Firebird db = files.Open("books.vv"))
+            {
+                FirebirdTable table = CreateBooks(db, books);
+                using (ListForm list = new ListForm(new TreeNode(), table))
+                using (TextReplaceForm replace = new TextReplaceForm(new DBForm.DBFormData(table).EnumAllParts()))
+                {
+                    ComboBox target = Find<ComboBox>(replace, "cmbTarget");
+                    target.SelectedItem = target.Items.OfType<DBForm.DBPartsOnForm>().First(p => p.Name == "Author");
+                    Find<TextBox>(replace, "txtBefore").Text = "Soseki";
+                    Find<TextBox>(replace, "txtAfter").Text = "Natsume Soseki";
+                    Click(replace, "btnReplace_Click");
+                    list.ApplyReplace(replace);
+
+                    Assert.Equal("Natsume Soseki", table.GetSingleFieldData(1)["AUTHOR"]);
+                    Assert.Equal("Natsume Soseki", table.GetSingleFieldData(3)["AUTHOR"]);
+                    Assert.Equal("Akutagawa", table.GetSingleFieldData(2)["AUTHOR"]);
+                    Assert.Equal("Kokoro", table.GetSingleFieldData(1)["TITLE"]);
+                }
+            }
+        }
+
+        /// <summary>
+        /// 条件の行は順に AND / OR / NOT でつながり、LIKE の % と引用符は文字として探されます
+        /// </summary>
+        [Fact]
+        public void ConditionsJoinWithOrAndNotAndMatchWildcardsLiterally()
+        {
+            using (TestDatabase files = new TestDatabase())
+            using (Firebird db = files.Open("books.vv"))
+            {
+                FirebirdTable table = CreateBooks(db, books);
+                using (ListForm list = new ListForm(new TreeNode(), table))
+                using (SearchForm search = new SearchForm(table, new DBForm.DBFormData(table).EnumAllParts()))
+                {
+                    Control panel = search.Controls.Find("pnlsearch", true)[0];
+                    SetCondition(panel.Controls.OfType<SearchRevControl>().First(), "Title", "0%", WordScene.Contain);
+                    Click(search, "btnNewDefine_Click");
+                    SearchRevControl second = SetCondition(panel.Controls.OfType<SearchRevControl>().Last(), "Author", "Soseki", WordScene.Entirety);
+                    Find<RadioButton>(second, "rdoOr").Checked = true;
+                    Click(search, "btnNewDefine_Click");
+                    SearchRevControl third = SetCondition(panel.Controls.OfType<SearchRevControl>().Last(), "Title", "Bot", WordScene.Head);
+                    Find<CheckBox>(third, "chkNot").Checked = true;
+                    Click(search, "btnSearch_Click");
+                    list.ApplySearch(search);
+
+                    // "0%" は "50% Off" だけ ("1000 Cranes" には当たらない)。Botchan は NOT で外れる
+                    Assert.Equal(new[] { "Kokoro", "50% Off" }, Titles(list));
+                }
+            }
+        }
+    }
+}
