@@ -64,14 +64,16 @@ namespace EvreMex.DBForm.List
 
 			tool = new ToolStrip();
 			tool.GripStyle = ToolStripGripStyle.Hidden;
-			tool.Items.Add(new ToolStripButton(Properties.Resources.str_Refresh, Properties.Resources.img_Refresh, (s, e) => ShowCards(null, null)));
+			ToolStripDropDownButton find = new ToolStripDropDownButton(P.img_Find);
+			find.ToolTipText = P.str_Find;
+			find.DropDownItems.Add(EvreMex.Properties.Resources.str_sc_Search, P.img_Find, (s, e) => SearchByCondition());
+			find.DropDownItems.Add("SQL", null, (s, e) => SearchBySQL());
+			find.DropDownItems.Add("Full text", null, (s, e) => SearchFullText());
+			tool.Items.Add(find);
+			tool.Items.Add(CreateButton(P.img_Replace, P.str_Replace, (s, e) => ReplaceText()));
+			tool.Items.Add(CreateButton(Properties.Resources.img_Refresh, Properties.Resources.str_Refresh, (s, e) => ShowCards(null, null)));
 			tool.Items.Add(new ToolStripSeparator());
-			tool.Items.Add(new ToolStripButton(P.str_Find, P.img_Find, (s, e) => SearchByCondition()));
-			tool.Items.Add(new ToolStripButton("SQL", null, (s, e) => SearchBySQL()));
-			tool.Items.Add(new ToolStripButton("Full text", null, (s, e) => SearchFullText()));
-			tool.Items.Add(new ToolStripButton(P.str_Replace, P.img_Replace, (s, e) => ReplaceText()));
-			tool.Items.Add(new ToolStripSeparator());
-			tool.Items.Add(new ToolStripButton(EvreMex.Properties.Resources.str_DeleteCard, P.img_Delete, (s, e) => DeleteSelectedCards()));
+			tool.Items.Add(CreateButton(P.img_Delete, EvreMex.Properties.Resources.str_DeleteCard, (s, e) => DeleteSelectedCards()));
 
 			status = new StatusStrip();
 			lblCount = new ToolStripStatusLabel();
@@ -83,6 +85,13 @@ namespace EvreMex.DBForm.List
 			LoadColumns();
 			LoadScript();
 			ShowCards(null, null);
+		}
+
+		private static ToolStripButton CreateButton(System.Drawing.Image image, string tip, EventHandler click)
+		{
+			ToolStripButton button = new ToolStripButton(null, image, click);
+			button.ToolTipText = tip;
+			return button;
 		}
 
 		public event CardEventHandler OnReadCard;
