@@ -13,12 +13,45 @@ using Xunit;
 
 namespace EvreMex.Tests
 {
-    public class ListFormTests
+    /// <summary>
+    /// テストに共通の .vv (接続プールを何度も閉じないよう、クラスで 1 つにします)
+    /// </summary>
+    public sealed class ListFormDatabase : IDisposable
     {
+        public readonly TestDatabase Files = new TestDatabase();
+        public readonly Firebird Db;
+
+        public ListFormDatabase()
+        {
+            Db = Files.Open("books.vv");
+        }
+
+        public void Dispose()
+        {
+            Db.Dispose();
+            Files.Dispose();
+        }
+    }
+
+    public class ListFormTests : IClassFixture<ListFormDatabase>
+    {
+        static ListFormTests()
+        {
+            // フォームを作ってもテストのスレッドに WinForms の同期コンテキストを入れない (xunit の継続が止まるため)
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+        }
+
+        private readonly Firebird db;
+
+        public ListFormTests(ListFormDatabase database)
+        {
+            db = database.Db;
+        }
+
         /// <summary>
         /// 文字部品 TITLE, AUTHOR のフォームを持つテーブルに本のカードを入れます
         /// </summary>
-        static FirebirdTable CreateBooks(Firebird db, params string[] titleauthor)
+        static FirebirdTable CreateBooks(Firebird db, string tablename, params string[] titleauthor)
         {
             MemoryStream ms = new MemoryStream();
             BinaryWriter w = new BinaryWriter(ms);
@@ -32,7 +65,7 @@ namespace EvreMex.Tests
                 w.Write((byte)255);
             }
             w.Write((byte)255);
-            FirebirdTable table = new FirebirdTable(db, "BOOKS");
+            FirebirdTable table = new FirebirdTable(db, tablename);
             table.StoreFormDefine(ms.ToArray(), string.Empty, new Dictionary<DBAttrType, string>());
             new DBForm.DBFormData(table);
             for (int i = 0; i < titleauthor.Length / 2; i++)
@@ -71,91 +104,75 @@ namespace EvreMex.Tests
         [Fact]
         public void ListShowsTheCardsAndWritesEditsBack()
         {
-            using (TestDatabase files = new TestDatabase())
-            using (Firebird db = files.Open("books.vv"))
+            FirebirdTable table = CreateBooks(db, "BOOKS1", books);
+            using (ListForm list = (ListForm)new ListFormPlugin().CreateVVForm(new TreeNode(), table))
             {
-                FirebirdTable table = CreateBooks(db, books);
-                using (ListForm list = (ListForm)new ListFormPlugin().CreateVVForm(new TreeNode(), table))
-                {
-                    Assert.Equal(new[] { "Kokoro", "Rashomon", "Botchan", "50% Off", "1000 Cranes" }, Titles(list));
-                    Assert.Equal("Author", list.GridView.Columns["AUTHOR"].HeaderText);
+                Assert.Equal(new[] { "Kokoro", "Rashomon", "Botchan", "50% Off", "1000 Cranes" }, Titles(list));
+                Assert.Equal("Author", list.GridView.Columns["AUTHOR"].HeaderText);
 
-                    list.GridView.Rows[1].Cells["AUTHOR"].Value = "Ryunosuke";
-                    Assert.Equal("Ryunosuke", table.GetSingleFieldData(2)["AUTHOR"]);
-                }
+                list.GridView.Rows[1].Cells["AUTHOR"].Value = "Ryunosuke";
+                Assert.Equal("Ryunosuke", table.GetSingleFieldData(2)["AUTHOR"]);
             }
         }
 
         [Fact]
         public void ConditionSearchNarrowsTheCards()
         {
-            using (TestDatabase files = new TestDatabase())
-            using (Firebird db = files.Open("books.vv"))
+            FirebirdTable table = CreateBooks(db, "BOOKS2", books);
+            using (ListForm list = new ListForm(new TreeNode(), table))
+            using (SearchForm search = new SearchForm(table, new DBForm.DBFormData(table).EnumAllParts()))
             {
-                FirebirdTable table = CreateBooks(db, books);
-                using (ListForm list = new ListForm(new TreeNode(), table))
-                using (SearchForm search = new SearchForm(table, new DBForm.DBFormData(table).EnumAllParts()))
-                {
-                    SetCondition(search.Controls.Find("pnlsearch", true)[0].Controls.OfType<SearchRevControl>().First(), "Author", "Soseki", WordScene.Entirety);
-                    Click(search, "btnSearch_Click");
-                    list.ApplySearch(search);
-                    Assert.Equal(new[] { "Kokoro", "Botchan" }, Titles(list));
-                }
+                SetCondition(search.Controls.Find("pnlsearch", true)[0].Controls.OfType<SearchRevControl>().First(), "Author", "Soseki", WordScene.Entirety);
+                Click(search, "btnSearch_Click");
+                list.ApplySearch(search);
+                Assert.Equal(new[] { "Kokoro", "Botchan" }, Titles(list));
             }
         }
 
         [Fact]
         public void ReplaceChangesOnlyWhatMatches()
         {
-            using (TestDatabase files = new TestDatabase())
-            using (Firebird db = files.Open("books.vv"))
+            FirebirdTable table = CreateBooks(db, "BOOKS3", books);
+            using (ListForm list = new ListForm(new TreeNode(), table))
+            using (TextReplaceForm replace = new TextReplaceForm(new DBForm.DBFormData(table).EnumAllParts()))
             {
-                FirebirdTable table = CreateBooks(db, books);
-                using (ListForm list = new ListForm(new TreeNode(), table))
-                using (TextReplaceForm replace = new TextReplaceForm(new DBForm.DBFormData(table).EnumAllParts()))
-                {
-                    ComboBox target = Find<ComboBox>(replace, "cmbTarget");
-                    target.SelectedItem = target.Items.OfType<DBForm.DBPartsOnForm>().First(p => p.Name == "Author");
-                    Find<TextBox>(replace, "txtBefore").Text = "Soseki";
-                    Find<TextBox>(replace, "txtAfter").Text = "Natsume Soseki";
-                    Click(replace, "btnReplace_Click");
-                    list.ApplyReplace(replace);
+                ComboBox target = Find<ComboBox>(replace, "cmbTarget");
+                target.SelectedItem = target.Items.OfType<DBForm.DBPartsOnForm>().First(p => p.Name == "Author");
+                Find<TextBox>(replace, "txtBefore").Text = "Soseki";
+                Find<TextBox>(replace, "txtAfter").Text = "Natsume Soseki";
+                Click(replace, "btnReplace_Click");
+                list.ApplyReplace(replace);
 
-                    Assert.Equal("Natsume Soseki", table.GetSingleFieldData(1)["AUTHOR"]);
-                    Assert.Equal("Natsume Soseki", table.GetSingleFieldData(3)["AUTHOR"]);
-                    Assert.Equal("Akutagawa", table.GetSingleFieldData(2)["AUTHOR"]);
-                    Assert.Equal("Kokoro", table.GetSingleFieldData(1)["TITLE"]);
-                }
+                Assert.Equal("Natsume Soseki", table.GetSingleFieldData(1)["AUTHOR"]);
+                Assert.Equal("Natsume Soseki", table.GetSingleFieldData(3)["AUTHOR"]);
+                Assert.Equal("Akutagawa", table.GetSingleFieldData(2)["AUTHOR"]);
+                Assert.Equal("Kokoro", table.GetSingleFieldData(1)["TITLE"]);
             }
         }
 
         /// <summary>
-        /// 条件の行は順に AND / OR / NOT でつながり、LIKE の % と引用符は文字として探されます
+        /// 条件の行は順に AND / OR / NOT でつながり、LIKE の % は文字として探されます
         /// </summary>
         [Fact]
         public void ConditionsJoinWithOrAndNotAndMatchWildcardsLiterally()
         {
-            using (TestDatabase files = new TestDatabase())
-            using (Firebird db = files.Open("books.vv"))
+            FirebirdTable table = CreateBooks(db, "BOOKS4", books);
+            using (ListForm list = new ListForm(new TreeNode(), table))
+            using (SearchForm search = new SearchForm(table, new DBForm.DBFormData(table).EnumAllParts()))
             {
-                FirebirdTable table = CreateBooks(db, books);
-                using (ListForm list = new ListForm(new TreeNode(), table))
-                using (SearchForm search = new SearchForm(table, new DBForm.DBFormData(table).EnumAllParts()))
-                {
-                    Control panel = search.Controls.Find("pnlsearch", true)[0];
-                    SetCondition(panel.Controls.OfType<SearchRevControl>().First(), "Title", "0%", WordScene.Contain);
-                    Click(search, "btnNewDefine_Click");
-                    SearchRevControl second = SetCondition(panel.Controls.OfType<SearchRevControl>().Last(), "Author", "Soseki", WordScene.Entirety);
-                    Find<RadioButton>(second, "rdoOr").Checked = true;
-                    Click(search, "btnNewDefine_Click");
-                    SearchRevControl third = SetCondition(panel.Controls.OfType<SearchRevControl>().Last(), "Title", "Bot", WordScene.Head);
-                    Find<CheckBox>(third, "chkNot").Checked = true;
-                    Click(search, "btnSearch_Click");
-                    list.ApplySearch(search);
+                Control panel = search.Controls.Find("pnlsearch", true)[0];
+                SetCondition(panel.Controls.OfType<SearchRevControl>().First(), "Title", "0%", WordScene.Contain);
+                Click(search, "btnNewDefine_Click");
+                SearchRevControl second = SetCondition(panel.Controls.OfType<SearchRevControl>().Last(), "Author", "Soseki", WordScene.Entirety);
+                Find<RadioButton>(second, "rdoOr").Checked = true;
+                Click(search, "btnNewDefine_Click");
+                SearchRevControl third = SetCondition(panel.Controls.OfType<SearchRevControl>().Last(), "Title", "Bot", WordScene.Head);
+                Find<CheckBox>(third, "chkNot").Checked = true;
+                Click(search, "btnSearch_Click");
+                list.ApplySearch(search);
 
-                    // "0%" は "50% Off" だけ ("1000 Cranes" には当たらない)。Botchan は NOT で外れる
-                    Assert.Equal(new[] { "Kokoro", "50% Off" }, Titles(list));
-                }
+                // "0%" は "50% Off" だけ ("1000 Cranes" には当たらない)。Botchan は NOT で外れる
+                Assert.Equal(new[] { "Kokoro", "50% Off" }, Titles(list));
             }
         }
     }
