@@ -2,6 +2,9 @@ using System;
 using System.IO;
 using EvreMex.Database;
 
+// 組み込み Firebird と WinForms を使うテストは1つずつ実行します
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace EvreMex.Tests
 {
     /// <summary>
