@@ -594,8 +594,9 @@ namespace Grep
 		private void split_Panel2_Resize( object sender, EventArgs e )
 		{
             // A 2-pixel inset on each side leaves room for the border painted in
-            // split_Panel2_Paint.
-            txtPreview.Bounds = new Rectangle(2, 2, split.Panel2.Width - 2 - 2, split.Panel2.Height - 2 - 2);
+            // split_Panel2_Paint. ClientSize is read because Mono reports SplitterPanel.Width and
+            // Height as 0 until the form is shown, and the constructor calls this handler before.
+            txtPreview.Bounds = new Rectangle(2, 2, split.Panel2.ClientSize.Width - 2 - 2, split.Panel2.ClientSize.Height - 2 - 2);
 		}
 
 		private void split_Panel2_Paint( object sender, PaintEventArgs e )

@@ -200,8 +200,9 @@ namespace EvreMex.Database
 		private static string CreateDBDefine(string path)
 		{
 			// Embedded connections always use SYSDBA; with an embedded server the password is not
-			// checked.
-			string define = CreateDBDefine(path, Firebird.SYSDBA, "masterkey", FbServerType.Embedded);
+			// checked. The native engine does not go through MONO_IOMAP, so backslashes in a
+			// Windows-style path are turned into this system's separator for it.
+			string define = CreateDBDefine(path.Replace('\\', Path.DirectorySeparatorChar), Firebird.SYSDBA, "masterkey", FbServerType.Embedded);
 
 			if (!File.Exists(path))
 			{
