@@ -123,8 +123,8 @@ namespace EvreMex.DBForm
 			menu_cut.Enabled = tool_cut.Enabled = TextBoxBase.SelectionLength > 0;
 			menu_copy.Enabled = tool_copy.Enabled = TextBoxBase.SelectionLength > 0;
 			// Paste is enabled only when the clipboard holds text, matching the text-only drop
-			// handling in the subclasses.
-			menu_paste.Enabled = tool_paste.Enabled = Clipboard.GetDataObject().GetDataPresent(DataFormats.Text);
+			// handling in the subclasses. (Mono の GetDataObject は空のクリップボードで null を返すため ContainsText)
+			menu_paste.Enabled = tool_paste.Enabled = Clipboard.ContainsText(TextDataFormat.Text);
 			menu_delete.Enabled = tool_delete.Enabled = TextBoxBase.SelectionLength > 0;
 			menu_selectall.Enabled = TextBoxBase.TextLength > 0;
 		}
@@ -337,7 +337,7 @@ namespace EvreMex.DBForm
 		{
 			TextBoxBase.ClearUndo();
 			base.InitalizeValue(entries);
-			begin_value = Value.ToString();
+			begin_value = TextBoxBase.Text;
 		}
 
 		private string begin_value = null;

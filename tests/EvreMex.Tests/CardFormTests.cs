@@ -1,0 +1,218 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using EvreMex.Database;
+using EvreMex.DBForm;
+using EvreMex.FormEditor;
+using EvreMex.PartsState;
+using EvreMex.Plugin;
+using EvreMex.Script;
+using EvreMex.Shortcuts;
+using Xunit;
+
+namespace EvreMex.Tests
+{
+    /// <summary>
+    /// カード型フォーム (DataBaseForm): 格納されたフォーム定義で表示し、カードを読み書きする
+    /// </summary>
+    public class CardFormTests
+    {
+        /// <summary>
+        /// フォーム デザイナと同じ道筋 (PartsList.SerializeBinary → SplitFormDefine → StoreFormDefine)
+        /// でテーブルにフォームを格納します
+        /// </summary>
+        public static FirebirdTable CreateTable(Firebird db, string name, string script, params Action<PartsList>[] parts)
+        {
+            return CreateTable(db, name, script, null, parts);
+        }
+
+        public static FirebirdTable CreateTable(Firebird db, string name, string script, string titleattr, params Action<PartsList>[] parts)
+        {
+            FormParts form = (FormParts)PartsBase.CreateParts(PartsType.Form);
+            form.partsrect = new Rectangle(0, 0, 520, 420);
+            form.TitleAttr = titleattr ?? string.Empty;
+            // フォームのスクリプトはファイルで指定し、書き出すときに埋め込まれる
+            string scriptpath = Path.Combine(Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N") + ".js");
+            File.WriteAllText(scriptpath, script ?? string.Empty);
+            form.Script = scriptpath;
+            PartsList list = new PartsList(form);
+            foreach (Action<PartsList> add in parts) add(list);
+            byte[] define;
+            string code;
+            Dictionary<DBAttrType, string> attributes;
+            using (MemoryStream ms = new MemoryStream())
+            {
+                list.SerializeBinary(ms, Path.GetTempPath());
+                ms.Position = 0;
+                DBFormData.SplitFormDefine(ms, out define, out code, out attributes);
+            }
+            File.Delete(scriptpath);
+            FirebirdTable table = new FirebirdTable(db, name);
+            table.StoreFormDefine(define, code, attributes);
+            return table;
+        }
+
+        /// <summary>部品を 1 つ加えます</summary>
+        public static Action<PartsList> Part(PartsType type, string name, int x, int y, int w, int h, Action<PartsBase> set = null)
+        {
+            return list =>
+            {
+                PartsBase p = list.AppendParts(type, new Rectangle(x, y, w, h));
+                p.Name = name;
+                if (set != null) set(p);
+            };
+        }
+
+        static Action<PartsList> Text(string name, int y, SimpleTextType type = SimpleTextType.String)
+        {
+            return Part(PartsType.SimpleText, name, 10, y, 200, 24, p => ((SimpleTextParts)p).InputType = type);
+        }
+
+        static void Card(FirebirdTable table, int id, params object[] values)
+        {
+            List<DictionaryEntry> entries = new List<DictionaryEntry>();
+            for (int i = 0; i < values.Length; i += 2)
+                entries.Add(new DictionaryEntry(values[i], values[i + 1]));
+            table.Merge(id, entries);
+        }
+
+        /// <summary>一時フォルダの .vv を開き、終わったら閉じます</summary>
+        static void WithDb(string name, Action<Firebird> body)
+        {
+            using (TestDatabase tdb = new TestDatabase())
+            using (Firebird db = tdb.Open(name))
+                body(db);
+        }
+
+        static DBPartsOnForm PartOf(DataBaseForm form, string name)
+        {
+            foreach (System.Windows.Forms.Control c in form.Controls)
+                if (c.Tag is DBPartsOnForm && ((DBPartsOnForm)c.Tag).Name == name) return (DBPartsOnForm)c.Tag;
+            return null;
+        }
+
+        [Fact]
+        public void CardFormShowsCardsThroughStoredFormAndWritesChangesBack()
+        {
+            WithDb("card.vv", db =>
+            {
+                FirebirdTable table = CreateTable(db, "BOOK", null, Text("TITLE", 10), Text("PRICE", 40, SimpleTextType.Integer));
+                new DBFormData(table);   // 列を作る
+                Card(table, 1, "TITLE", "apple", "PRICE", 120);
+                Card(table, 2, "TITLE", "pear", "PRICE", 90);
+
+                using (DataBaseForm form = new DataBaseForm(null, table))
+                {
+                    Assert.Equal(1, form.CurrentID);
+                    Assert.Equal("apple", PartOf(form, "TITLE").Control.Text);
+                    form.ExecuteCommand(ShortcutType.MoveNext);
+                    Assert.Equal("pear", PartOf(form, "TITLE").Control.Text);
+
+                    PartOf(form, "TITLE").Control.Text = "quince";
+                    Assert.True(form.ApplyCard());
+                }
+                Assert.Equal("quince", table.GetSingleFieldData(2)["TITLE"]);
+                Assert.Equal(90, table.GetSingleFieldData(2)["PRICE"]);
+            });
+        }
+
+        [Fact]
+        public void NavigationStopsAtTheFirstCardAndEndsOnOneNewCard()
+        {
+            WithDb("nav.vv", db =>
+            {
+                FirebirdTable table = CreateTable(db, "NAV", null, Text("TITLE", 10));
+                using (DataBaseForm empty = new DataBaseForm(null, table))
+                    Assert.Equal(1, empty.CurrentID);   // 空のテーブルは新規カード 1
+                foreach (int id in new[] { 3, 5, 8, 12 }) Card(table, id, "TITLE", "c" + id);
+                DataBaseForm.SkipCards = 2;
+
+                using (DataBaseForm form = new DataBaseForm(null, table))
+                {
+                    Assert.Equal(3, form.CurrentID);
+                    form.ExecuteCommand(ShortcutType.MovePrev);
+                    Assert.Equal(3, form.CurrentID);
+                    form.ExecuteCommand(ShortcutType.SkipForward);   // 3 + 2 以上で最小
+                    Assert.Equal(5, form.CurrentID);
+                    form.ExecuteCommand(ShortcutType.SkipPrev);      // 5 - 2 以下で最大
+                    Assert.Equal(3, form.CurrentID);
+                    form.ExecuteCommand(ShortcutType.MoveLast);
+                    Assert.Equal(12, form.CurrentID);
+                    form.ExecuteCommand(ShortcutType.MoveNext);
+                    Assert.Equal(13, form.CurrentID);
+                    Assert.Equal(string.Empty, PartOf(form, "TITLE").Control.Text);
+                    form.ExecuteCommand(ShortcutType.MoveNext);
+                    Assert.Equal(13, form.CurrentID);
+
+                    form.ReadCard(8);
+                    Assert.True(form.DeleteCard(false));
+                    Assert.Equal(12, form.CurrentID);                // 削除したら次のカード
+                }
+                DataBaseForm.SkipCards = 10;
+            });
+        }
+
+        [Fact]
+        public void ScriptEventsSeeTheCardAndCanVetoWriteAndDelete()
+        {
+            ScriptEngine.Init();
+            WithDb("veto.vv", db =>
+            {
+                string script =
+                    "var read = 0;\n" +
+                    "Form.attachEvent('readcard', function(id) { read = id; });\n" +
+                    "Form.attachEvent('writecard', function(id) { return TITLE.value != 'no'; });\n" +
+                    "Form.attachEvent('deletecard', function(id) { return read != 1; });\n" +
+                    "function lastRead() { return read; }\n";
+                FirebirdTable table = CreateTable(db, "VETO", script, Text("TITLE", 10));
+                new DBFormData(table);
+                Card(table, 1, "TITLE", "keep");
+                Card(table, 2, "TITLE", "two");
+
+                using (DataBaseForm form = new DataBaseForm(null, table))
+                {
+                    PartOf(form, "TITLE").Control.Text = "no";
+                    Assert.False(form.ApplyCard());
+                    Assert.False(form.DeleteCard(false));
+                    form.ReadCard(2);
+                    Assert.True(form.DeleteCard(false));
+                }
+                Assert.Equal("keep", table.GetSingleFieldData(1)["TITLE"]);
+                Assert.False(table.ExistNumber(2));
+            });
+        }
+
+        [Fact]
+        public void CalculationShowsItsTypeAndComboShowsTheRelatedCard()
+        {
+            WithDb("calc.vv", db =>
+            {
+                FirebirdTable shop = CreateTable(db, "SHOP", null, "NAME", Text("NAME", 10));
+                new DBFormData(shop);
+                Card(shop, 1, "NAME", "north");
+                Card(shop, 2, "NAME", "south");
+
+                FirebirdTable order = CreateTable(db, "ORDERS", null,
+                    Text("PRICE", 10, SimpleTextType.Currency), Text("QTY", 40, SimpleTextType.Integer),
+                    Part(PartsType.Calculation, "TOTAL", 10, 70, 200, 24, p => { ((CalculationParts)p).Formula = "PRICE*QTY"; ((CalculationParts)p).CalcType = CalculationType.Currency; }),
+                    Part(PartsType.Calculation, "HALF", 10, 100, 200, 24, p => { ((CalculationParts)p).Formula = "QTY/2"; ((CalculationParts)p).CalcType = CalculationType.Integer; ((CalculationParts)p).StoreDB = true; }),
+                    Part(PartsType.ComboBox, "SHOPREF", 10, 130, 200, 24));
+                new DBFormData(order);
+                order.CreateComboReference("SHOPREF", "SHOP");
+                Card(order, 1, "PRICE", 2.5m, "QTY", 3, "SHOPREF", 2);
+
+                using (DataBaseForm form = new DataBaseForm(null, order))
+                {
+                    Assert.Equal(7.5m, PartOf(form, "TOTAL").Value);
+                    Assert.Equal(1, PartOf(form, "HALF").Value);
+                    Assert.Equal("south", ((DBAttributedData)((DBComboParts)PartOf(form, "SHOPREF")).ComboBox.SelectedItem).title);
+                    Assert.True(form.ApplyCard());
+                }
+                Assert.Equal(1, order.GetSingleFieldData(1)["HALF"]);
+                Assert.Equal(2, order.GetSingleFieldData(1)["SHOPREF"]);
+            });
+        }
+    }
+}
