@@ -76,7 +76,7 @@ namespace EvreMex.DBForm
 			CreateStrips();
 			CreateScript(data.ScriptCode);
 
-			MoveCard(FirstID());
+			ReadCard(FirstID());
 		}
 
 		#region 部品の生成
@@ -568,7 +568,8 @@ namespace EvreMex.DBForm
 
 		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
-			if (!ConfirmChange()) e.Cancel = true;
+			// 表示していないフォーム (破棄だけ) は尋ねない
+			if (Visible && !ConfirmChange()) e.Cancel = true;
 			base.OnFormClosing(e);
 		}
 
