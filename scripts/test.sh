@@ -7,7 +7,7 @@ dotnet build EvreMex.sln -nologo -v q 2>&1 | grep -E "error|Build succeeded|Time
 runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 out=$(mktemp -d)
 export LANG=C.UTF-8 MONO_IOMAP=all
-xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" tests/EvreMex.Tests/bin/Debug/EvreMex.Tests.dll -noshadow -xml "$out/result.xml" "$@"
+xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" tests/EvreMex.Tests/bin/Debug/EvreMex.Tests.dll -noshadow -noappdomain -parallel none -xml "$out/result.xml" "$@"
 rc=$?
 python3 - "$out/result.xml" <<'PY'
 import sys, xml.etree.ElementTree as ET
