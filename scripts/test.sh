@@ -12,7 +12,7 @@ export XDG_CONFIG_HOME="$out/config" XDG_DATA_HOME="$out/data"
 # Firebird の組み込みエンジンのロックファイルもこの実行だけのものにします (他のプロセスの古いロックに左右されない)
 export FIREBIRD_LOCK="$out/fblock"
 mkdir -p "$FIREBIRD_LOCK"
-xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" tests/EvreMex.Tests/bin/Debug/EvreMex.Tests.dll -noshadow -xml "$out/result.xml" "$@"
+xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" tests/EvreMex.Tests/bin/Debug/EvreMex.Tests.dll -noshadow -noappdomain -parallel none -xml "$out/result.xml" "$@"
 rc=$?
 python3 - "$out/result.xml" <<'PY'
 import sys, xml.etree.ElementTree as ET
