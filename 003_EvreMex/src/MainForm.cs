@@ -56,6 +56,7 @@ namespace EvreMex
                 item.Click += (s, e) => OpenPluginForm(p);
                 tablemenu.Items.Add(item);
             }
+            AddTableDataCommands();
 
             // ツールストリップ: プログラム全体のコマンド
             AddCommand(Resources.str_sc_New, Resources.img_New, ShortcutType.New);
@@ -170,6 +171,7 @@ namespace EvreMex
                     return true;
                 case ShortcutType.Save:
                 case ShortcutType.SaveAs:
+                    if (SaveCardFile(type == ShortcutType.SaveAs)) return true;
                     if (active == null) return false;
                     active.OnClickSave(type == ShortcutType.SaveAs);
                     return true;
@@ -266,8 +268,137 @@ namespace EvreMex
                 {
                     AddDatabase(new Firebird(file), file);
                 }
+                else if (ext == FileUtility.EXT_VVCARD)
+                {
+                    OpenCardFile(file);
+                }
             }
             Activate();
         }
+
+        #region テーブルデータ: インポート・エクスポート・定義変更・カードファイル
+
+        private Firebird workdb = null;     // 独立テーブルを開く一時作業データベース
+        private TreeNode worknode = null;
+
+        /// <summary>
+        /// テーブルノードのメニューにデータのコマンドを加えます
+        /// </summary>
+        private void AddTableDataCommands()
+        {
+            tablemenu.Items.Add(new ToolStripSeparator());
+            tablemenu.Items.Add("Import...", null, (s, e) => ImportTable());
+            tablemenu.Items.Add("Export...", null, (s, e) => { TableData data = SelectedTableData(); if (data != null) ImportExport.Export.ExportToFile(data.Table); });
+            tablemenu.Items.Add(Resources.str_ChangeData + "...", null, (s, e) => ChangeTableDefine());
+        }
+
+        private TableData SelectedTableData()
+        {
+            return tree.SelectedNode == null ? null : tree.SelectedNode.Tag as TableData;
+        }
+
+        private void ImportTable()
+        {
+            TableData data = SelectedTableData();
+            if (data == null) return;
+            using (OpenFileDialog dlg = new OpenFileDialog() { Filter = Resources.str_OleDBFilter + '|' + Plugin.Properties.Resources.str_AllFilesFilter })
+            {
+                if (dlg.ShowDialog(this) != DialogResult.OK) return;
+                using (ImportForm form = new ImportForm(dlg.FileName, data.Table))
+                {
+                    if (form.ErrMsg != null)
+                    {
+                        MessageBox.Show(this, form.ErrMsg, Resources.str_Information, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        return;
+                    }
+                    form.ShowDialog(this);
+                }
+            }
+        }
+
+        /// <summary>
+        /// 新しいフォーム定義ファイル (.vvfrm) でテーブルの定義を変更します
+        /// </summary>
+        private void ChangeTableDefine()
+        {
+            TableData data = SelectedTableData();
+            if (data == null) return;
+            using (OpenFileDialog dlg = new OpenFileDialog() { Filter = Plugin.Properties.Resources.str_TemplateFilter + '|' + Plugin.Properties.Resources.str_AllFilesFilter })
+            {
+                if (dlg.ShowDialog(this) != DialogResult.OK) return;
+                using (ChangeDefForm form = new ChangeDefForm(dlg.FileName, data.Table))
+                {
+                    if (form.ErrMsg != null)
+                    {
+                        MessageBox.Show(this, form.ErrMsg, Resources.str_Information, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        return;
+                    }
+                    if (form.ShowDialog(this) != DialogResult.OK) return;
+                    using (ChangeDefLogForm log = new ChangeDefLogForm(data.Table, form.AlterList, dlg.FileName)) log.ShowDialog(this);
+                }
+            }
+        }
+
+        /// <summary>
+        /// カードファイル (.vvcrd) を開きます。データベースのノードが選ばれていればそこへ、
+        /// なければ一時作業データベースへ独立テーブルとして読み込みます
+        /// </summary>
+        private void OpenCardFile(string path)
+        {
+            TreeNode dbnode = tree.SelectedNode != null && tree.SelectedNode.Tag is Firebird && tree.SelectedNode != worknode ? tree.SelectedNode : null;
+            if (dbnode == null)
+            {
+                if (workdb == null)
+                {
+                    workdb = new Firebird();
+                    worknode = AddDatabase(workdb, Firebird.TemporaryFile);
+                }
+                dbnode = worknode;
+            }
+            OpenTableFile loader = new OpenTableFile(path, this);
+            loader.OnComplete += (s, e) =>
+            {
+                TreeNodeEx tnode = new TreeNodeEx();
+                loader.TableData.TableNode = tnode;
+                tnode.Tag = loader.TableData;
+                tnode.Text = loader.TableData.Table.Alias;
+                tnode.ImageKey = tnode.SelectedImageKey = "@TBL";
+                dbnode.Nodes.Add(tnode);
+                dbnode.Expand();
+                tree.SelectedNode = tnode;
+            };
+            loader.Open((Firebird)dbnode.Tag, path, dbnode == worknode);
+        }
+
+        /// <summary>
+        /// 選ばれたテーブルをカードファイル (.vvcrd) に保存します。テーブルノードが選ばれていなければfalse
+        /// </summary>
+        private bool SaveCardFile(bool saveas)
+        {
+            TableData data = SelectedTableData();
+            if (data == null) return false;
+            FirebirdTableFile file = data.Table as FirebirdTableFile;
+            string path, password;
+            if (!saveas && file != null)
+            {
+                path = file.FilePath;
+                password = file.Password;
+            }
+            else
+            {
+                using (SaveFileDialog dlg = new SaveFileDialog() { Filter = StringUtility.GetFileFilterFromExtention(FileUtility.EXT_VVCARD) + '|' + Plugin.Properties.Resources.str_AllFilesFilter, FileName = data.Table.Alias + FileUtility.EXT_VVCARD })
+                {
+                    if (dlg.ShowDialog(this) != DialogResult.OK) return true;
+                    path = dlg.FileName;
+                }
+                password = Component.InputBox.ShowInputBox(this, DBForm.Properties.Resources.str_InputPswd, DBForm.Properties.Resources.str_InputPswdMsg, true);
+            }
+            SaveTableFile saver = new SaveTableFile(path, this, data, file == null || file.Compress, password);
+            if (file != null) saver.OnComplete += (s, e) => { file.Password = password; file.ResetModify(); };
+            saver.Save();
+            return true;
+        }
+
+        #endregion
     }
 }
