@@ -289,7 +289,7 @@ namespace EvreMex
             tablemenu.Items.Add(new ToolStripSeparator());
             tablemenu.Items.Add("Import...", null, (s, e) => ImportTable());
             tablemenu.Items.Add("Export...", null, (s, e) => { TableData data = SelectedTableData(); if (data != null) ImportExport.Export.ExportToFile(data.Table); });
-            tablemenu.Items.Add(Resources.str_ChangeData + "...", null, (s, e) => ChangeTableDefine());
+            tablemenu.Items.Add("Change definition...", null, (s, e) => ChangeTableDefine());
         }
 
         private TableData SelectedTableData()
