@@ -58,7 +58,12 @@ namespace EvreMex.Tests
         /// </summary>
         static FirebirdTable CreateBooks(Firebird db, params object[] cards)
         {
-            FirebirdTable table = new FirebirdTable(db, "BOOKS");
+            return CreateTable(db, "BOOKS", cards);
+        }
+
+        static FirebirdTable CreateTable(Firebird db, string name, params object[] cards)
+        {
+            FirebirdTable table = new FirebirdTable(db, name);
             byte[] define; string script; Dictionary<DBAttrType, string> attrs;
             DBFormData.SplitFormDefine(new MemoryStream(BooksForm), out define, out script, out attrs);
             table.StoreFormDefine(define, script, attrs);
@@ -210,7 +215,7 @@ namespace EvreMex.Tests
                 {
                     foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
                     {
-                        if (f == target || !f.Visible) continue;
+                        if (!f.Visible || !(f is InputBox || f.Text == "IO Error")) continue;
                         shown.Add(f.Text);
                         if (f is InputBox) { ((InputBox)f).InputText = password; f.DialogResult = DialogResult.OK; }
                         else f.Close();
@@ -224,14 +229,14 @@ namespace EvreMex.Tests
             return shown;
         }
 
-        static string SaveCardFile(TestDatabase files, string password)
+        static string SaveCardFile(Firebird db, TestDatabase files, string password)
         {
-            Firebird db = files.Open("cards.vv");
             FirebirdTable table = CreateBooks(db, "Kokoro", 400, "Sanshiro", 350);
             string path = files.PathOf("books.vvcrd");
             new SaveTableFile(path, null, new TableData(null, table), true, password).Save();
             Pump(() => !FileUtility.SaveHash.ContainsKey(path));
-            db.Dispose();
+            // 同じデータベースへ開き直すため、元のテーブルを消す
+            table.Drop();
             return path;
         }
 
@@ -240,11 +245,11 @@ namespace EvreMex.Tests
         {
             using (TestDatabase files = new TestDatabase())
             {
-                string path = SaveCardFile(files, "secret");
-                Firebird work = files.Open("work.vv");
+                Firebird db = files.Open("cards.vv");
+                string path = SaveCardFile(db, files, "secret");
 
                 OpenTableFile file;
-                OpenCardFile(path, work, "secret", out file);
+                OpenCardFile(path, db, "secret", out file);
 
                 FirebirdTableFile table = Assert.IsType<FirebirdTableFile>(file.TableData.Table);
                 Assert.Equal("secret", table.Password);
@@ -252,7 +257,7 @@ namespace EvreMex.Tests
                 Assert.Equal(2, table.Count);
                 Assert.Equal("Sanshiro", table.GetSingleFieldData(2)["TITLE"]);
                 Assert.Equal(2, new DBFormData(table).Parts.Count);
-                work.Dispose();
+                db.Dispose();
             }
         }
 
@@ -261,17 +266,17 @@ namespace EvreMex.Tests
         {
             using (TestDatabase files = new TestDatabase())
             {
-                string path = SaveCardFile(files, "secret");
-                Firebird work = files.Open("work.vv");
+                Firebird db = files.Open("cards.vv");
+                string path = SaveCardFile(db, files, "secret");
 
                 OpenTableFile file;
-                List<string> shown = OpenCardFile(path, work, "wrong", out file);
+                List<string> shown = OpenCardFile(path, db, "wrong", out file);
 
                 // パスワードを問い、誤りを知らせて、テーブルは残さない
                 Assert.Equal(new[] { "Password", "IO Error" }, shown);
                 Assert.Null(file.TableData.Table);
-                Assert.False(work.ExistTable("BOOKS"));
-                work.Dispose();
+                Assert.False(db.ExistTable("BOOKS"));
+                db.Dispose();
             }
         }
 
@@ -284,16 +289,14 @@ namespace EvreMex.Tests
                 string title = "Say \"yes\", please\nor no";
                 FirebirdTable table = CreateBooks(db, title, 100);
                 Export("ExportAsCsvTsv", "CsvOption", files.PathOf("books.csv"), table, true);
-                db.Dispose();
 
-                Firebird other = files.Open("other.vv");
-                FirebirdTable copy = CreateBooks(other);
+                FirebirdTable copy = CreateTable(db, "COPY");
                 // 列 ID は使わず、Title と Price を取り込む
                 Import(files.PathOf("books.csv"), copy, 0, 1, 2);
 
                 Assert.Equal(title, copy.GetSingleFieldData(1)["TITLE"]);
                 Assert.Equal(100, copy.GetSingleFieldData(1)["PRICE"]);
-                other.Dispose();
+                db.Dispose();
             }
         }
 

@@ -501,27 +501,27 @@ namespace EvreMex.Database
                     define = row[Firebird.str_formdef] as byte[];
                     script_code = row[Firebird.str_scriptcode] as string;
 
-                    if (row.ContainsKey(Firebird.str_attr_title))
+                    if (row[Firebird.str_attr_title] != null)
                     {
                         attributes[DBAttrType.Title] = row[Firebird.str_attr_title] as string;
                     }
-                    if (row.ContainsKey(Firebird.str_attr_category))
+                    if (row[Firebird.str_attr_category] != null)
                     {
                         attributes[DBAttrType.Category] = row[Firebird.str_attr_category] as string;
                     }
-                    if (row.ContainsKey(Firebird.str_attr_main))
+                    if (row[Firebird.str_attr_main] != null)
                     {
                         attributes[DBAttrType.Main] = row[Firebird.str_attr_main] as string;
                     }
-                    if (row.ContainsKey(Firebird.str_attr_picture))
+                    if (row[Firebird.str_attr_picture] != null)
                     {
                         attributes[DBAttrType.ImagePath] = row[Firebird.str_attr_picture] as string;
                     }
-                    if (row.ContainsKey(Firebird.str_attr_date1))
+                    if (row[Firebird.str_attr_date1] != null)
                     {
                         attributes[DBAttrType.Date1] = row[Firebird.str_attr_date1] as string;
                     }
-                    if (row.ContainsKey(Firebird.str_attr_date2))
+                    if (row[Firebird.str_attr_date2] != null)
                     {
                         attributes[DBAttrType.Date2] = row[Firebird.str_attr_date2] as string;
                     }
