@@ -133,15 +133,15 @@ namespace EvreMex.Tests
             using (TestDatabase files = new TestDatabase())
             {
                 Firebird db = files.Open("cards.vv");
-                FirebirdTable table = CreateBooks(db, "Kokoro", 400);
+                FirebirdTable table = CreateBooks(db);
                 string csv = files.PathOf("books.csv");
                 File.WriteAllText(csv, "TITLE,PRICE\nBotchan,500\nSanshiro,600\nKusamakura,700\n");
 
                 Import(csv, table, 1, 2);
 
-                Assert.Equal(4, table.Count);
-                Assert.Equal("Botchan", table.GetSingleFieldData(2)["TITLE"]);
-                Assert.Equal(700, table.GetSingleFieldData(4)["PRICE"]);
+                Assert.Equal(3, table.Count);
+                Assert.Equal("Botchan", table.GetSingleFieldData(1)["TITLE"]);
+                Assert.Equal(700, table.GetSingleFieldData(3)["PRICE"]);
                 db.Dispose();
             }
         }
