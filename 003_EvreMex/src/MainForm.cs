@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 
+using EvreMex.Component;
 using EvreMex.Database;
 using EvreMex.DBForm;
 using EvreMex.ExtraControl;
@@ -87,6 +89,7 @@ namespace EvreMex
             leftdock.Dock = DockStyle.Left;
             leftdock.Width = 240;
             leftdock.AnotherDockPanel = rightdock;
+            rightdock.LeftDock = false;
             rightdock.Dock = DockStyle.Right;
             rightdock.Width = 240;
             rightdock.AnotherDockPanel = leftdock;
@@ -202,6 +205,13 @@ namespace EvreMex
                         Firebird db = form.Option as Firebird;
                         if (db != null) AddDatabase(db, db.EditPath);
                         break;
+                    case CreateType.FormDesigner:
+                        OpenEditor(new EvreMex.FormEditor.EditorForm());
+                        break;
+                    case CreateType.CardFile:
+                        using (FileStream fs = File.OpenRead((string)form.Option))
+                            CreateCardFile(fs, Path.GetFileNameWithoutExtension((string)form.Option));
+                        break;
                 }
             }
         }
@@ -254,6 +264,74 @@ namespace EvreMex
         }
 
         /// <summary>
+        /// フォーム エディタをプロジェクト ツリーに加えて表示します
+        /// </summary>
+        private void OpenEditor(EvreMex.FormEditor.EditorForm editor)
+        {
+            TreeNodeEx node = new TreeNodeEx();
+            node.OnRemoveNode += FormUtility.OnRemoveNode;
+            node.Tag = editor;
+            node.Text = editor.Text;
+            node.ImageKey = node.SelectedImageKey = "@EFM";
+            tree.Nodes.Add(node);
+            editor.Tag = node;
+            editor.MdiParent = this;
+            editor.Show();
+            editor.Activate();
+        }
+
+        /// <summary>
+        /// フォーム定義からテーブル (カード ファイル) を選ばれたデータベースに作り、カード型フォームで開きます
+        /// </summary>
+        public void CreateCardFile(Stream define, string name)
+        {
+            TreeNode dbnode = tree.SelectedNode;
+            while (dbnode != null && !(dbnode.Tag is Firebird)) dbnode = dbnode.Parent;
+            if (dbnode == null)
+            {
+                List<TreeNode> dbs = new List<TreeNode>();
+                foreach (TreeNode n in tree.Nodes) if (n.Tag is Firebird) dbs.Add(n);
+                if (dbs.Count == 1) dbnode = dbs[0];
+                else if (dbs.Count > 1)
+                {
+                    int sel = SelectBox.ShowSelectBox(this, Resources.str_Project, dbs.ConvertAll(n => (object)n.Text).ToArray(), Text);
+                    if (sel < 0) return;
+                    dbnode = dbs[sel];
+                }
+                else
+                {
+                    MessageBox.Show(this, Resources.str_NoDBFile, Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    return;
+                }
+            }
+            Firebird db = (Firebird)dbnode.Tag;
+            string msg;
+            while (true)
+            {
+                using (InputBox box = new InputBox(Resources.str_InputNewTable, Resources.str_InputNewTableMsg))
+                {
+                    box.InputText = name;
+                    if (box.ShowDialog(this) != DialogResult.OK) return;
+                    name = box.InputText;
+                }
+                if (!ReserveWord.CheckNameIsValid(name, out msg)) MessageBox.Show(this, msg, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                else if (db.ExistTable(name.ToUpper())) MessageBox.Show(this, FormEditor.Properties.Resources.str_ExistName, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                else break;
+            }
+            FirebirdTable table = EvreMex.FormEditor.EditorForm.Publish(db, name, define);
+            TreeNodeEx tnode = new TreeNodeEx();
+            tnode.Tag = new TableData(tnode, table);
+            tnode.Text = table.TableName;
+            tnode.ImageKey = tnode.SelectedImageKey = "@TBL";
+            dbnode.Nodes.Add(tnode);
+            tree.SelectedNode = tnode;
+            foreach (IVVCardFormPlugin plugin in PluginUtility.EnumPlugins<IVVCardFormPlugin>())
+            {
+                if (plugin.FormType == typeof(DataBaseForm)) { FormUtility.AppendNewPluginForm(table, tnode, plugin); break; }
+            }
+        }
+
+        /// <summary>
         /// ファイルを開きます。データベース (.vv) はツリーへ加えます
         /// </summary>
         public void OpenFiles(string[] files)
@@ -265,6 +343,11 @@ namespace EvreMex
                 if (ext == FileUtility.EXT_VV)
                 {
                     AddDatabase(new Firebird(file), file);
+                }
+                else if (ext == FileUtility.EXT_VVTMP)
+                {
+                    EvreMex.FormEditor.EditorForm editor = EvreMex.FormEditor.EditorForm.Open(file, this);
+                    if (editor != null) OpenEditor(editor);
                 }
             }
             Activate();

@@ -213,12 +213,13 @@ namespace EvreMex.DBForm
 										DBAttrType attrid;
 										switch (attribid)
 										{
-											case 0: attrid = DBAttrType.Author; break;
-											case 1: attrid = DBAttrType.Mail; break;
-											case 2: attrid = DBAttrType.Site; break;
-											case 3: attrid = DBAttrType.Company; break;
-											case 4: attrid = DBAttrType.Version; break;
-											case 5: attrid = DBAttrType.Description; break;
+											// The ids follow the form editor's attribute block (PartsListExport.WriteFormData).
+											case 0: attrid = DBAttrType.Title; break;
+											case 1: attrid = DBAttrType.Category; break;
+											case 2: attrid = DBAttrType.Main; break;
+											case 3: attrid = DBAttrType.ImagePath; break;
+											case 4: attrid = DBAttrType.Date1; break;
+											case 5: attrid = DBAttrType.Date2; break;
 											// Unknown attribute ids are read and dropped, and a
 											// later duplicate id overwrites an earlier one.
 											default: continue;
