@@ -51,6 +51,7 @@ namespace EvreMex.FormEditor
 
 		private PanelEx canvas;
 		private ToolStrip tool;
+		private ToolStrip subtool;
 		private StatusStrip status;
 		private ToolStripStatusLabel lblPos;
 		private ToolStripButton tsUndo, tsRedo, tsGrid, tsRuler;
@@ -116,6 +117,7 @@ namespace EvreMex.FormEditor
 			canvas.MouseMove += OnCanvasMouseMove;
 			canvas.MouseUp += OnCanvasMouseUp;
 			canvas.DragEnter += OnCanvasDragEnter;
+			canvas.DragOver += OnCanvasDragEnter;
 			canvas.DragDrop += OnCanvasDragDrop;
 			canvas.Resize += (s, e) => canvas.Invalidate();
 			Controls.Add(canvas);
@@ -139,39 +141,43 @@ namespace EvreMex.FormEditor
 		}
 
 		#region ツールストリップ
-		private ToolStripButton AddButton(string text, Image image, EventHandler click)
+		private ToolStripButton AddButton(ToolStrip strip, string text, Image image, EventHandler click)
 		{
 			ToolStripButton b = new ToolStripButton(text, image, click);
 			b.DisplayStyle = image == null ? ToolStripItemDisplayStyle.Text : ToolStripItemDisplayStyle.Image;
 			b.ToolTipText = text;
-			tool.Items.Add(b);
+			strip.Items.Add(b);
 			return b;
 		}
 
+		/// <summary>
+		/// メインのツールストリップ (編集、スクリプト、発行) と サブのツールストリップ (配置のコマンド)
+		/// </summary>
 		private void CreateToolStrip()
 		{
 			tool = new ToolStrip();
-			tsUndo = AddButton(PlgRes.str_Undo, PlgRes.img_Undo, (s, e) => Execute(ShortcutType.Undo));
-			tsRedo = AddButton(PlgRes.str_Redo, PlgRes.img_Redo, (s, e) => Execute(ShortcutType.Redo));
-			AddButton(PlgRes.str_Delete, PlgRes.img_Delete, (s, e) => Execute(ShortcutType.Delete));
+			tsUndo = AddButton(tool, PlgRes.str_Undo, PlgRes.img_Undo, (s, e) => Execute(ShortcutType.Undo));
+			tsRedo = AddButton(tool, PlgRes.str_Redo, PlgRes.img_Redo, (s, e) => Execute(ShortcutType.Redo));
+			AddButton(tool, PlgRes.str_Delete, PlgRes.img_Delete, (s, e) => Execute(ShortcutType.Delete));
 			tool.Items.Add(new ToolStripSeparator());
-			AddButton(MainRes.str_sc_JustifyLeft, Res.AlignLeft, (s, e) => Execute(ShortcutType.JustifyLeft));
-			AddButton(MainRes.str_sc_JustifyCenter, Res.AlignCenter, (s, e) => Execute(ShortcutType.JustifyCenter));
-			AddButton(MainRes.str_sc_JustifyRight, Res.AlignRight, (s, e) => Execute(ShortcutType.JustifyRight));
-			AddButton(MainRes.str_sc_JustifyTop, Res.AlignTop, (s, e) => Execute(ShortcutType.JustifyTop));
-			AddButton(MainRes.str_sc_JustifyMiddle, Res.AlignVCenter, (s, e) => Execute(ShortcutType.JustifyMiddle));
-			AddButton(MainRes.str_sc_JustifyBottom, Res.AlignBottom, (s, e) => Execute(ShortcutType.JustifyBottom));
-			tool.Items.Add(new ToolStripSeparator());
-			AddButton(MainRes.str_sc_JustifyWidth, Res.SizeWidth, (s, e) => Execute(ShortcutType.JustifyWidth));
-			AddButton(MainRes.str_sc_JustifyHeight, Res.SizeHeight, (s, e) => Execute(ShortcutType.JustifyHeight));
-			AddButton(MainRes.str_sc_JustifySize, Res.SizeBoth, (s, e) => Execute(ShortcutType.JustifySize));
-			tool.Items.Add(new ToolStripSeparator());
-			tsGrid = AddButton(MainRes.str_sc_ShowGrid, Res.Grid, (s, e) => Execute(ShortcutType.ShowGrid));
-			tsRuler = AddButton(MainRes.str_sc_ShowRuler, Res.Ruler, (s, e) => Execute(ShortcutType.ShowRuler));
-			AddButton(MainRes.str_sc_AdjustGrid, Res.AdjustGrid, (s, e) => Execute(ShortcutType.AdjustGrid));
-			tool.Items.Add(new ToolStripSeparator());
-			AddButton(Res.str_Script, PlgRes.ico_script.ToBitmap(), (s, e) => OpenScript());
-			AddButton(Res.str_Publish_Publish, Res.Publish, (s, e) => OnClickPublish());
+			AddButton(tool, Res.str_Script, PlgRes.ico_script.ToBitmap(), (s, e) => OpenScript());
+			AddButton(tool, Res.str_Publish_Publish, Res.Publish, (s, e) => OnClickPublish());
+
+			subtool = new ToolStrip();
+			AddButton(subtool, MainRes.str_sc_JustifyLeft, Res.AlignLeft, (s, e) => Execute(ShortcutType.JustifyLeft));
+			AddButton(subtool, MainRes.str_sc_JustifyCenter, Res.AlignCenter, (s, e) => Execute(ShortcutType.JustifyCenter));
+			AddButton(subtool, MainRes.str_sc_JustifyRight, Res.AlignRight, (s, e) => Execute(ShortcutType.JustifyRight));
+			AddButton(subtool, MainRes.str_sc_JustifyTop, Res.AlignTop, (s, e) => Execute(ShortcutType.JustifyTop));
+			AddButton(subtool, MainRes.str_sc_JustifyMiddle, Res.AlignVCenter, (s, e) => Execute(ShortcutType.JustifyMiddle));
+			AddButton(subtool, MainRes.str_sc_JustifyBottom, Res.AlignBottom, (s, e) => Execute(ShortcutType.JustifyBottom));
+			subtool.Items.Add(new ToolStripSeparator());
+			AddButton(subtool, MainRes.str_sc_JustifyWidth, Res.SizeWidth, (s, e) => Execute(ShortcutType.JustifyWidth));
+			AddButton(subtool, MainRes.str_sc_JustifyHeight, Res.SizeHeight, (s, e) => Execute(ShortcutType.JustifyHeight));
+			AddButton(subtool, MainRes.str_sc_JustifySize, Res.SizeBoth, (s, e) => Execute(ShortcutType.JustifySize));
+			subtool.Items.Add(new ToolStripSeparator());
+			tsGrid = AddButton(subtool, MainRes.str_sc_ShowGrid, Res.Grid, (s, e) => Execute(ShortcutType.ShowGrid));
+			tsRuler = AddButton(subtool, MainRes.str_sc_ShowRuler, Res.Ruler, (s, e) => Execute(ShortcutType.ShowRuler));
+			AddButton(subtool, MainRes.str_sc_AdjustGrid, Res.AdjustGrid, (s, e) => Execute(ShortcutType.AdjustGrid));
 			tsGrid.Checked = showgrid;
 			tsRuler.Checked = showruler;
 			UpdateUndoButtons();
@@ -192,7 +198,7 @@ namespace EvreMex.FormEditor
 
 		public ToolStrip SubToolStrip
 		{
-			get { return null; }
+			get { return subtool; }
 		}
 
 		public StatusStrip StatusStrip
@@ -386,6 +392,13 @@ namespace EvreMex.FormEditor
 			{
 				DetachPanels(main);
 			}
+			if (main != null && Array.FindAll(main.MdiChildren, f => f != this).Length == 0)
+			{
+				// 最後の子ウィンドウを閉じたときはツールストリップを外します
+				FormUtility.MainToolStrip = null;
+				FormUtility.SubToolStrip = null;
+				FormUtility.StatusStrip = null;
+			}
 			TreeNodeEx node = this.Tag as TreeNodeEx;
 			if (node != null && node.TreeView != null)
 			{
@@ -403,7 +416,11 @@ namespace EvreMex.FormEditor
 		{
 			partslist.CancelModify();
 			partslist.BeginModify(GridTargets());
+			armedname = partslist.OnlySelectedParts != null ? partslist.OnlySelectedParts.Name : null;
 		}
+
+		/// <summary>記録したときの部品の名前 (名前を変えたときに戻すため)</summary>
+		private string armedname = null;
 
 		/// <summary>
 		/// プロパティ グリッドが扱う部品 (選択がなければフォーム)
@@ -514,7 +531,7 @@ namespace EvreMex.FormEditor
 			if (pd != null && pd.Name == "Name" && partslist.OnlySelectedParts != null)
 			{
 				PartsBase p = partslist.OnlySelectedParts;
-				string oldname = e.OldValue as string;
+				string oldname = armedname;
 				if (string.IsNullOrEmpty(p.Name) || partslist.ExistPartsName(p))
 				{
 					MessageBox.Show(this, Res.str_ExistPartsName, PlgRes.str_Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -594,7 +611,7 @@ namespace EvreMex.FormEditor
 			FormParts form = partslist.FormParts;
 			Rectangle fr = form.partsrect;
 			g.FillRectangle(SystemBrushes.Control, fr);
-			Image bg = BackgroundImage(form);
+			Image bg = LoadBackground(form);
 			if (bg != null) g.DrawImage(bg, fr.Location);
 			if (design && showgrid) form.DrawArea(g);
 			foreach (PartsBase p in partslist)
@@ -604,7 +621,7 @@ namespace EvreMex.FormEditor
 			g.DrawRectangle(SystemPens.ControlDarkDark, fr.X, fr.Y, fr.Width - 1, fr.Height - 1);
 		}
 
-		private Image BackgroundImage(FormParts form)
+		private Image LoadBackground(FormParts form)
 		{
 			string path = string.IsNullOrEmpty(form.BackgroundImage) ? null
 				: FileUtility.ToAbsolutePath(LastSavePath ?? Environment.CurrentDirectory + Path.DirectorySeparatorChar, form.BackgroundImage);
