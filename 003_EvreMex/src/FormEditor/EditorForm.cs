@@ -1114,20 +1114,29 @@ namespace EvreMex.FormEditor
 
 		#region 発行
 		/// <summary>
-		/// デザインしたフォームをテーブルとして、選んだデータベースに発行します
+		/// デザインしたフォームをフォーム定義 (.vvfrm) に発行し、開いているデータベースにそのカード ファイル (テーブル) を作ります
 		/// </summary>
 		private void OnClickPublish()
 		{
 			MainForm main = MdiParent as MainForm;
 			if (main == null) return;
+			string path;
+			using (SaveFileDialog dlg = new SaveFileDialog())
+			{
+				dlg.Filter = PlgRes.str_TemplateFilter + "|" + PlgRes.str_AllFilesFilter;
+				dlg.DefaultExt = FileUtility.EXT_VVFRM;
+				dlg.OverwritePrompt = true;
+				if (!string.IsNullOrEmpty(LastSavePath)) dlg.FileName = Path.ChangeExtension(LastSavePath, FileUtility.EXT_VVFRM);
+				if (dlg.ShowDialog(this) != DialogResult.OK) return;
+				path = dlg.FileName;
+			}
 			partslist.CancelModify();
-			MemoryStream define = new MemoryStream();
 			try
 			{
-				partslist.SerializeBinary(define, LastSavePath);
-				define.Position = 0;
-				string name = string.IsNullOrEmpty(LastSavePath) ? "CARD" : Path.GetFileNameWithoutExtension(LastSavePath);
-				main.CreateCardFile(define, name);
+				using (FileStream fs = File.Create(path))
+					partslist.SerializeBinary(fs, LastSavePath);
+				using (FileStream fs = File.OpenRead(path))
+					main.CreateCardFile(fs, Path.GetFileNameWithoutExtension(path));
 			}
 			catch (Exception ex)
 			{
@@ -1135,7 +1144,6 @@ namespace EvreMex.FormEditor
 			}
 			finally
 			{
-				define.Close();
 				ArmModify();
 			}
 		}
