@@ -28,6 +28,7 @@ namespace EvreMex
         private VVMenuPanel submenu = new VVMenuPanel();
         private VVWinButtonPanel winbuttons = new VVWinButtonPanel();
         private ContextMenuStrip tablemenu = new ContextMenuStrip();
+        private ContextMenuStrip dbmenu = new ContextMenuStrip();
         private StatusStrip status = null;
 
         public MainForm()
@@ -65,6 +66,7 @@ namespace EvreMex
             AddCommand(Resources.str_sc_SaveAs, Resources.img_SaveAs, ShortcutType.SaveAs);
             AddCommand(Resources.str_sc_Print, Resources.img_Print, ShortcutType.Print);
             AddCommand(Resources.str_sc_Property, null, ShortcutType.Property);
+            AddConfigCommand();
             apptool.Dock = DockStyle.Top;
             apptool.GripStyle = ToolStripGripStyle.Hidden;
 
@@ -97,6 +99,7 @@ namespace EvreMex
             FormUtility.OnSubToolChange += tool => submenu.ToolStrip = tool;
             FormUtility.OnStatusStripChange += SetStatusStrip;
             MdiChildActivate += OnMdiChildActivate;
+            InitDatabaseMenu();
         }
 
         private void AddCommand(string text, Image image, ShortcutType type)
@@ -204,6 +207,68 @@ namespace EvreMex
                         break;
                 }
             }
+        }
+
+        /// <summary>
+        /// 設定 (ConfigForm) を開くボタン。ShortcutType に設定のコマンドはないのでボタンだけ置きます
+        /// </summary>
+        private void AddConfigCommand()
+        {
+            ToolStripButton button = new ToolStripButton("Settings", null, (s, e) =>
+            {
+                using (ConfigForm form = new ConfigForm()) form.ShowDialog(this);
+            });
+            button.DisplayStyle = ToolStripItemDisplayStyle.Text;
+            apptool.Items.Add(button);
+        }
+
+        /// <summary>
+        /// データベース ノードのメニュー: 定義ファイルからテーブルを追加
+        /// </summary>
+        private void InitDatabaseMenu()
+        {
+            ToolStripMenuItem item = new ToolStripMenuItem(Resources.str_InputNewTable);
+            item.Click += (s, e) => AddTableFromDefine();
+            dbmenu.Items.Add(item);
+            tree.MouseUp += (s, e) =>
+            {
+                if (e.Button == MouseButtons.Right && tree.SelectedNode != null && tree.SelectedNode.Tag is Firebird)
+                    dbmenu.Show(tree, e.Location);
+            };
+        }
+
+        /// <summary>
+        /// フォーム定義ファイル (.vvfrm) を選び、名前を付けて新しいテーブルを作ります
+        /// </summary>
+        private void AddTableFromDefine()
+        {
+            TreeNode dbnode = tree.SelectedNode;
+            Firebird db = dbnode.Tag as Firebird;
+            FileDialogEx dlg = new FileDialogEx(true);
+            dlg.Title = Resources.str_InputNewTableMsg;
+            dlg.Filter = Plugin.Properties.Resources.str_TemplateFilter + '|' + Plugin.Properties.Resources.str_AllFilesFilter;
+            dlg.FileMustExist = true;
+            OpenTableOption option = new OpenTableOption(db, dlg);
+            if (dlg.ShowDialog(this) != DialogResult.OK) return;
+
+            FirebirdTable table = new FirebirdTable(db, option.TableName);
+            byte[] define;
+            string script;
+            System.Collections.Generic.Dictionary<DBAttrType, string> attributes;
+            using (FileStream fs = File.OpenRead(dlg.FileName))
+            {
+                DBFormData.SplitFormDefine(fs, out define, out script, out attributes);
+            }
+            table.StoreFormDefine(define, script, attributes);
+            table.Alias = option.AliasName;
+            new DBFormData(table);  // 部品ごとの列とサブ テーブルを作ります
+
+            TreeNodeEx tnode = new TreeNodeEx();
+            tnode.Tag = new TableData(tnode, table);
+            tnode.Text = table.Alias;
+            tnode.ImageKey = tnode.SelectedImageKey = "@TBL";
+            dbnode.Nodes.Add(tnode);
+            dbnode.Expand();
         }
 
         /// <summary>

@@ -174,6 +174,9 @@ namespace EvreMex.Database
 				FbConnection.CreateDatabase(define);
 
 			this.connection = new FbConnection(define);
+			// ログインを確かめます (ユーザー名・パスワードが違えばここで例外)
+			this.connection.Open();
+			this.connection.Close();
 
 			this.readmember = !admin;
 		}
