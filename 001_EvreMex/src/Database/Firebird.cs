@@ -533,6 +533,10 @@ namespace EvreMex.Database
 					);
 
                 ExecNonQuery(sqlcmd);
+
+                // FBサーバの場合は閲覧用アカウントにもテーブル一覧を読めるようにする (FirebirdTable.Create と同じ)
+                if (this.server)
+                    ExecNonQuery(string.Format("GRANT SELECT ON {0} TO {1};", Firebird.str_form, Firebird.READING));
             }
         }
 
