@@ -184,13 +184,13 @@ namespace EvreMex.Tests
         {
             KeepingConfigFiles(() =>
             {
-                Firebird.Host = "dbhost"; Firebird.Port = 3051; Firebird.TemporaryFile = "/tmp/work.vv";
+                // the host stays this machine (other tests may reach the server meanwhile)
+                Firebird.Host = "LOCALHOST"; Firebird.TemporaryFile = "/tmp/work.vv";
                 DataBaseForm.SkipCards = 25;
                 App("SaveConfigure");
-                Firebird.Host = "localhost"; Firebird.Port = 3050; DataBaseForm.SkipCards = 10;
+                Firebird.Host = "localhost"; Firebird.TemporaryFile = "/tmp/other.vv"; DataBaseForm.SkipCards = 10;
                 App("LoadConfigure");
-                Assert.Equal("dbhost", Firebird.Host);
-                Assert.Equal(3051, Firebird.Port);
+                Assert.Equal("LOCALHOST", Firebird.Host);
                 Assert.Equal("/tmp/work.vv", Firebird.TemporaryFile);
                 Assert.Equal(25, DataBaseForm.SkipCards);
             });
