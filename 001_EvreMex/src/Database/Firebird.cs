@@ -174,6 +174,9 @@ namespace EvreMex.Database
 				FbConnection.CreateDatabase(define);
 
 			this.connection = new FbConnection(define);
+			// ログインを確かめます (ユーザー名・パスワードが違えばここで例外)
+			this.connection.Open();
+			this.connection.Close();
 
 			this.readmember = !admin;
 		}
@@ -534,6 +537,10 @@ namespace EvreMex.Database
 					);
 
                 ExecNonQuery(sqlcmd);
+
+                // FBサーバの場合は閲覧用アカウントにもテーブル一覧を読めるようにする (FirebirdTable.Create と同じ)
+                if (this.server)
+                    ExecNonQuery(string.Format("GRANT SELECT ON {0} TO {1};", Firebird.str_form, Firebird.READING));
             }
         }
 
