@@ -5,6 +5,7 @@ using System.Windows.Forms;
 
 using EvreMex.Database;
 using EvreMex.DBForm;
+using EvreMex.FormEditor;
 using EvreMex.ExtraControl;
 using EvreMex.Menu;
 using EvreMex.Plugin;
@@ -56,6 +57,7 @@ namespace EvreMex
                 item.Click += (s, e) => OpenPluginForm(p);
                 tablemenu.Items.Add(item);
             }
+            tablemenu.Items.Add(FormEditor.Properties.Resources.str_Script, Plugin.Properties.Resources.ico_script.ToBitmap(), (s, e) => OpenTableScript());
 
             // ツールストリップ: プログラム全体のコマンド
             AddCommand(Resources.str_sc_New, Resources.img_New, ShortcutType.New);
@@ -202,6 +204,9 @@ namespace EvreMex
                         Firebird db = form.Option as Firebird;
                         if (db != null) AddDatabase(db, db.EditPath);
                         break;
+                    case CreateType.Script:
+                        ShowScriptEditor(new ScriptEditorForm(), null, Resources.str_new_Script);
+                        break;
                 }
             }
         }
@@ -226,6 +231,41 @@ namespace EvreMex
             TableData data = tree.SelectedNode == null ? null : tree.SelectedNode.Tag as TableData;
             if (data == null) return;
             FormUtility.AppendNewPluginForm(data.Table, data.TableNode, plugin);
+        }
+
+        /// <summary>
+        /// 選ばれたテーブルのスクリプトを開きます
+        /// </summary>
+        private void OpenTableScript()
+        {
+            TableData data = tree.SelectedNode == null ? null : tree.SelectedNode.Tag as TableData;
+            if (data == null) return;
+            ScriptEditorForm form = new ScriptEditorForm(data.Table);
+            form.SetText(new DBFormData(data.Table).ScriptCode ?? string.Empty, 0);
+            form.ScriptEditor.ResetHistory();
+            ShowScriptEditor(form, data.TableNode, data.TableNode.Text);
+        }
+
+        /// <summary>
+        /// スクリプトエディタをツリーに加えて表示します。テーブルのないときはファイルのノードの下に置きます
+        /// </summary>
+        private void ShowScriptEditor(ScriptEditorForm form, TreeNode parent, string name)
+        {
+            TreeNodeEx snode = new TreeNodeEx();
+            snode.OnRemoveNode += FormUtility.OnRemoveNode;
+            snode.Text = form.Text = name;
+            snode.ImageKey = snode.SelectedImageKey = "@EFM";
+            snode.Tag = form;
+            form.Tag = snode;
+            if (parent == null)
+            {
+                parent = new TreeNodeEx() { Text = name, ImageKey = "@EFM", SelectedImageKey = "@EFM" };
+                tree.Nodes.Add(parent);
+            }
+            parent.Nodes.Add(snode);
+            tree.SelectedNode = snode;
+            form.MdiParent = this;
+            form.Show();
         }
 
         /// <summary>
@@ -265,6 +305,10 @@ namespace EvreMex
                 if (ext == FileUtility.EXT_VV)
                 {
                     AddDatabase(new Firebird(file), file);
+                }
+                else if (ext == FileUtility.EXT_JS)
+                {
+                    ShowScriptEditor(new ScriptEditorForm(file), null, Path.GetFileName(file));
                 }
             }
             Activate();

@@ -1095,6 +1095,9 @@ namespace EvreMex.FormEditor {
             int start;
             int p;
 
+            // 文字が先頭で打たれたときは前に語がない
+            if (pos < 0) return string.Empty;
+
             // The loop stops at index 0 without testing that character, so index 0 is always part
             // of the word.
             for (start = pos; start > 0; start--) {
