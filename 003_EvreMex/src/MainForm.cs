@@ -205,7 +205,10 @@ namespace EvreMex
                         if (db != null) AddDatabase(db, db.EditPath);
                         break;
                     case CreateType.Script:
-                        ShowScriptEditor(new ScriptEditorForm(), null, Resources.str_new_Script);
+                        ShowEditorForm(new ScriptEditorForm(), null, Resources.str_new_Script);
+                        break;
+                    case CreateType.Template:
+                        ShowEditorForm(new TPEditorForm(), null, Resources.str_new_Template);
                         break;
                 }
             }
@@ -243,13 +246,13 @@ namespace EvreMex
             ScriptEditorForm form = new ScriptEditorForm(data.Table);
             form.SetText(new DBFormData(data.Table).ScriptCode ?? string.Empty, 0);
             form.ScriptEditor.ResetHistory();
-            ShowScriptEditor(form, data.TableNode, data.TableNode.Text);
+            ShowEditorForm(form, data.TableNode, data.TableNode.Text);
         }
 
         /// <summary>
-        /// スクリプトエディタをツリーに加えて表示します。テーブルのないときはファイルのノードの下に置きます
+        /// エディタ (スクリプト、テンプレート) をツリーに加えて表示します。テーブルのないときはファイルのノードの下に置きます
         /// </summary>
-        private void ShowScriptEditor(ScriptEditorForm form, TreeNode parent, string name)
+        private void ShowEditorForm(Form form, TreeNode parent, string name)
         {
             TreeNodeEx snode = new TreeNodeEx();
             snode.OnRemoveNode += FormUtility.OnRemoveNode;
@@ -308,7 +311,11 @@ namespace EvreMex
                 }
                 else if (ext == FileUtility.EXT_JS)
                 {
-                    ShowScriptEditor(new ScriptEditorForm(file), null, Path.GetFileName(file));
+                    ShowEditorForm(new ScriptEditorForm(file), null, Path.GetFileName(file));
+                }
+                else if (ext == FileUtility.EXT_VVPRT)
+                {
+                    ShowEditorForm(new TPEditorForm(file), null, Path.GetFileName(file));
                 }
             }
             Activate();
