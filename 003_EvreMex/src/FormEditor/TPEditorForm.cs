@@ -40,6 +40,8 @@ namespace EvreMex.FormEditor
 		/// <summary>ドラッグで移動している領域。null なら新しい領域を描いている</summary>
 		private DivParts moving = null;
 		private RectangleF movingbounds;
+		/// <summary>グリッドで編集する前の用紙の単位</summary>
+		private PaperUnit lastunit;
 
 		/// <summary>最後に保存したファイル (ファイル パスを相対にする基準)</summary>
 		public string LastSavePath { get; set; }
@@ -116,6 +118,7 @@ namespace EvreMex.FormEditor
 			if (target.Count == 0)
 				target.Add(partslist.Paper);
 			partslist.BeginModify(target);
+			lastunit = partslist.Paper.Unit;
 			grid.SelectedObjects = target.ToArray();
 			UpdateMenu();
 			canvas.Invalidate();
@@ -131,12 +134,10 @@ namespace EvreMex.FormEditor
 		private void OnPropertyValueChanged(object s, PropertyValueChangedEventArgs e)
 		{
 			// 単位を変えたときは用紙と領域の寸法をその単位に換算します
-			if (e.ChangedItem.PropertyDescriptor != null && e.ChangedItem.PropertyDescriptor.Name == "Unit"
-				&& grid.SelectedObject is PaperParts)
+			PaperUnit after = partslist.Paper.Unit;
+			if (after != lastunit)
 			{
-				PaperParts paper = (PaperParts)grid.SelectedObject;
-				PaperUnit after = paper.Unit;
-				paper.SetSizeScale((PaperUnit)e.OldValue);
+				partslist.Paper.SetSizeScale(lastunit);
 				partslist.ChangeScale(after);
 				grid.Refresh();
 			}
