@@ -9,6 +9,7 @@ using Xunit;
 
 namespace EvreMex.Tests
 {
+    [Collection("Windows Forms")]
     public class CodeEditorTests
     {
         /// <summary>キーを打つ利用者の代わり</summary>
@@ -34,18 +35,24 @@ namespace EvreMex.Tests
             return editor;
         }
 
-        /// <summary>次に開くモーダル ダイアログで answer を実行します</summary>
-        internal static void Answer(Action<Form> answer)
+        /// <summary>owner の上に次に開くモーダル ダイアログで answer を実行します (テストは並行に走るので別スレッドで待つ)</summary>
+        internal static void Answer(Form owner, Action<Form> answer)
         {
-            Timer timer = new Timer() { Interval = 50 };
-            timer.Tick += (s, e) =>
+            new System.Threading.Thread(() =>
             {
-                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
-                if (dialog == null) return;
-                timer.Dispose();
-                answer(dialog);
-            };
-            timer.Start();
+                for (int i = 0; i < 400; i++)
+                {
+                    System.Threading.Thread.Sleep(50);
+                    try
+                    {
+                        Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Owner == owner && f.IsHandleCreated);
+                        if (dialog == null) continue;
+                        dialog.BeginInvoke(answer, dialog);
+                        return;
+                    }
+                    catch (InvalidOperationException) { }
+                }
+            }) { IsBackground = true }.Start();
         }
 
         static Button ButtonOf(Form form, string text)
@@ -85,7 +92,7 @@ namespace EvreMex.Tests
 
                 // 行へ移動 (利用者が LineJump に割り当てたキー)
                 editor.MoveFileBegin();
-                Answer(d => { d.Controls.OfType<NumericUpDown>().Single().Value = 2; ButtonOf(d, "OK").PerformClick(); });
+                Answer(form, d => { d.Controls.OfType<NumericUpDown>().Single().Value = 2; ButtonOf(d, "OK").PerformClick(); });
                 editor.Press(Keys.Control | Keys.G);
                 Assert.Equal(1, editor.Position.Y);
                 editor.Type("// ");

@@ -14,6 +14,7 @@ using Xunit;
 
 namespace EvreMex.Tests
 {
+    [Collection("Windows Forms")]
     public class ScriptEditorTests
     {
         static readonly MethodInfo KeyPress = typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance);

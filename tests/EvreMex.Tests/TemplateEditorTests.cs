@@ -8,6 +8,7 @@ using Xunit;
 
 namespace EvreMex.Tests
 {
+    [Collection("Windows Forms")]
     public class TemplateEditorTests
     {
         [Fact]
