@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using EvreMex.Component;
 using EvreMex.Database;
 using EvreMex.DBForm;
+using EvreMex.FormEditor;
 using EvreMex.ExtraControl;
 using EvreMex.Menu;
 using EvreMex.Plugin;
@@ -60,6 +61,7 @@ namespace EvreMex
                 tablemenu.Items.Add(item);
             }
             AddTableDataCommands();
+            tablemenu.Items.Add(FormEditor.Properties.Resources.str_Script, Plugin.Properties.Resources.ico_script.ToBitmap(), (s, e) => OpenTableScript());
 
             // ツールストリップ: プログラム全体のコマンド
             AddCommand(Resources.str_sc_New, Resources.img_New, ShortcutType.New);
@@ -225,6 +227,12 @@ namespace EvreMex
                         using (FileStream fs = File.OpenRead((string)form.Option))
                             CreateCardFile(fs, Path.GetFileNameWithoutExtension((string)form.Option));
                         break;
+                    case CreateType.Script:
+                        ShowEditorForm(new ScriptEditorForm(), null, Resources.str_new_Script);
+                        break;
+                    case CreateType.Template:
+                        ShowEditorForm(new TPEditorForm(), null, Resources.str_new_Template);
+                        break;
                 }
             }
         }
@@ -311,6 +319,41 @@ namespace EvreMex
             TableData data = tree.SelectedNode == null ? null : tree.SelectedNode.Tag as TableData;
             if (data == null) return;
             FormUtility.AppendNewPluginForm(data.Table, data.TableNode, plugin);
+        }
+
+        /// <summary>
+        /// 選ばれたテーブルのスクリプトを開きます
+        /// </summary>
+        private void OpenTableScript()
+        {
+            TableData data = tree.SelectedNode == null ? null : tree.SelectedNode.Tag as TableData;
+            if (data == null) return;
+            ScriptEditorForm form = new ScriptEditorForm(data.Table);
+            form.SetText(new DBFormData(data.Table).ScriptCode ?? string.Empty, 0);
+            form.ScriptEditor.ResetHistory();
+            ShowEditorForm(form, data.TableNode, data.TableNode.Text);
+        }
+
+        /// <summary>
+        /// エディタ (スクリプト、テンプレート) をツリーに加えて表示します。テーブルのないときはファイルのノードの下に置きます
+        /// </summary>
+        private void ShowEditorForm(Form form, TreeNode parent, string name)
+        {
+            TreeNodeEx snode = new TreeNodeEx();
+            snode.OnRemoveNode += FormUtility.OnRemoveNode;
+            snode.Text = form.Text = name;
+            snode.ImageKey = snode.SelectedImageKey = "@EFM";
+            snode.Tag = form;
+            form.Tag = snode;
+            if (parent == null)
+            {
+                parent = new TreeNodeEx() { Text = name, ImageKey = "@EFM", SelectedImageKey = "@EFM" };
+                tree.Nodes.Add(parent);
+            }
+            parent.Nodes.Add(snode);
+            tree.SelectedNode = snode;
+            form.MdiParent = this;
+            form.Show();
         }
 
         /// <summary>
@@ -427,6 +470,14 @@ namespace EvreMex
                 {
                     EvreMex.FormEditor.EditorForm editor = EvreMex.FormEditor.EditorForm.Open(file, this);
                     if (editor != null) OpenEditor(editor);
+                }
+                else if (ext == FileUtility.EXT_JS)
+                {
+                    ShowEditorForm(new ScriptEditorForm(file), null, Path.GetFileName(file));
+                }
+                else if (ext == FileUtility.EXT_VVPRT)
+                {
+                    ShowEditorForm(new TPEditorForm(file), null, Path.GetFileName(file));
                 }
             }
             Activate();

@@ -239,7 +239,9 @@ namespace EvreMex.Database
 
 		~Firebird()
 		{
-			if (connection != null)
+			// At process exit FirebirdClient has already shut its pool manager down, and
+			// ClearPool would throw on the finalizer thread.
+			if (connection != null && !Environment.HasShutdownStarted)
 				this.Dispose();
 		}
 
