@@ -77,6 +77,7 @@ namespace EvreMex
 						}
 					}
 				}
+				res.Close();
 			} catch (Exception) {
 			}
 		}

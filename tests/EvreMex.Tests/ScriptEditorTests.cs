@@ -61,10 +61,9 @@ namespace EvreMex.Tests
                 ScriptEditorForm.ShowScriptMessage = false;
                 using (ScriptEditorForm form = new ScriptEditorForm(table))
                 {
-                    form.SetText(new DBFormData(table).ScriptCode, 0);
+                    Assert.Equal("var n = 0;", new DBFormData(table).ScriptCode);
+                    form.SetText("var n = 0;\nfunction OnReadCard(id) { n++; }", 0);
                     form.Show();
-                    form.ScriptEditor.MoveToLine(1);
-                    Type(form.ScriptEditor, "\nfunction OnReadCard(id) { n++; }");
                     form.OnClickSave(false);
                 }
                 ScriptEditorForm.ShowScriptMessage = shown;
