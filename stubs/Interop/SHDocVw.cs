@@ -14,13 +14,3 @@ namespace SHDocVw
     {
     }
 }
-
-namespace SHDocVw
-{
-    /// <summary>
-    /// Command IDs of IWebBrowser2.ExecWB. No caller names a command, so no value is declared.
-    /// </summary>
-    public enum OLECMDID
-    {
-    }
-}

@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Text;
+using System.Windows.Forms;
 using EvreMex.Database;
 using EvreMex.DBForm;
 using EvreMex.FormEditor;
@@ -213,6 +215,68 @@ namespace EvreMex.Tests
                 Assert.Equal(1, order.GetSingleFieldData(1)["HALF"]);
                 Assert.Equal(2, order.GetSingleFieldData(1)["SHOPREF"]);
             });
+        }
+
+        [Fact]
+        public void HtmlPartTextAndImagesRoundTripThroughTheShownCard()
+        {
+            WithDb("html.vv", db =>
+            {
+                FirebirdTable table = CreateTable(db, "NOTES", null, Part(PartsType.HTMLEditor, "BODY", 10, 10, 400, 200));
+                new DBFormData(table);
+                Card(table, 1, "BODY", "<p>one</p>");
+                Card(table, 2, "BODY", "<p>two</p>");
+
+                using (DataBaseForm form = new DataBaseForm(null, table))
+                {
+                    form.Show();
+                    Application.DoEvents();
+                    DBHTMLEditorParts part = (DBHTMLEditorParts)PartOf(form, "BODY");
+                    // HTML エディタは読み込み時に内容を空にするが、表示中のカードが読み直される
+                    Assert.Equal("<p>one</p>", part.Value);
+
+                    part.Value = "<p>new</p><img src=\"images/a.png\">";
+                    part.HTMLEditor.Images = new Dictionary<string, byte[]> { { "images/a.png", new byte[] { 1, 2, 3 } }, { "images/unused.png", new byte[] { 9 } } };
+                    Assert.True(form.ApplyCard());
+                    form.ExecuteCommand(ShortcutType.MoveNext);
+                    Assert.Equal("<p>two</p>", part.Value);
+                    form.ExecuteCommand(ShortcutType.MovePrev);
+                    Assert.Equal("<p>new</p><img src=\"images/a.png\">", part.Value);
+                }
+                Assert.Equal("<p>new</p><img src=\"images/a.png\">", table.GetSingleFieldData(1)["BODY"]);
+                // 本文から参照される画像だけがサブテーブルに入る
+                Assert.Equal(1, new FirebirdTable(db, "NOTES$BODY").Count);
+                Assert.Equal(new byte[] { 1, 2, 3 }, db.ExecScalar("SELECT BINARY FROM NOTES$BODY WHERE ID=1 AND PATH='images/a.png';"));
+            });
+        }
+
+        [Fact]
+        public void PastedHtmlGetsAbsoluteLinksAndItsImagesUnderImages()
+        {
+            using (TestDatabase files = new TestDatabase())
+            using (Form form = new Form())
+            {
+                File.WriteAllBytes(files.PathOf("pic.png"), new byte[] { 7, 8 });
+                string page = new Uri(files.PathOf("page.html")).AbsoluteUri;
+                string folder = page.Substring(0, page.LastIndexOf('/') + 1);
+                HTMLEditorControl editor = new HTMLEditorControl();
+                form.Controls.Add(editor);
+                form.Show();
+                Application.DoEvents();
+
+                // クリップボードの "Html Format": ヘッダの SourceURL と StartFragment から EndFragment まで
+                string clip = "Version:0.9\r\nSourceURL:" + page + "\r\n<html><body><!--StartFragment-->"
+                    + "<a href=\"next.html\">next</a><img src=\"pic.png\"><img src=\"missing.png\"><!--EndFragment--></body></html>";
+                DataObject data = new DataObject();
+                data.SetData("Html Format", new MemoryStream(Encoding.UTF8.GetBytes(clip)));
+                Clipboard.SetDataObject(data, true);
+                editor.OnClickPaste(null, null);
+
+                Assert.Equal("<a href=\"" + folder + "next.html\">next</a><img src=\"images/pic.png\"><img src=\"images/missing.png\">", editor.HtmlText);
+                Dictionary<string, byte[]> images = editor.Images;
+                Assert.Equal(new byte[] { 7, 8 }, images["images/pic.png"]);
+                Assert.False(images.ContainsKey("images/missing.png"));   // 読めない画像は持たない
+            }
         }
     }
 }

@@ -281,6 +281,31 @@ namespace EvreMex.Tests
         }
 
         [Fact]
+        public void ExportWritesHtmlPartImagesAndPointsTheHtmlAtTheWrittenFiles()
+        {
+            using (TestDatabase files = new TestDatabase())
+            {
+                Firebird db = files.Open("cards.vv");
+                FirebirdTable table = CardFormTests.CreateTable(db, "NOTES", null, CardFormTests.Part(PartsType.HTMLEditor, "BODY", 10, 10, 400, 200));
+                new DBFormData(table);
+                table.Merge(1, new List<DictionaryEntry> { new DictionaryEntry("BODY", "<p>x</p><img src=\"images/a.png\"><img src=\"local/pics/b.png\"><img src=\"images/c.png\">") });
+                new FirebirdTable(db, "NOTES$BODY").Insert(new List<DictionaryEntry[]> {
+                    new[] { new DictionaryEntry("ID", 1), new DictionaryEntry("PATH", "images/a.png"), new DictionaryEntry("BINARY", new byte[] { 1, 2 }) },
+                    new[] { new DictionaryEntry("ID", 1), new DictionaryEntry("PATH", "images/c.png"), new DictionaryEntry("BINARY", new byte[] { 3 }) } });
+                // 書き出し先に同じ名前があると番号付きの名前で書き、HTML の src もその名前にする
+                Directory.CreateDirectory(files.PathOf("images"));
+                File.WriteAllBytes(files.PathOf("images/a.png"), new byte[] { 0 });
+
+                Hashtable row = new ExportData(files.PathOf("notes.csv"), table, true).ReadData();
+
+                Assert.Equal("<p>x</p><img src=\"images/a_2.png\"><img src=\"pics/b.png\"><img src=\"images/c.png\">", row["BODY"]);
+                Assert.Equal(new byte[] { 1, 2 }, File.ReadAllBytes(files.PathOf("images/a_2.png")));
+                Assert.Equal(new byte[] { 3 }, File.ReadAllBytes(files.PathOf("images/c.png")));
+                db.Dispose();
+            }
+        }
+
+        [Fact]
         public void CsvQuotingSurvivesExportAndImport()
         {
             using (TestDatabase files = new TestDatabase())

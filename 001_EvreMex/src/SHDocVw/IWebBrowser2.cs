@@ -5,10 +5,10 @@ using System.Runtime.InteropServices;
 namespace SHDocVw
 {
 	/// <summary>
-	/// The GUID, TypeIdentifier and ComImport make this a local copy of the COM interface type,
-	/// matched to the real one by identity.
+	/// The GUID and ComImport make this the COM interface type, matched to the real one by identity.
+	/// It is the one copy: EvreMex.exe uses it too (a TypeIdentifier copy could not be used there).
 	/// </summary>
-	[Guid("D30C1661-CDAF-11D0-8A3E-00C04FC9E26E"), TypeIdentifier, ComImport, DefaultMember("Name")]
+	[Guid("D30C1661-CDAF-11D0-8A3E-00C04FC9E26E"), ComImport, DefaultMember("Name")]
 	public interface IWebBrowser2 : IWebBrowserApp, IWebBrowser
 	{
 		/// <summary>

@@ -416,6 +416,12 @@ namespace EvreMex.DBForm
 		{
 			if (this.browser != null)
 			{
+				// Mono の WebBrowser には表示エンジン (ActiveXInstance) が無いので，ラッパーの Navigate に渡します
+				if (Type.GetType("Mono.Runtime") != null)
+				{
+					browser.Navigate(url);
+					return;
+				}
 				SHDocVw.IWebBrowser2 wb2 = (SHDocVw.IWebBrowser2)browser.ActiveXInstance;
 				// Navigate2 is called through IWebBrowser2 to pass the navigation flag value 2,
 				// which the WebBrowser wrapper's Navigate does not expose.

@@ -202,7 +202,8 @@ namespace EvreMex.DBForm
 		{
 			set
 			{
-				btPartsMenu.DropDown = value;
+				// Mono の DropDown は null を受け付けないので、メニューの無い部品では前のメニューを残して無効にします
+				if (value != null) btPartsMenu.DropDown = value;
 				btPartsMenu.Enabled = value != null;
 			}
 		}
@@ -344,6 +345,13 @@ namespace EvreMex.DBForm
 			foreach (DBPartsOnForm p in allparts)
 				if (!p.ReadOnly && p.Modified) return true;
 			return false;
+		}
+
+		/// <summary>HTML エディタ部品は読み込まれるときに内容を空にするので、表示するカードを読み直します</summary>
+		protected override void OnLoad(EventArgs e)
+		{
+			base.OnLoad(e);
+			ReadCard(currentid);
 		}
 
 		/// <summary>カードを読み込んで部品に表示します (テーブルに無い ID は空の新規カード)</summary>

@@ -711,6 +711,7 @@ namespace EvreMex.DBForm
 
             BaseKey = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Default); 
             OpenKey = BaseKey.OpenSubKey(@"Software\Microsoft\Internet Explorer", false);             
+            if (OpenKey == null) return;    // IE の無い環境 (Mono) では IEVersion は null のまま
             StrBrVer = OpenKey.GetValue("Version").ToString();  
             IEVersion = StrBrVer.Substring(0,StrBrVer.IndexOf(".")); 
              
@@ -807,7 +808,8 @@ namespace EvreMex.DBForm
 
             //  ブラウザが利用できない場合はエラーメッセージを表示する
             //  ブラウザエラーの場合はコントロールは表示されていない
-            if (!this.browser.EnableListener)
+            //  Mono の WebBrowser には表示エンジンが無いので，ブラウザは利用できない
+            if (!this.browser.EnableListener || Type.GetType("Mono.Runtime") != null)
             {
                 Label err = new Label();
                 err.Dock = DockStyle.Fill;
@@ -852,7 +854,7 @@ namespace EvreMex.DBForm
         /// <param name="e">イベント引数</param>
         protected override void OnEnter(EventArgs e)
         {
-            if (this.browser.Visible)
+            if (this.HTMLMode)
             {
                 this.browser.Focus();
             }
@@ -1111,7 +1113,7 @@ namespace EvreMex.DBForm
                 }
                 this.tsHtmlMode.ToolTipText = Properties.Resources.str_TextMode;
                 this.tsHtmlMode.Image = Properties.Resources.img_TextMode;
-                ToolStripItem cMenu = this.browser.ContextMenuStrip.Items[0];
+                ToolStripItem cMenu = this.browsermenu.Items[0];
                 cMenu.Text = Properties.Resources.str_TextMode;
                 cMenu.Image = Properties.Resources.img_TextMode;
             }
@@ -1148,7 +1150,7 @@ namespace EvreMex.DBForm
                 this.menuDel.Enabled = !string.IsNullOrEmpty(editor.Text);
                 this.menuSelAll.Enabled = this.menuDel.Enabled;
 
-                ToolStripItem cMenu = this.browser.ContextMenuStrip.Items[0];
+                ToolStripItem cMenu = this.browsermenu.Items[0];
                 cMenu.Text = Properties.Resources.str_HTMLMode;
                 cMenu.Image = Properties.Resources.img_HtmlMode;
                 this.tsHtmlMode.ToolTipText = Properties.Resources.str_HTMLMode;
@@ -1870,8 +1872,7 @@ namespace EvreMex.DBForm
         {
             // 新しいdocumentが必要
             // JPEGの形式が正しくない例外はここで
-            mshtml.HTMLDocument doc
-                = (mshtml.HTMLDocument)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("25336920-03F9-11CF-8FD0-00AA00686F13")));
+            mshtml.HTMLDocument doc = new mshtml.HTMLDocument();
 
             mshtml.IHTMLDocument2 doc2 = doc as mshtml.IHTMLDocument2;
             doc2.write(new object[] { html });

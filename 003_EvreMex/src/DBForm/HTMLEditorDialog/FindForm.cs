@@ -98,15 +98,15 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.grpDirection.Text = "Direction";
 			this.grpDirection.TabIndex = 4;
 			// rdoUp
-			this.rdoUp.AutoSize = true;
 			this.rdoUp.Location = new Point(8, 24);
+			this.rdoUp.Size = new Size(50, 20);
 			this.rdoUp.Name = "rdoUp";
 			this.rdoUp.Text = "Up";
 			this.rdoUp.TabIndex = 0;
 			// rdoDown
-			this.rdoDown.AutoSize = true;
 			this.rdoDown.Checked = true;
 			this.rdoDown.Location = new Point(60, 24);
+			this.rdoDown.Size = new Size(56, 20);
 			this.rdoDown.Name = "rdoDown";
 			this.rdoDown.Text = "Down";
 			this.rdoDown.TabIndex = 1;
