@@ -3,8 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Net;
 using System.Text;
 using System.Windows.Forms;
+using EvreMex.Component;
 using EvreMex.Database;
 using EvreMex.DBForm;
 using EvreMex.FormEditor;
@@ -276,6 +278,28 @@ namespace EvreMex.Tests
                 Dictionary<string, byte[]> images = editor.Images;
                 Assert.Equal(new byte[] { 7, 8 }, images["images/pic.png"]);
                 Assert.False(images.ContainsKey("images/missing.png"));   // 読めない画像は持たない
+            }
+        }
+
+        [Fact]
+        public void LocalServerHandsEachBrowserItsOwnHtmlCssAndImages()
+        {
+            using (CustomBrowser browser = new CustomBrowser())
+            using (CustomBrowser other = new CustomBrowser())
+            {
+                browser.ReadHtml += () => "<p>card</p>";
+                browser.ReadCss += () => "p{}";
+                browser.ReadFile += path => path == "images/a.png" ? new byte[] { 1, 2 } : null;
+                other.ReadHtml += () => "<p>other</p>";
+                WebClient web = new WebClient();
+                web.Proxy = null;
+
+                Assert.Equal("<p>card</p>", web.DownloadString(browser.TargetURL + "index.htm"));
+                Assert.Equal("<p>other</p>", web.DownloadString(other.TargetURL + "index.htm"));
+                Assert.Equal("p{}", web.DownloadString(browser.TargetURL + "style.css"));
+                Assert.Equal(new byte[] { 1, 2 }, web.DownloadData(browser.TargetURL + "images/a.png"));
+                WebException missing = Assert.Throws<WebException>(() => web.DownloadData(browser.TargetURL + "images/b.png"));
+                Assert.Equal(HttpStatusCode.NotFound, ((HttpWebResponse)missing.Response).StatusCode);
             }
         }
     }
