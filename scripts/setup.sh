@@ -7,6 +7,12 @@ for i in 1 2 3 4 5; do apt-get update -qq && break || sleep 15; done
 for i in 1 2 3 4 5; do
   apt-get install -y -qq --no-install-recommends \
     mono-complete xvfb xauth gcc make libc6-dev duktape-dev libduktape207 libx11-dev zenity xdotool kakasi xdg-utils fonts-dejavu-core \
+    cups printer-driver-cups-pdf \
     && break || sleep 15
 done
 bash "$here/setup-firebird.sh"
+# 印刷の宛先はプリンタの代わりの CUPS の PDF プリンタ (既定)。印刷すると ~/PDF/ に PDF ができます
+pgrep -x cupsd >/dev/null || /usr/sbin/cupsd
+for i in $(seq 1 20); do lpstat -r >/dev/null 2>&1 && break; sleep 0.5; done
+lpstat -p PDF >/dev/null 2>&1 || lpadmin -p PDF -E -v cups-pdf:/ -P /usr/share/ppd/cups-pdf/CUPS-PDF_opt.ppd 2>/dev/null
+lpadmin -d PDF
