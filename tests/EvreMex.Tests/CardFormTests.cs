@@ -253,6 +253,33 @@ namespace EvreMex.Tests
         }
 
         [Fact]
+        public void WebBrowserPartKeepsEachCardsAddressAndTakesTheFocusWithoutAMenu()
+        {
+            WithDb("web.vv", db =>
+            {
+                FirebirdTable table = CreateTable(db, "LINKS", null, Part(PartsType.WebBrowser, "WEB", 10, 10, 400, 200));
+                new DBFormData(table);
+                Card(table, 1, "WEB", "http://127.0.0.1:9/one");
+                Card(table, 2, "WEB", "http://127.0.0.1:9/two");
+
+                using (DataBaseForm form = new DataBaseForm(null, table))
+                {
+                    DBPartsOnForm part = PartOf(form, "WEB");
+                    part.ActiveToolbar();   // メニューの無い部品
+                    TextBox address = null;
+                    foreach (Control c in part.Control.Controls)
+                        if (c is TextBox) address = (TextBox)c;
+                    Assert.Equal("http://127.0.0.1:9/one", address.Text);
+                    address.Text = "http://127.0.0.1:9/changed";
+                    Assert.True(form.ApplyCard());
+                    form.ExecuteCommand(ShortcutType.MoveNext);
+                    Assert.Equal("http://127.0.0.1:9/two", address.Text);
+                }
+                Assert.Equal("http://127.0.0.1:9/changed", table.GetSingleFieldData(1)["WEB"]);
+            });
+        }
+
+        [Fact]
         public void PastedHtmlGetsAbsoluteLinksAndItsImagesUnderImages()
         {
             using (TestDatabase files = new TestDatabase())
