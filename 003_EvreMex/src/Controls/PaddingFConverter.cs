@@ -7,11 +7,26 @@ using EvreMex.FormEditor;
 namespace EvreMex.Controls
 {
 	/// <summary>
-	/// PaddingF をプロパティ グリッドで "左; 上; 右; 下" の文字列、または展開した 4 項目で編集します。
+	/// 4 つの実数からなる値をプロパティ グリッドで "a; b; c; d" の文字列、または展開した 4 項目で編集します。
 	/// </summary>
-	public class PaddingFConverter : ExpandableObjectConverter
+	public abstract class FloatFieldsConverter : ExpandableObjectConverter
 	{
-		private static readonly string[] order = { "Left", "Top", "Right", "Bottom" };
+		private readonly Type type;
+		private readonly string[] order;
+
+		/// <param name="type">編集する値の型</param>
+		/// <param name="order">4 項目のプロパティ名 (文字列の並びと同じ順)</param>
+		protected FloatFieldsConverter(Type type, params string[] order)
+		{
+			this.type = type;
+			this.order = order;
+		}
+
+		/// <summary>4 つの実数から値を作ります</summary>
+		protected abstract object Create(float a, float b, float c, float d);
+
+		/// <summary>値の 4 つの実数 (order の順)</summary>
+		protected abstract float[] Fields(object value);
 
 		public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
 		{
@@ -24,16 +39,13 @@ namespace EvreMex.Controls
 			if (s == null)
 				return base.ConvertFrom(context, culture, value);
 			float[] v = FloatList.Parse(s, culture, 4);
-			return new PaddingF(v[0], v[1], v[2], v[3]);
+			return Create(v[0], v[1], v[2], v[3]);
 		}
 
 		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
 		{
-			if (destinationType == typeof(string) && value is PaddingF)
-			{
-				PaddingF p = (PaddingF)value;
-				return FloatList.Format(culture, p.Left, p.Top, p.Right, p.Bottom);
-			}
+			if (destinationType == typeof(string) && type.IsInstanceOfType(value))
+				return FloatList.Format(culture, Fields(value));
 			return base.ConvertTo(context, culture, value, destinationType);
 		}
 
@@ -44,13 +56,37 @@ namespace EvreMex.Controls
 
 		public override object CreateInstance(ITypeDescriptorContext context, IDictionary propertyValues)
 		{
-			return new PaddingF((float)propertyValues["Left"], (float)propertyValues["Top"],
-				(float)propertyValues["Right"], (float)propertyValues["Bottom"]);
+			return Create((float)propertyValues[order[0]], (float)propertyValues[order[1]],
+				(float)propertyValues[order[2]], (float)propertyValues[order[3]]);
 		}
 
 		public override PropertyDescriptorCollection GetProperties(ITypeDescriptorContext context, object value, Attribute[] attributes)
 		{
-			return TypeDescriptor.GetProperties(typeof(PaddingF), attributes).Sort(order);
+			// 4 項目だけを order の順に見せます (RectangleF の Left や Location などは重複するので除きます)
+			PropertyDescriptorCollection all = TypeDescriptor.GetProperties(type, attributes);
+			PropertyDescriptor[] props = new PropertyDescriptor[order.Length];
+			for (int i = 0; i < order.Length; i++)
+				props[i] = all[order[i]];
+			return new PropertyDescriptorCollection(props);
+		}
+	}
+
+	/// <summary>
+	/// PaddingF をプロパティ グリッドで "左; 上; 右; 下" の文字列、または展開した 4 項目で編集します。
+	/// </summary>
+	public class PaddingFConverter : FloatFieldsConverter
+	{
+		public PaddingFConverter() : base(typeof(PaddingF), "Left", "Top", "Right", "Bottom") { }
+
+		protected override object Create(float left, float top, float right, float bottom)
+		{
+			return new PaddingF(left, top, right, bottom);
+		}
+
+		protected override float[] Fields(object value)
+		{
+			PaddingF p = (PaddingF)value;
+			return new float[] { p.Left, p.Top, p.Right, p.Bottom };
 		}
 	}
 
