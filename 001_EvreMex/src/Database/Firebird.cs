@@ -239,10 +239,14 @@ namespace EvreMex.Database
 
 		~Firebird()
 		{
-			// At process exit FirebirdClient has already shut its pool manager down, and
-			// ClearPool would throw on the finalizer thread.
+			// At process exit FirebirdClient shuts its pool manager down (ProcessExit), possibly
+			// before HasShutdownStarted is set; ClearPool then throws on the finalizer thread,
+			// which hangs Mono's exit.
 			if (connection != null && !Environment.HasShutdownStarted)
-				this.Dispose();
+			{
+				try { this.Dispose(); }
+				catch (ObjectDisposedException) { }
+			}
 		}
 
 		public void DropDatabase()
