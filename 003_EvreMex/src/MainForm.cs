@@ -33,6 +33,7 @@ namespace EvreMex
         private ContextMenuStrip tablemenu = new ContextMenuStrip();
         private ContextMenuStrip dbmenu = new ContextMenuStrip();
         private StatusStrip status = null;
+        private ToolStripButton savebutton, saveasbutton, printbutton;
 
         public MainForm()
         {
@@ -67,9 +68,9 @@ namespace EvreMex
             AddCommand(Resources.str_sc_New, Resources.img_New, ShortcutType.New);
             AddCommand(Resources.str_sc_Open, null, ShortcutType.Open);
             AddCommand(Resources.str_sc_Connect, Resources.img_ConnectDB, ShortcutType.Connect);
-            AddCommand(Resources.str_sc_Save, null, ShortcutType.Save);
-            AddCommand(Resources.str_sc_SaveAs, Resources.img_SaveAs, ShortcutType.SaveAs);
-            AddCommand(Resources.str_sc_Print, Resources.img_Print, ShortcutType.Print);
+            savebutton = AddCommand(Resources.str_sc_Save, null, ShortcutType.Save);
+            saveasbutton = AddCommand(Resources.str_sc_SaveAs, Resources.img_SaveAs, ShortcutType.SaveAs);
+            printbutton = AddCommand(Resources.str_sc_Print, Resources.img_Print, ShortcutType.Print);
             AddCommand(Resources.str_sc_Property, null, ShortcutType.Property);
             AddConfigCommand();
             apptool.Dock = DockStyle.Top;
@@ -105,6 +106,15 @@ namespace EvreMex
             FormUtility.OnSubToolChange += tool => submenu.ToolStrip = tool;
             FormUtility.OnStatusStripChange += SetStatusStrip;
             MdiChildActivate += OnMdiChildActivate;
+            // Mono では子のクリックや別の子を閉じたときに MdiChildActivate が来ないことがあるので、
+            // 子の Activated と子が閉じて外れたときにも同じ処理をします
+            foreach (Control c in Controls)
+            {
+                if (!(c is MdiClient)) continue;
+                c.ControlAdded += (s, e) => ((Form)e.Control).Activated += OnMdiChildActivate;
+                c.ControlRemoved += OnMdiChildActivate;
+            }
+            tree.AfterSelect += (s, e) => UpdateCommands();
             // 開いたデータベースは終了時に閉じます (ファイナライザに任せない)
             FormClosed += (s, e) =>
             {
@@ -114,13 +124,27 @@ namespace EvreMex
                 }
             };
             InitDatabaseMenu();
+            UpdateCommands();
         }
 
-        private void AddCommand(string text, Image image, ShortcutType type)
+        private ToolStripButton AddCommand(string text, Image image, ShortcutType type)
         {
             ToolStripButton button = new ToolStripButton(text, image, (s, e) => Execute(type));
             button.DisplayStyle = image == null ? ToolStripItemDisplayStyle.Text : ToolStripItemDisplayStyle.ImageAndText;
             apptool.Items.Add(button);
+            return button;
+        }
+
+        /// <summary>
+        /// 保存と印刷はアクティブな子フォームの EnableMenus (テーブルノードが選ばれていればカードファイルの保存) で有効にします。
+        /// 印刷するのはデザイナとスクリプトエディタだけです (テンプレートエディタの印刷には処理がありません)
+        /// </summary>
+        private void UpdateCommands()
+        {
+            IVVForm active = ActiveMdiChild as IVVForm;
+            EnableType menus = active != null ? active.EnableMenus : EnableType.NONE;
+            savebutton.Enabled = saveasbutton.Enabled = SelectedTableData() != null || (menus & EnableType.SAVE) != 0;
+            printbutton.Enabled = menus != EnableType.NONE && !(active is TPEditorForm);
         }
 
         private void SetChildState(FormWindowState state)
@@ -153,6 +177,7 @@ namespace EvreMex
             FormUtility.StatusStrip = form != null ? form.StatusStrip : null;
             if (form != null && form.ProjectNode != null) tree.SelectedNode = form.ProjectNode;
             winbuttons.UpdateMaxButton();
+            UpdateCommands();
         }
 
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
@@ -187,12 +212,13 @@ namespace EvreMex
                     return true;
                 case ShortcutType.Save:
                 case ShortcutType.SaveAs:
+                    if (!savebutton.Enabled) return false;
                     if (SaveCardFile(type == ShortcutType.SaveAs)) return true;
                     if (active == null) return false;
                     active.OnClickSave(type == ShortcutType.SaveAs);
                     return true;
                 case ShortcutType.Print:
-                    if (active == null) return false;
+                    if (active == null || !printbutton.Enabled) return false;
                     active.OnClickPrint();
                     return true;
                 case ShortcutType.Property:
@@ -224,8 +250,16 @@ namespace EvreMex
                         OpenEditor(new EvreMex.FormEditor.EditorForm());
                         break;
                     case CreateType.CardFile:
-                        using (FileStream fs = File.OpenRead((string)form.Option))
-                            CreateCardFile(fs, Path.GetFileNameWithoutExtension((string)form.Option));
+                        try
+                        {
+                            using (FileStream fs = File.OpenRead((string)form.Option))
+                                CreateCardFile(fs, Path.GetFileNameWithoutExtension((string)form.Option));
+                        }
+                        catch (Exception ex)
+                        {
+                            // フォーム定義 (.vvfrm) でないファイルは読めない理由をファイル名と共に示します
+                            MessageBox.Show(this, form.Option + Environment.NewLine + Environment.NewLine + ex.Message, Resources.str_Information, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        }
                         break;
                     case CreateType.Script:
                         ShowEditorForm(new ScriptEditorForm(), null, Resources.str_new_Script);
@@ -439,7 +473,7 @@ namespace EvreMex
             FirebirdTable table = EvreMex.FormEditor.EditorForm.Publish(db, name, define);
             TreeNodeEx tnode = new TreeNodeEx();
             tnode.Tag = new TableData(tnode, table);
-            tnode.Text = table.TableName;
+            tnode.Text = table.Alias;
             tnode.ImageKey = tnode.SelectedImageKey = "@TBL";
             dbnode.Nodes.Add(tnode);
             tree.SelectedNode = tnode;

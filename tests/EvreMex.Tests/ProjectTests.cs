@@ -20,7 +20,7 @@ namespace EvreMex.Tests
     public class ProjectTests
     {
         /// <summary>A form definition (.vvfrm) with one text part TITLE</summary>
-        static void WriteDefinition(string path)
+        internal static void WriteDefinition(string path)
         {
             using (BinaryWriter w = new BinaryWriter(File.Create(path)))
             {
@@ -36,7 +36,7 @@ namespace EvreMex.Tests
             }
         }
 
-        static TreeView FindTree(Control parent)
+        internal static TreeView FindTree(Control parent)
         {
             foreach (Control c in parent.Controls)
             {

@@ -1162,6 +1162,8 @@ namespace EvreMex.FormEditor
 			DBFormData.SplitFormDefine(define, out form, out script, out attributes);
 			FirebirdTable table = new FirebirdTable(db, tablename);
 			table.StoreFormDefine(form, script, attributes);
+			// 別名は利用者が付けた名前 (リレーションの選択などに表示されます)
+			table.Alias = tablename;
 			// 格納した定義を読むと、部品ごとの列を持つテーブルが作られます
 			new DBFormData(table);
 			return table;
