@@ -8,6 +8,8 @@ using EvreMex.Database;
 using EvreMex.DBForm;
 using EvreMex.FormEditor;
 using EvreMex.Plugin;
+using EvreMex.Plugin.Properties;
+using EvreMex.Tool;
 using QWhale.Syntax;
 using QWhale.Syntax.CodeCompletion;
 using Xunit;
@@ -71,6 +73,45 @@ namespace EvreMex.Tests
                 DBFormData data = new DBFormData(new FirebirdTable(db, "BOOKS"));
                 Assert.Equal("var n = 0;\nfunction OnReadCard(id) { n++; }", data.ScriptCode);
                 Assert.Equal("TITLE", data.Attributes[DBAttrType.Title]);
+                db.Dispose();
+            }
+        }
+
+        [Fact]
+        public void TableScriptIsSavedOnClosingWithTheApplyMessageShownByDefault()
+        {
+            using (TestDatabase files = new TestDatabase())
+            {
+                Firebird db = files.Open("message.vv");
+                FirebirdTable table = new FirebirdTable(db, "books");
+                table.Create(new[] { new SQLTypeDefine() { name = "TITLE", deftype = "VARCHAR(100)" }, new SQLTypeDefine() }, true);
+                table.StoreFormDefine(new byte[] { 255 }, "", new Dictionary<DBAttrType, string>() { { DBAttrType.Title, "TITLE" } });
+
+                bool shown = ScriptEditorForm.ShowScriptMessage;
+                int infos = 0;
+                using (ScriptEditorForm form = new ScriptEditorForm(table))
+                using (Timer answer = new Timer() { Interval = 50 })
+                {
+                    // 利用者の代わりに、保存の確認に Yes、適用のお知らせに OK と答える。ほかの画面
+                    // (保存の失敗) はお知らせを止めてから閉じる (閉じるだけでは保存がやり直され続ける)
+                    answer.Tick += (s, e) =>
+                    {
+                        foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToList())
+                        {
+                            if (f is InfoBox) { infos++; f.AcceptButton.PerformClick(); }
+                            else if (f.Text == Resources.str_Confirm) f.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == "Yes").PerformClick();
+                            else { ScriptEditorForm.ShowScriptMessage = false; f.Close(); }
+                        }
+                    };
+                    answer.Start();
+                    form.Show();
+                    Type(form.ScriptEditor, "var n = 1;");
+                    form.Close();
+                }
+                ScriptEditorForm.ShowScriptMessage = shown;
+
+                Assert.Equal(1, infos);
+                Assert.Equal("var n = 1;", new DBFormData(new FirebirdTable(db, "BOOKS")).ScriptCode);
                 db.Dispose();
             }
         }
