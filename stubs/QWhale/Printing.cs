@@ -60,10 +60,22 @@ namespace QWhale.Editor
 		{
 			return Run(() =>
 			{
+				// Mono's preview leaves its own controller on the document (Print afterwards would only
+				// preview again) and keeps the one that Printer setting's OK put there (the preview
+				// would print), so it starts with none and the document's own comes back after it.
+				PrintController controller = document.PrintController;
+				document.PrintController = null;
 				using (PrintPreviewDialog dialog = new PrintPreviewDialog())
 				{
 					dialog.Document = document;
-					return dialog.ShowDialog(owner.TopLevelControl);
+					try
+					{
+						return dialog.ShowDialog(owner.TopLevelControl);
+					}
+					finally
+					{
+						document.PrintController = controller;
+					}
 				}
 			});
 		}
@@ -122,6 +134,14 @@ namespace QWhale.Editor
 		private void OnPrintPage(object sender, PrintPageEventArgs e)
 		{
 			Graphics g = e.Graphics;
+			// Mono's printer graphics put coordinates and text of 1/100 inch on the paper as points
+			// (1/72 inch), and keep one transform for all pages: scaled by 72/100 the page fits the
+			// paper. (The preview draws them right.)
+			if (!document.PrintController.IsPreview)
+			{
+				g.ResetTransform();
+				g.ScaleTransform(0.72f, 0.72f);
+			}
 			Font font = owner.Font;
 			Rectangle area = e.MarginBounds;
 			float height = font.GetHeight(g);
@@ -156,7 +176,8 @@ namespace QWhale.Editor
 				if (first && lineNumbers)
 					g.DrawString((nextLine + 1).ToString().PadLeft(numberFormat.Length), font, Brushes.Gray, area.Left, y, format);
 				// A layout box of exactly one line height holds no line for libgdiplus, so the boxes
-				// are taller and the row is clipped instead.
+				// are taller; the row format keeps to one row. (Not clipped: Mono's printer graphics
+				// drop text drawn inside a clip.)
 				SizeF room = new SizeF(textWidth, height * 1.5f);
 				int fitted = text.Length;
 				if (wrapLines && text.Length > 0)
@@ -165,9 +186,7 @@ namespace QWhale.Editor
 					g.MeasureString(text, font, room, format, out fitted, out rows);
 					fitted = Math.Max(1, fitted);
 				}
-				g.SetClip(new RectangleF(area.Left + numberWidth, y, textWidth, height));
 				g.DrawString(text.Substring(0, fitted), font, Brushes.Black, new RectangleF(new PointF(area.Left + numberWidth, y), room), oneRow);
-				g.ResetClip();
 				// A wrapped row's continuation starts at its next word.
 				rest = fitted < text.Length ? text.Substring(fitted).TrimStart(' ') : null;
 				if (rest != null && rest.Length == 0)
