@@ -2,16 +2,20 @@
  * comdlg32.dll のファイルダイアログ GetOpenFileName / GetSaveFileName / CommDlgExtendedError の
  * 代替です (Mono には comdlg32 がありません)。FileDialogEx (001 Tool/FileDialogEx.cs) の呼び出しの
  * ままで動くように、Windows のエクスプローラ形式のダイアログと同じ手順を踏みます:
- *   1. ダイアログの X の窓 (クラス "#32770") と、その子のフック用の窓 hdlg を作る。
+ *   1. ダイアログ (クラス "#32770") を Mono のフォーム (System.Windows.Forms.Form、Mono の埋め込み
+ *      API で作る) とし、その Handle の窓の子にフック用の窓 hdlg を作る。Mono のフォームなので、
+ *      フックがダイアログの Handle を持ち主にして出す MessageBox (Control.FromHandle がこの
+ *      フォームを返す) はダイアログの上に出る。
  *   2. フック (OFN_ENABLEHOOK) に WM_INITDIALOG を送る。FileDialogEx はここで GetParent /
  *      GetWindowRect / SetParent / MoveWindow (user32.c) を使い、オプションのコントロール
  *      (ExOptControl など) をダイアログの下部に埋め込み、ダイアログを親フォームの中央へ動かす。
+ *      その後フォームを hwndOwner のフォームを持ち主にして表示する。
  *   3. ファイルの選択は zenity (GTK のファイル選択) に任せ、その窓をダイアログの上部に
  *      はめ込む。待つ間は Mono のメッセージを処理する (Application.DoEvents) ので、埋め込んだ
- *      オプションのコントロールはそのまま操作できる。
+ *      オプションのコントロールはそのまま操作できる。ダイアログが閉じられたら取り消し。
  *   4. ファイルが決まったら WM_NOTIFY (CDN_FILEOK) をフックへ送る。フックが取り消した
  *      (戻り値 1 または DWL_MSGRESULT) ときは選択に戻る。
- *   5. WM_DESTROY をフックへ送り、埋め込んだコントロールを元の親へ戻して窓を消す。
+ *   5. WM_DESTROY をフックへ送り、埋め込んだコントロールを元の親へ戻してフォームを破棄する。
  * 選んだパスは lpstrFile に返し、選んだ拡張子に合うフィルタを nFilterIndex に入れます。
  * 文字列は Mono の既定 (CharSet.Auto = UTF-8) で受け取ります。Mono は文字列の中の \0 で切るので、
  * フィルタ ("名前\0パターン\0...") は最初の名前しか届きません: そのかっこ内のパターンと
@@ -120,15 +124,13 @@ static int ext_matches(const char *pat, const char *ext)
 	return 0;
 }
 
-/* zenity の窓を探して親 dlg にはめ込む。はめ込めたら 1 */
-static int embed_chooser(Display *d, Window dlg, pid_t pid)
+/* w の子 (depth が 1 ならその子まで) から pid の表示中の窓でいちばん大きいものを *best に */
+static void find_pid_window(Display *d, Window w, Atom pidatom, pid_t pid, int depth, Window *best, long *bestarea)
 {
-	Atom pidatom = XInternAtom(d, "_NET_WM_PID", False);
-	Window root = DefaultRootWindow(d), r, p, *ch = NULL, best = 0;
+	Window r, p, *ch = NULL;
 	unsigned int n = 0, i;
-	long bestarea = 0;
-	if (!XQueryTree(d, root, &r, &p, &ch, &n))
-		return 0;
+	if (!XQueryTree(d, w, &r, &p, &ch, &n))
+		return;
 	for (i = 0; i < n; i++) {
 		Atom type; int fmt; unsigned long cnt, after; unsigned char *data = NULL;
 		XWindowAttributes a;
@@ -136,19 +138,37 @@ static int embed_chooser(Display *d, Window dlg, pid_t pid)
 			long wpid = cnt ? *(long *)data : 0;
 			XFree(data);
 			if (wpid == pid && XGetWindowAttributes(d, ch[i], &a) && a.map_state == IsViewable &&
-			    (long)a.width * a.height > bestarea) {
-				best = ch[i];
-				bestarea = (long)a.width * a.height;
+			    (long)a.width * a.height > *bestarea) {
+				*best = ch[i];
+				*bestarea = (long)a.width * a.height;
 			}
-		}
+		} else if (depth > 0)
+			find_pid_window(d, ch[i], pidatom, pid, depth - 1, best, bestarea);
 	}
 	if (ch) XFree(ch);
-	if (!best)
-		return 0;
-	XReparentWindow(d, best, dlg, 0, 0);
-	XMoveResizeWindow(d, best, 0, 0, DLG_W, DLG_H);
+}
+
+/* zenity の窓 (*chooser、まだなければ探す) を親 dlg にはめ込む。ウィンドウマネージャがあると
+ * zenity の窓はその枠の窓 (ルートの子) の中にあるので、その子まで探す。はめ込んだ後もウィンドウ
+ * マネージャは手放す窓を隠し、元の大きさに戻すので、dlg の中に表示されていなければやり直す */
+static void embed_chooser(Display *d, Window dlg, pid_t pid, Window *chooser)
+{
+	Atom pidatom = XInternAtom(d, "_NET_WM_PID", False);
+	Window r, p = 0, *ch = NULL;
+	unsigned int n = 0;
+	long bestarea = 0;
+	XWindowAttributes a;
+	if (!*chooser)
+		find_pid_window(d, DefaultRootWindow(d), pidatom, pid, 1, chooser, &bestarea);
+	if (!*chooser || !XQueryTree(d, *chooser, &r, &p, &ch, &n) || !XGetWindowAttributes(d, *chooser, &a))
+		return;
+	if (ch) XFree(ch);
+	if (p == dlg && a.map_state != IsUnmapped && a.width == DLG_W && a.height == DLG_H)
+		return;
+	XReparentWindow(d, *chooser, dlg, 0, 0);
+	XMoveResizeWindow(d, *chooser, 0, 0, DLG_W, DLG_H);
+	XMapWindow(d, *chooser);
 	XSync(d, False);
-	return 1;
 }
 
 /* zenity でファイルを選ぶ。Mono のメッセージを処理しながら待つ。選んだら 1、取り消しは 0、起動できなければ -1 */
@@ -156,7 +176,9 @@ static int choose_file(OPENFILENAME *ofn, int save, Display *d, Window dlg, char
 {
 	const char *argv[64];
 	char *owned[64];
-	int argc = 0, nowned = 0, fds[2], status = 0, embedded = 0, i, nenv;
+	int argc = 0, nowned = 0, fds[2], status = 0, closed = 0, i, nenv;
+	Window chooser = 0;
+	XWindowAttributes wa;
 	char **env;
 	size_t got = 0;
 	pid_t pid;
@@ -244,8 +266,12 @@ static int choose_file(OPENFILENAME *ofn, int save, Display *d, Window dlg, char
 		w = waitpid(pid, &status, WNOHANG);
 		if (w == pid)
 			break;
-		if (d && !embedded)
-			embedded = embed_chooser(d, dlg, pid);
+		if (d)
+			embed_chooser(d, dlg, pid, &chooser);
+		if (d && !closed && !XGetWindowAttributes(d, dlg, &wa)) {
+			closed = 1;   /* 利用者がダイアログ (フォーム) を閉じた: 取り消しとして zenity を終える */
+			kill(pid, SIGTERM);
+		}
 		stub_pump_mono();
 		usleep(10000);
 	}
@@ -260,6 +286,8 @@ static int choose_file(OPENFILENAME *ofn, int save, Display *d, Window dlg, char
 	out[got] = 0;
 	while (got > 0 && (out[got - 1] == '\n' || out[got - 1] == '\r'))
 		out[--got] = 0;
+	if (closed)
+		return 0;
 	if (!WIFEXITED(status) || WEXITSTATUS(status) == 127)
 		return -1;
 	return WEXITSTATUS(status) == 0 && got > 0;
@@ -313,17 +341,22 @@ static int file_dialog(OPENFILENAME *ofn, int save)
 	OFNOTIFY *note;
 	char path[4096], *mine = NULL;
 	int ok = 0, r;
+	void *form = NULL;
+	unsigned int gc = 0;
 
 	last_error = 0;
-	if (d) {
+	if (d && (form = stub_new("Form", &gc))) {
+		int manual = 0, size[2] = { DLG_W, DLG_H };
+		void *a1[1] = { &manual }, *a2[1] = { size }, *a3[1];
 		XSetWindowAttributes a;
-		a.background_pixel = 0xd4d0c8;
-		a.override_redirect = False;
-		dlg = (HWND)XCreateWindow(d, DefaultRootWindow(d), 0, 0, DLG_W, DLG_H, 0, CopyFromParent,
-		                          InputOutput, CopyFromParent, CWBackPixel, &a);
+		a3[0] = stub_string((ofn->lpstrTitle && *ofn->lpstrTitle) ? ofn->lpstrTitle : (save ? "Save As" : "Open"));
+		stub_call("Form", "set_StartPosition", form, a1, 1);
+		stub_call("Control", "set_ClientSize", form, a2, 1);
+		stub_call("Control", "set_Text", form, a3, 1);
+		dlg = *(HWND *)stub_unbox(stub_call("Control", "get_Handle", form, NULL, 0));
+		stub_sync_mono();
 		hdlg = (HWND)XCreateWindow(d, (Window)dlg, 0, 0, DLG_W, DLG_H, 0, CopyFromParent,
 		                           InputOnly, CopyFromParent, 0, &a);
-		XStoreName(d, (Window)dlg, (ofn->lpstrTitle && *ofn->lpstrTitle) ? ofn->lpstrTitle : (save ? "Save As" : "Open"));
 		XSync(d, False);
 	} else {
 		dlg = fake++;
@@ -343,9 +376,10 @@ static int file_dialog(OPENFILENAME *ofn, int save)
 
 	if (hook)
 		hook(hdlg, WM_INITDIALOG, 0, 0);
-	if (d) {
-		XMapRaised(d, (Window)dlg);
-		XSync(d, False);
+	if (form) {
+		void *a[1] = { stub_control(ofn->hwndOwner) };
+		stub_call("Form", "Show", form, a, 1);
+		stub_sync_mono();
 	}
 
 	for (;;) {
@@ -374,9 +408,11 @@ static int file_dialog(OPENFILENAME *ofn, int save)
 		hook(hdlg, WM_DESTROY, 0, 0);
 	stub_forget(hdlg);
 	stub_forget(dlg);
-	if (d) {
-		XDestroyWindow(d, (Window)dlg);
+	if (form) {
+		XDestroyWindow(d, (Window)hdlg);
 		XSync(d, False);
+		stub_call("Control", "Dispose", form, NULL, 0);
+		stub_release(gc);
 	}
 	munmap(note, 4096);
 	return ok;

@@ -13,9 +13,10 @@
  * TCS_BOTTOM, TCS_MULTILINE) をその Alignment・Multiline と読み書きします (Windows の
  * タブコントロールがスタイルで配置を変えるのと同じ働き)。
  * SendMessage は、この代替が作ったダイアログ (comdlg32.c) にはそのダイアログ関数を呼び、
- * それ以外は 0 を返します。
- * Mono 本体の関数 (Application.DoEvents, XplatUIX11 の X 接続) は Mono の埋め込み API で
- * 呼びます (Mono の実行ファイルが公開しています)。
+ * それ以外は 0 を返します。Mono のコントロールの窓の GetWindowRect / GetClientRect の大きさと
+ * MoveWindow は、Mono の Location と ClientSize で扱います。
+ * Mono 本体の関数 (Application.DoEvents, XplatUIX11 の X 接続、コントロールのメソッド) は
+ * Mono の埋め込み API で呼びます (Mono の実行ファイルが公開しています)。
  */
 #define _GNU_SOURCE
 #include <dlfcn.h>
@@ -194,28 +195,84 @@ static void *(*m_invoke)(void *, void *, void **, void **);
 static void *(*m_method)(void *, const char *, int);
 static void *(*m_isinst)(void *, void *);
 static void *(*m_unbox)(void *);
+static void *(*m_parent)(void *);
+static void *(*m_virtual)(void *, void *);
 
+/* klass か基底クラスのメソッドを呼ぶ (obj があれば仮想メソッドはその型の実装)。例外なら NULL */
 static void *call(void *klass, const char *name, void *obj, void **args, int nargs)
 {
-	void *m, *exc = NULL, *r;
+	void *m = NULL, *exc = NULL, *r;
 	if (!m_invoke) {
 		m_invoke = mono_sym("mono_runtime_invoke");
 		m_method = mono_sym("mono_class_get_method_from_name");
 		m_isinst = mono_sym("mono_object_isinst");
 		m_unbox = mono_sym("mono_object_unbox");
+		m_parent = mono_sym("mono_class_get_parent");
+		m_virtual = mono_sym("mono_object_get_virtual_method");
 	}
-	if (!klass || !m_invoke || !m_method || !(m = m_method(klass, name, nargs)))
+	if (!m_invoke || !m_method || !m_parent || !m_virtual)
 		return NULL;
+	for (; klass && !(m = m_method(klass, name, nargs)); klass = m_parent(klass))
+		;
+	if (!m)
+		return NULL;
+	if (obj)
+		m = m_virtual(obj, m);
 	r = m_invoke(m, obj, args, &exc);
 	return exc ? NULL : r;
+}
+
+void *stub_call(const char *cls, const char *name, void *obj, void **args, int nargs)
+{
+	return call(swf_class("System.Windows.Forms", cls), name, obj, args, nargs);
+}
+
+void *stub_unbox(void *boxed)
+{
+	return boxed && m_unbox ? m_unbox(boxed) : NULL;
+}
+
+/* System.Windows.Forms の cls を既定のコンストラクタで作る。*gc は GC に動かされない
+ * ように押さえるハンドルで、使い終わったら stub_release で放す */
+void *stub_new(const char *cls, unsigned int *gc)
+{
+	void *(*domain)(void) = mono_sym("mono_domain_get");
+	void *(*object_new)(void *, void *) = mono_sym("mono_object_new");
+	void (*init)(void *) = mono_sym("mono_runtime_object_init");
+	unsigned int (*pin)(void *, int) = mono_sym("mono_gchandle_new");
+	void *k = swf_class("System.Windows.Forms", cls), *obj;
+	if (!k || !domain || !object_new || !init || !pin || !(obj = object_new(domain(), k)))
+		return NULL;
+	*gc = pin(obj, 1);
+	init(obj);
+	return obj;
+}
+
+void stub_release(unsigned int gc)
+{
+	void (*unpin)(unsigned int) = mono_sym("mono_gchandle_free");
+	if (unpin) unpin(gc);
+}
+
+void *stub_string(const char *utf8)
+{
+	void *(*domain)(void) = mono_sym("mono_domain_get");
+	void *(*string_new)(void *, const char *) = mono_sym("mono_string_new");
+	return domain && string_new ? string_new(domain(), utf8) : NULL;
+}
+
+/* h が Mono のコントロールの Handle ならそのオブジェクト */
+void *stub_control(HWND h)
+{
+	void *args[1] = { &h };
+	return stub_call("Control", "FromHandle", NULL, args, 1);
 }
 
 /* h が Mono の TabControl の Handle ならそのオブジェクト */
 static void *tab_control(HWND h)
 {
-	void *args[1] = { &h };
 	void *k = swf_class("System.Windows.Forms", "TabControl");
-	void *obj = call(swf_class("System.Windows.Forms", "Control"), "FromHandle", NULL, args, 1);
+	void *obj = stub_control(h);
 	return (obj && k && m_isinst && m_isinst(obj, k)) ? obj : NULL;
 }
 
@@ -466,6 +523,17 @@ HWND SetParent(HWND child, HWND parent)
 	return (HWND)old;
 }
 
+/* Mono のフォームの Handle の窓は Size の大きさだが、見えるのは外側の窓 (ClientSize の大きさ) の
+ * 中だけなので、Mono のコントロールの大きさは ClientSize で答える (MoveWindow もそれで動かす) */
+static void mono_size(HWND h, XWindowAttributes *a)
+{
+	void *ctl = stub_control(h), *sz = ctl ? stub_call("Control", "get_ClientSize", ctl, NULL, 0) : NULL;
+	if (sz) {
+		a->width = ((int *)stub_unbox(sz))[0];
+		a->height = ((int *)stub_unbox(sz))[1];
+	}
+}
+
 BOOL GetWindowRect(HWND h, RECT *rc)
 {
 	Display *d = stub_display();
@@ -477,6 +545,7 @@ BOOL GetWindowRect(HWND h, RECT *rc)
 	stub_sync_mono();
 	if (!XGetWindowAttributes(d, (Window)h, &a))
 		return 0;
+	mono_size(h, &a);
 	XTranslateCoordinates(d, (Window)h, a.root, 0, 0, &x, &y, &child);
 	rc->left = x;
 	rc->top = y;
@@ -494,18 +563,30 @@ BOOL GetClientRect(HWND h, RECT *rc)
 	stub_sync_mono();
 	if (!XGetWindowAttributes(d, (Window)h, &a))
 		return 0;
+	mono_size(h, &a);
 	rc->left = rc->top = 0;
 	rc->right = a.width;
 	rc->bottom = a.height;
 	return 1;
 }
 
+/* Mono のコントロール (代替ダイアログのフォームなど) は Mono で位置 (Location) と ClientSize を
+ * 変える (X でクライアント窓だけを動かすと外側の窓の中でずれる) */
 BOOL MoveWindow(HWND h, int x, int y, int w, int hgt, BOOL repaint)
 {
 	Display *d = stub_display();
+	void *ctl;
 	(void)repaint;
 	if (!d || w <= 0 || hgt <= 0)
 		return 0;
+	if ((ctl = stub_control(h))) {
+		int pt[2] = { x, y }, sz[2] = { w, hgt };
+		void *a1[1] = { pt }, *a2[1] = { sz };
+		stub_call("Control", "set_Location", ctl, a1, 1);
+		stub_call("Control", "set_ClientSize", ctl, a2, 1);
+		stub_sync_mono();
+		return 1;
+	}
 	XMoveResizeWindow(d, (Window)h, x, y, (unsigned)w, (unsigned)hgt);
 	XSync(d, False);
 	return 1;

@@ -19,6 +19,13 @@ intptr_t stub_set_long(HWND h, int index, intptr_t value);
 void     stub_set_class(HWND h, const char *name);
 void     stub_set_parent(HWND child, HWND parent);   /* 代替ダイアログの親子関係 */
 void     stub_forget(HWND h);              /* 破棄するウィンドウの記録を消し、預かった子を元の親へ返す */
+void    *stub_call(const char *cls, const char *name, void *obj, void **args, int nargs);
+                                           /* System.Windows.Forms の cls (か基底) のメソッドを Mono で呼ぶ */
+void    *stub_unbox(void *boxed);
+void    *stub_new(const char *cls, unsigned int *gc);   /* Mono のオブジェクトを作り、GC から押さえる */
+void     stub_release(unsigned int gc);
+void    *stub_string(const char *utf8);     /* Mono の文字列 */
+void    *stub_control(HWND h);             /* Control.FromHandle(h) (Mono のコントロールでなければ NULL) */
 
 #define GWL_STYLE   (-16)
 #define DWL_MSGRESULT 0
