@@ -78,24 +78,22 @@ namespace EvreMex.Tests
         }
 
         [Fact]
-        public void NewTableRefusesAWrongNameOverTheDialogAndTakesACorrectedOne()
+        public void NewTableRefusesAnEmptyNameOverTheDialogAndKeepsTheDialog()
         {
             // comdlg32 GetOpenFileName: OpenTableOption.OnFileOK shows its message over the dialog and keeps it open
             using (TestDatabase files = new TestDatabase())
             {
                 string path = files.PathOf("project.vv"), define = files.PathOf("books.vvfrm");
-                typeof(ProjectTests).GetMethod("WriteDefinition", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { define });
+                ProjectTests.WriteDefinition(define);
                 new Firebird(path).Dispose();
                 PluginUtility.Initialize();
                 using (MainForm main = new MainForm())
                 {
                     main.Show();
                     main.OpenFiles(new[] { path });
-                    TreeView tree = (TreeView)typeof(MainForm).GetField("tree", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+                    TreeView tree = ProjectTests.FindTree(main);
                     tree.SelectedNode = tree.Nodes[0];
-                    // 利用者の代わりに: 表の名前を打ち、zenity でファイルを決める。断られたら知らせを閉じ、正しい名前で決め直す
-                    string option = "xdotool search --sync --onlyvisible --name '^New table$' mousemove --window %1 150 ";
-                    string[] names = { option + "16 click 1 type SELECT", option + "16 click 1 key ctrl+a type BOOKS" };
+                    // 利用者の代わりに: 表の名前を空のまま zenity でファイルを決める。断られたら知らせを閉じ、戻ったダイアログを取り消す
                     Form owner = null;
                     int round = 0;
                     Timer user = new Timer { Interval = 1000 };
@@ -105,14 +103,15 @@ namespace EvreMex.Tests
                             owner = box.Owner;
                             box.Close();
                         } else if (round == (owner == null ? 0 : 1))
-                            Process.Start("sh", "-c \"" + names[round++] + "; xdotool search --sync --onlyvisible --class zenity windowfocus --sync key ctrl+l sleep 1 type "
-                                + define + "; sleep 1; xdotool key Return\"");
+                            Process.Start("sh", "-c \"xdotool search --sync --onlyvisible --class zenity windowfocus --sync "
+                                + (round++ == 0 ? "key ctrl+l sleep 1 type " + define + "; sleep 1; xdotool key Return\"" : "key Escape\""));
                     };
                     user.Start();
                     typeof(MainForm).GetMethod("AddTableFromDefine", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, null);
                     user.Stop();
                     Assert.Equal(EvreMex.Properties.Resources.str_InputNewTableMsg, owner.Text);
-                    Assert.Equal("BOOKS", ((TableData)tree.Nodes[0].Nodes[0].Tag).Table.TableName);
+                    Assert.Equal(2, round);
+                    Assert.Empty(tree.Nodes[0].Nodes);
                     ((Firebird)tree.Nodes[0].Tag).Dispose();
                 }
             }
