@@ -218,7 +218,7 @@ namespace EvreMex
                     active.OnClickSave(type == ShortcutType.SaveAs);
                     return true;
                 case ShortcutType.Print:
-                    if (active == null || !printbutton.Enabled) return false;
+                    if (!printbutton.Enabled) return false;
                     active.OnClickPrint();
                     return true;
                 case ShortcutType.Property:

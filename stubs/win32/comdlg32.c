@@ -348,7 +348,6 @@ static int file_dialog(OPENFILENAME *ofn, int save)
 	if (d && (form = stub_new("Form", &gc))) {
 		int manual = 0, size[2] = { DLG_W, DLG_H };
 		void *a1[1] = { &manual }, *a2[1] = { size }, *a3[1];
-		XSetWindowAttributes a;
 		a3[0] = stub_string((ofn->lpstrTitle && *ofn->lpstrTitle) ? ofn->lpstrTitle : (save ? "Save As" : "Open"));
 		stub_call("Form", "set_StartPosition", form, a1, 1);
 		stub_call("Control", "set_ClientSize", form, a2, 1);
@@ -356,7 +355,7 @@ static int file_dialog(OPENFILENAME *ofn, int save)
 		dlg = *(HWND *)stub_unbox(stub_call("Control", "get_Handle", form, NULL, 0));
 		stub_sync_mono();
 		hdlg = (HWND)XCreateWindow(d, (Window)dlg, 0, 0, DLG_W, DLG_H, 0, CopyFromParent,
-		                           InputOnly, CopyFromParent, 0, &a);
+		                           InputOnly, CopyFromParent, 0, NULL);
 		XSync(d, False);
 	} else {
 		dlg = fake++;
