@@ -6,7 +6,7 @@ here=$(cd "$(dirname "$0")" && pwd)
 for i in 1 2 3 4 5; do apt-get update -qq && break || sleep 15; done
 for i in 1 2 3 4 5; do
   apt-get install -y -qq --no-install-recommends \
-    mono-complete xvfb xauth gcc make libc6-dev duktape-dev libduktape207 libx11-dev zenity xdotool kakasi xdg-utils fonts-dejavu-core \
+    mono-complete xvfb xauth gcc make libc6-dev duktape-dev libduktape207 libx11-dev zenity xdotool kakasi xdg-utils fonts-dejavu-core fonts-ipafont-gothic \
     cups printer-driver-cups-pdf \
     && break || sleep 15
 done

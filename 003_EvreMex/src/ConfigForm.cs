@@ -252,7 +252,7 @@ namespace EvreMex
 				case EvreMex.Shortcuts.ShortcutType.Extra8:
 				case EvreMex.Shortcuts.ShortcutType.Extra9:
 				case EvreMex.Shortcuts.ShortcutType.Extra10:
-					// This assumes User1 to User10 are consecutive enum values. User3 gives 3, so
+					// This assumes Extra1 to Extra10 are consecutive enum values. Extra3 gives 3, so
 					// its label is the Extra string followed by "3".
 					int num = (int)type - (int)EvreMex.Shortcuts.ShortcutType.Extra1 + 1;
 					typeName = EvreMex.Properties.Resources.str_sc_Extra + num.ToString();

@@ -276,7 +276,7 @@ namespace EvreMex
         /// </summary>
         private void AddConfigCommand()
         {
-            ToolStripButton button = new ToolStripButton("Settings", null, (s, e) =>
+            ToolStripButton button = new ToolStripButton(Properties.Resources.str_Settings, null, (s, e) =>
             {
                 using (ConfigForm form = new ConfigForm()) form.ShowDialog(this);
             });

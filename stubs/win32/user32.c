@@ -627,15 +627,6 @@ intptr_t SendMessage(HWND h, int msg, intptr_t w, intptr_t l)
 intptr_t SendMessageA(HWND h, int msg, intptr_t w, intptr_t l) { return SendMessage(h, msg, w, l); }
 intptr_t SendMessageW(HWND h, int msg, intptr_t w, intptr_t l) { return SendMessage(h, msg, w, l); }
 
-/* 印刷設定ダイアログ (PageSettingWnd) 用。この代替のダイアログには子の項目がない */
-HWND GetDlgItem(HWND h, int id) { (void)h; (void)id; return 0; }
-int GetDlgItemText(HWND h, int id, char *buf, int max)
-{
-	(void)h; (void)id;
-	if (buf && max > 0) buf[0] = 0;
-	return 0;
-}
-
 /* キーボード配列: X にはスレッドごとの配列ハンドルがないので、入力言語を日本語として返す */
 intptr_t GetKeyboardLayout(unsigned int thread)
 {

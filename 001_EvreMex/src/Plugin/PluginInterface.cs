@@ -27,13 +27,6 @@ namespace EvreMex.Plugin
         /// <summary>コンボボックスに表示する内容</summary>
         ComboBoxContent = Title | ImagePath,
         All = Title | Category | Main | ImagePath | ThumbNail | Date1 | Date2,
-        // プロジェクト情報のキー (列を持たない)
-        Author = 0x100,
-        Mail = 0x200,
-        Site = 0x400,
-        Company = 0x800,
-        Version = 0x1000,
-        Description = 0x2000,
     }
 
     /// <summary>

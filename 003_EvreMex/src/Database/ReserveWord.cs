@@ -52,30 +52,30 @@ namespace EvreMex.Database
 			message = null;
 			if (string.IsNullOrEmpty(name))
 			{
-				message = "The name is empty.";
+				message = EvreMex.Properties.Resources.str_NameEmpty;
 				return false;
 			}
 			if (name.Length > MaxLength)
 			{
-				message = string.Format("\"{0}\" is longer than {1} characters.", name, MaxLength);
+				message = string.Format(EvreMex.Properties.Resources.str_NameTooLong, name, MaxLength);
 				return false;
 			}
 			if (!IsAsciiLetter(name[0]))
 			{
-				message = string.Format("\"{0}\" must begin with a letter (A-Z).", name);
+				message = string.Format(EvreMex.Properties.Resources.str_NameFirstLetter, name);
 				return false;
 			}
 			foreach (char c in name)
 			{
 				if (!IsAsciiLetter(c) && !(c >= '0' && c <= '9') && c != '_')
 				{
-					message = string.Format("\"{0}\" may contain only letters (A-Z), digits and '_'; '{1}' is not allowed.", name, c);
+					message = string.Format(EvreMex.Properties.Resources.str_NameInvalidChar, name, c);
 					return false;
 				}
 			}
 			if (words.Contains(name))
 			{
-				message = string.Format("\"{0}\" is a reserved word of the database.", name);
+				message = string.Format(EvreMex.Properties.Resources.str_NameReserved, name);
 				return false;
 			}
 			return true;

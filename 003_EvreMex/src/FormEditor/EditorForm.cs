@@ -253,8 +253,7 @@ namespace EvreMex.FormEditor
 			{
 				doc.DocumentName = Text;
 				setup.Document = doc;
-				PageSettingWnd wnd = new PageSettingWnd();
-				if (setup.ShowDialog(this) != DialogResult.OK || wnd.Canceled) return;
+				if (setup.ShowDialog(this) != DialogResult.OK) return;
 				using (PrintDialog pd = new PrintDialog())
 				{
 					pd.Document = doc;

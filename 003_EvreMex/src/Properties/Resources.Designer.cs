@@ -425,6 +425,36 @@ namespace EvreMex.Properties {
             }
         }
         
+        internal static string str_NameEmpty {
+            get {
+                return ResourceManager.GetString("str_NameEmpty", resourceCulture);
+            }
+        }
+        
+        internal static string str_NameTooLong {
+            get {
+                return ResourceManager.GetString("str_NameTooLong", resourceCulture);
+            }
+        }
+        
+        internal static string str_NameFirstLetter {
+            get {
+                return ResourceManager.GetString("str_NameFirstLetter", resourceCulture);
+            }
+        }
+        
+        internal static string str_NameInvalidChar {
+            get {
+                return ResourceManager.GetString("str_NameInvalidChar", resourceCulture);
+            }
+        }
+        
+        internal static string str_NameReserved {
+            get {
+                return ResourceManager.GetString("str_NameReserved", resourceCulture);
+            }
+        }
+        
         internal static string str_new_CardFile {
             get {
                 return ResourceManager.GetString("str_new_CardFile", resourceCulture);
@@ -962,6 +992,12 @@ namespace EvreMex.Properties {
         internal static string str_SelSkinFolder {
             get {
                 return ResourceManager.GetString("str_SelSkinFolder", resourceCulture);
+            }
+        }
+        
+        internal static string str_Settings {
+            get {
+                return ResourceManager.GetString("str_Settings", resourceCulture);
             }
         }
         

@@ -67,8 +67,8 @@ namespace EvreMex.DBForm.List
 			ToolStripDropDownButton find = new ToolStripDropDownButton(P.img_Find);
 			find.ToolTipText = P.str_Find;
 			find.DropDownItems.Add(EvreMex.Properties.Resources.str_sc_Search, P.img_Find, (s, e) => SearchByCondition());
-			find.DropDownItems.Add("SQL", null, (s, e) => SearchBySQL());
-			find.DropDownItems.Add("Full text", null, (s, e) => SearchFullText());
+			find.DropDownItems.Add(Properties.Resources.str_lst_SQL, null, (s, e) => SearchBySQL());
+			find.DropDownItems.Add(Properties.Resources.str_lst_FullText, null, (s, e) => SearchFullText());
 			tool.Items.Add(find);
 			tool.Items.Add(CreateButton(P.img_Replace, P.str_Replace, (s, e) => ReplaceText()));
 			tool.Items.Add(CreateButton(Properties.Resources.img_Refresh, Properties.Resources.str_Refresh, (s, e) => ShowCards(null, null)));

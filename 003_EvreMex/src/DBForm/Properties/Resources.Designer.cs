@@ -460,6 +460,18 @@ namespace EvreMex.DBForm.Properties {
             }
         }
         
+        internal static string str_lst_FullText {
+            get {
+                return ResourceManager.GetString("str_lst_FullText", resourceCulture);
+            }
+        }
+        
+        internal static string str_lst_SQL {
+            get {
+                return ResourceManager.GetString("str_lst_SQL", resourceCulture);
+            }
+        }
+        
         internal static string str_lst_InputKeyword {
             get {
                 return ResourceManager.GetString("str_lst_InputKeyword", resourceCulture);
