@@ -99,6 +99,26 @@ namespace EvreMex.Tests
             return list.GridView.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["TITLE"].Value).ToArray();
         }
 
+        /// <summary>
+        /// SHOP を参照するコンボ SHOPREF とチェックボックス PAID の部品を持つ注文のテーブル (店は north, south, east)。
+        /// カード 1 は east で "T" です
+        /// </summary>
+        static FirebirdTable CreateOrders(Firebird db, string shopname, string ordername)
+        {
+            FirebirdTable shop = CardFormTests.CreateTable(db, shopname, null, "NAME", CardFormTests.Part(DBForm.PartsType.SimpleText, "NAME", 10, 10, 200, 24));
+            new DBForm.DBFormData(shop);
+            string[] names = { "north", "south", "east" };
+            for (int i = 0; i < names.Length; i++)
+                shop.Merge(i + 1, new List<DictionaryEntry> { new DictionaryEntry("NAME", names[i]) });
+            FirebirdTable orders = CardFormTests.CreateTable(db, ordername, null,
+                CardFormTests.Part(DBForm.PartsType.ComboBox, "SHOPREF", 10, 10, 200, 24),
+                CardFormTests.Part(DBForm.PartsType.CheckBox, "PAID", 10, 40, 200, 24));
+            new DBForm.DBFormData(orders);
+            orders.CreateComboReference("SHOPREF", shopname);
+            orders.Merge(1, new List<DictionaryEntry> { new DictionaryEntry("SHOPREF", 3), new DictionaryEntry("PAID", "T") });
+            return orders;
+        }
+
         static readonly string[] books = { "Kokoro", "Soseki", "Rashomon", "Akutagawa", "Botchan", "Soseki", "50% Off", "Shop", "1000 Cranes", "Kawabata" };
 
         [Fact]
@@ -147,6 +167,66 @@ namespace EvreMex.Tests
                 Assert.Equal("Natsume Soseki", table.GetSingleFieldData(3)["AUTHOR"]);
                 Assert.Equal("Akutagawa", table.GetSingleFieldData(2)["AUTHOR"]);
                 Assert.Equal("Kokoro", table.GetSingleFieldData(1)["TITLE"]);
+            }
+        }
+
+        /// <summary>
+        /// 関連カードのセルは関連するカードのコンボで編集し、選んだカードの ID を書きます
+        /// </summary>
+        [Fact]
+        public void RelatedCardCellIsEditedWithTheComboOfCards()
+        {
+            FirebirdTable orders = CreateOrders(db, "SHOP1", "ORDERS1");
+            using (ListForm list = new ListForm(new TreeNode(), orders))
+            {
+                list.Show();
+                DataGridView grid = list.GridView;
+                grid.CurrentCell = grid.Rows[0].Cells["SHOPREF"];
+                Assert.True(grid.BeginEdit(true));
+                ComboBox combo = Assert.IsAssignableFrom<ComboBox>(grid.EditingControl);
+                combo.SelectedItem = combo.Items.OfType<DBAttributedData>().First(d => d.title == "north");
+                grid.EndEdit();
+                Assert.Equal(1, orders.GetSingleFieldData(1)["SHOPREF"]);
+            }
+        }
+
+        /// <summary>
+        /// チェックボックスのセルはカードの "T" をチェックとして持ち、クリックで "F" を書きます
+        /// </summary>
+        [Fact]
+        public void CheckBoxCellTakesTheCardsStateAndAClickWritesF()
+        {
+            FirebirdTable orders = CreateOrders(db, "SHOP2", "ORDERS2");
+            using (ListForm list = new ListForm(new TreeNode(), orders))
+            {
+                list.Show();
+                DataGridView grid = list.GridView;
+                grid.CurrentCell = grid.Rows[0].Cells["PAID"];
+                typeof(DataGridView).GetMethod("OnCellContentClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(grid, new object[] { new DataGridViewCellEventArgs(grid.CurrentCell.ColumnIndex, 0) });
+                grid.EndEdit();
+                Assert.Equal("F", orders.GetSingleFieldData(1)["PAID"]);
+            }
+        }
+
+        /// <summary>
+        /// F2 で始めた編集を Esc でやめても、グリッドがフォーカスを持ちます
+        /// </summary>
+        [Fact]
+        public void GridHasTheFocusAgainAfterEscape()
+        {
+            FirebirdTable table = CreateBooks(db, "BOOKS5", books);
+            using (ListForm list = new ListForm(new TreeNode(), table))
+            {
+                list.Show();
+                DataGridView grid = list.GridView;
+                grid.CurrentCell = grid.Rows[0].Cells["TITLE"];
+                Assert.True(grid.BeginEdit(true));
+                grid.EditingControl.Focus();
+                Message esc = Message.Create(grid.EditingControl.Handle, 0x100, (IntPtr)Keys.Escape, IntPtr.Zero);
+                Assert.True(grid.EditingControl.PreProcessMessage(ref esc));
+                Assert.False(grid.IsCurrentCellInEditMode);
+                Assert.True(grid.Focused);
             }
         }
 

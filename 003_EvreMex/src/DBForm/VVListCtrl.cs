@@ -33,6 +33,19 @@ namespace EvreMex.DBForm
 			AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.DisplayedCells;
 		}
 
+		/// <summary>
+		/// Mono の CancelEdit (Esc) は、EndEdit と違い、フォーカスを持つ編集コントロールを捨てたあとグリッドへ
+		/// フォーカスを戻さないので、キーもクリックも届かなくなります。Esc で編集をやめたらグリッドへ戻します
+		/// </summary>
+		protected override bool ProcessDataGridViewKey(KeyEventArgs e)
+		{
+			bool editing = IsCurrentCellInEditMode;
+			bool done = base.ProcessDataGridViewKey(e);
+			if (editing && e.KeyCode == Keys.Escape)
+				Focus();
+			return done;
+		}
+
 		/// <summary>一覧に表示している子テーブル</summary>
 		public FirebirdTable RefTable
 		{
@@ -85,6 +98,7 @@ namespace EvreMex.DBForm
 			if (part is DBCheckParts)
 			{
 				DataGridViewCheckBoxColumn c = new DataGridViewCheckBoxColumn();
+				c.CellTemplate = new CheckBoxCell();
 				c.TrueValue = "T";
 				c.FalseValue = "F";
 				return c;
@@ -220,6 +234,19 @@ namespace EvreMex.DBForm
 				rows.Add(r);
 			foreach (DataGridViewRow r in rows)
 				Rows.Remove(r);
+		}
+
+		/// <summary>
+		/// カードの "T"/"F" を bool で持つチェックボックスのセル。Mono の DataGridViewCheckBoxCell は
+		/// TrueValue/FalseValue を見ず、bool の値だけをチェックとして描き、クリックで bool を入れます
+		/// (bool はデータベースが "T"/"F" で書きます)
+		/// </summary>
+		private class CheckBoxCell : DataGridViewCheckBoxCell
+		{
+			protected override bool SetValue(int rowIndex, object value)
+			{
+				return base.SetValue(rowIndex, value is string ? (object)((string)value == "T") : value);
+			}
 		}
 	}
 }

@@ -192,8 +192,11 @@ namespace EvreMex.DBForm.List
         
         public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
         {
-            // Set the value of the editing control to the current cell value.
-            base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+            // Mono's DataGridViewTextBoxCell.InitializeEditingControl puts its own text box in place of
+            // the grid's editing control (this cell's combo), so the base runs only while the combo has
+            // no parent yet (Windows adds it to the grid there; Mono has added it already).
+            if (DataGridView.EditingControl.Parent == null)
+                base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
 
             DataGridViewImageComboBoxEditingControl ctrl = DataGridView.EditingControl as DataGridViewImageComboBoxEditingControl;
 
