@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 
 using EvreMex.Component;
@@ -20,7 +21,7 @@ namespace EvreMex
     /// <summary>
     /// メインウィンドウ (MDI)。左ドックにプロジェクトツリー、上にツールストリップを置きます
     /// </summary>
-    public class MainForm : Form
+    public class MainForm : Form, IMessageFilter
     {
         private TreeView tree = new TreeView();
         private VVDockPanel leftdock = new VVDockPanel();
@@ -34,6 +35,7 @@ namespace EvreMex
         private ContextMenuStrip dbmenu = new ContextMenuStrip();
         private StatusStrip status = null;
         private ToolStripButton savebutton, saveasbutton, printbutton;
+        private MouseGesture gesture = new MouseGesture();
 
         public MainForm()
         {
@@ -118,6 +120,7 @@ namespace EvreMex
             // 開いたデータベースは終了時に閉じます (ファイナライザに任せない)
             FormClosed += (s, e) =>
             {
+                Application.RemoveMessageFilter(this);
                 foreach (TreeNode node in tree.Nodes)
                 {
                     if (node.Tag is Firebird) ((Firebird)node.Tag).Dispose();
@@ -125,6 +128,7 @@ namespace EvreMex
             };
             InitDatabaseMenu();
             UpdateCommands();
+            Application.AddMessageFilter(this);
         }
 
         private ToolStripButton AddCommand(string text, Image image, ShortcutType type)
@@ -185,6 +189,30 @@ namespace EvreMex
             ShortcutType type = ShortcutExecutor.GetShortcutType((Shortcut)keyData);
             if (Execute(type)) return true;
             return base.ProcessCmdKey(ref msg, keyData);
+        }
+
+        /// <summary>
+        /// マウスジェスチャー: メインウィンドウとその子の上で右ボタンを押したまま動かした跡を、離したときに
+        /// 設定されたキーとして、キーを押したときと同じくアクティブな子のフォーカスのあるコントロールから
+        /// ProcessCmdKey へ渡します。コマンドになったときはショートカット メニューを開きません
+        /// </summary>
+        public bool PreFilterMessage(ref Message m)
+        {
+            Control c = Control.FromHandle(m.HWnd);
+            if (c == null || c.TopLevelControl != this) return false;
+            if (m.Msg == 0x204) gesture.Begin();    // WM_RBUTTONDOWN
+            if (m.Msg == 0x200 && ((int)m.WParam & 2) != 0)    // WM_MOUSEMOVE, MK_RBUTTON
+                gesture.Moving(c.PointToScreen(new Point((short)(int)m.LParam, (short)((int)m.LParam >> 16))));
+            if (m.Msg != 0x205) return false;    // WM_RBUTTONUP
+            Shortcut sc = ShortcutExecutor.GetShortcutKey(gesture);
+            gesture.Begin();
+            if (sc == Shortcut.None) return false;
+            c.Capture = false;
+            Control target = (Control)ActiveMdiChild ?? this;
+            while (target is ContainerControl && ((ContainerControl)target).ActiveControl != null) target = ((ContainerControl)target).ActiveControl;
+            Message key = Message.Create(target.Handle, 0x100, (IntPtr)(int)((Keys)sc & Keys.KeyCode), IntPtr.Zero);    // WM_KEYDOWN
+            typeof(Control).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { key, (Keys)sc });
+            return true;
         }
 
         /// <summary>

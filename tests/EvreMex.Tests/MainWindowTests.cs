@@ -10,6 +10,7 @@ using EvreMex.DBForm.List;
 using EvreMex.FormEditor;
 using EvreMex.Menu;
 using EvreMex.Plugin;
+using EvreMex.Shortcuts;
 using EvreMex.Tool;
 using Xunit;
 
@@ -179,6 +180,36 @@ namespace EvreMex.Tests
                 Assert.Equal(Properties.Resources.str_Information, shown);
                 Assert.Single(tablenode.Parent.Nodes.Cast<TreeNode>());
             });
+        }
+
+        [Fact]
+        public void GestureSetForMoveNextMovesTheCardFormToTheNextCard()
+        {
+            string path = FileUtility.ShortcutDefinePath, saved = File.Exists(path) ? File.ReadAllText(path) : null;
+            try
+            {
+                File.WriteAllText(path, "<Shortcuts><Shortcut><Command>MoveNext</Command><Keys>AltRightArrow</Keys><Gesture>B,R</Gesture></Shortcut></Shortcuts>");
+                ShortcutExecutor.LoadShortcutData();
+                WithMain((main, tablenode) =>
+                {
+                    DataBaseForm card = (DataBaseForm)Open(tablenode, new DataBaseFormPlugin());
+                    // 右ボタンを押し (WM_RBUTTONDOWN)、押したまま下、右へ動かし (WM_MOUSEMOVE, MK_RBUTTON)、離します (WM_RBUTTONUP)
+                    Func<int, int, int, bool> send = (msg, x, y) =>
+                    {
+                        Message m = Message.Create(card.Handle, msg, (IntPtr)2, (IntPtr)((y << 16) | x));
+                        return main.PreFilterMessage(ref m);
+                    };
+                    send(0x204, 10, 10); send(0x200, 10, 10); send(0x200, 10, 60); send(0x200, 60, 60);
+                    Assert.True(send(0x205, 60, 60));
+                    Assert.Equal(2, card.CurrentID);
+                });
+            }
+            finally
+            {
+                if (saved != null) File.WriteAllText(path, saved);
+                else File.Delete(path);
+                ShortcutExecutor.LoadShortcutData();
+            }
         }
     }
 }
