@@ -31,8 +31,11 @@ namespace EvreMex.DBForm.List
 			object initialFormattedValue, DataGridViewCellStyle
 			dataGridViewCellStyle)
 		{
+			// Mono の DataGridViewTextBoxCell.InitializeEditingControl は編集コントロールを自分のテキスト ボックスに
+			// 差し替えるので、編集コントロールがまだグリッドにないとき (Windows) だけ呼びます
 			// Set the value of the editing control to the current cell value.
-			base.InitializeEditingControl(rowIndex,
+			if (DataGridView.EditingControl.Parent == null)
+				base.InitializeEditingControl(rowIndex,
 				initialFormattedValue, dataGridViewCellStyle);
 
 			RadioEditingControl ctl =

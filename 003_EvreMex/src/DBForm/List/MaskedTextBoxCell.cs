@@ -33,7 +33,10 @@ namespace EvreMex.DBForm.List
 		public override void InitializeEditingControl(int rowIndex,
 			object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
 		{
-			base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+			// Mono の DataGridViewTextBoxCell.InitializeEditingControl は編集コントロールを自分のテキスト ボックスに
+			// 差し替えるので、編集コントロールがまだグリッドにないとき (Windows) だけ呼びます
+			if (DataGridView.EditingControl.Parent == null)
+				base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
 			MaskedTextBoxEditingControl ctl = DataGridView.EditingControl as MaskedTextBoxEditingControl;
 			if (ctl == null)
 				return;
