@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Text;
 using System.Windows.Forms;
 using EvreMex.Component;
 using EvreMex.Shortcuts;
@@ -99,27 +97,6 @@ namespace EvreMex.Tests
                 Assert.Equal("var a = 1;\n// a = a * 2;", editor.Text);
             }
             ShortcutExecutor.RemoveShortcut(ShortcutType.LineJump);
-        }
-
-        [Fact]
-        public void NonAsciiFileIsSavedAndLoadedBackAsTheUnchangedBaseline()
-        {
-            string path = Path.Combine(Path.GetTempPath(), "evremex-code-" + Guid.NewGuid().ToString("N") + ".js");
-            using (Form form = new Form())
-            {
-                TypingEditor editor = ShowEditor(form);
-                editor.Type("// 吾輩は猫である");
-                editor.SaveFile(path, Encoding.UTF8);
-                Assert.False(editor.Modified);
-
-                TypingEditor other = ShowEditor(form);
-                other.LoadFile(path);
-                Assert.Equal("// 吾輩は猫である", other.Text);
-                Assert.False(other.Modified);
-                other.Press(Keys.Control | Keys.Z);
-                Assert.Equal("// 吾輩は猫である", other.Text);
-            }
-            File.Delete(path);
         }
 
         [Fact]

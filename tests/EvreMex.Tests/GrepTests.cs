@@ -54,7 +54,7 @@ namespace EvreMex.Tests
                 defines.Add(new SQLTypeDefine() { name = column, deftype = "VARCHAR(100)" });
             }
             table.Create(defines, true);
-            table.Alias = alias;
+            if (alias != null) table.Alias = alias;
             table.StoreFormDefine(define, string.Empty, attributes);
             for (int id = 1; id <= cards.Length; id++)
             {
@@ -90,6 +90,9 @@ namespace EvreMex.Tests
             using (Firebird music = files.Open("music.vv"))
             {
                 CreateBooks(books);
+                // 別名のないテーブルはテーブル名で示される
+                CreateTable(books, "PLAIN", null, FormDefine("TITLE", "Title"),
+                    new Dictionary<DBAttrType, string> { { DBAttrType.Title, "TITLE" } }, new[] { "TITLE" }, new[] { "Dune Messiah" });
                 CreateTable(music, "CDS", "Music", FormDefine("NAME", "Album"),
                     new Dictionary<DBAttrType, string> { { DBAttrType.Title, "NAME" } },
                     new[] { "NAME" }, new[] { "Kind of Blue" });
@@ -122,9 +125,8 @@ namespace EvreMex.Tests
                         TreeView tree = Member<TreeView>(form, "tree");
                         TreeNode file = Assert.Single(tree.Nodes.Cast<TreeNode>());
                         Assert.Equal("books.vv", file.Text);
-                        TreeNode table = Assert.Single(file.Nodes.Cast<TreeNode>());
-                        Assert.Equal("本棚(BOOKS)", table.Text);
-                        TreeNode card = Assert.Single(table.Nodes.Cast<TreeNode>());
+                        Assert.Equal(new[] { "PLAIN(PLAIN)", "本棚(BOOKS)" }, file.Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(t => t, StringComparer.Ordinal));
+                        TreeNode card = Assert.Single(file.Nodes["BOOKS"].Nodes.Cast<TreeNode>());
                         Assert.Equal("2", card.Text);
                         Assert.Equal("Dune", ((Hashtable)card.Tag)["TITLE"]);
                     }
@@ -149,21 +151,6 @@ namespace EvreMex.Tests
                 // Grep の「メイン」(SubCategory) は MAIN 列のこと
                 Assert.Equal("NOTE", Assert.Single(books.GetAttributedParts(DBAttrType.SubCategory)).Value);
                 Assert.Equal("GENRE", Assert.Single(books.GetAttributedParts(DBAttrType.Category)).Value);
-            }
-        }
-
-        [Fact]
-        public void ItemAliasComesFromTheFormDefineAndFallsBackToTheName()
-        {
-            using (TestDatabase files = new TestDatabase())
-            using (Firebird db = files.Open("books.vv"))
-            {
-                FirebirdTable books = CreateBooks(db);
-
-                Assert.Equal("Book title", books.GetAliasName("title"));
-                Assert.Equal("GENRE", books.GetAliasName("GENRE"));
-                Assert.Equal("本棚", books.Alias);
-                Assert.Equal("PLAIN", new FirebirdTable(db, "plain").Alias);
             }
         }
     }

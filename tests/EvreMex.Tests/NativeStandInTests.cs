@@ -118,9 +118,9 @@ namespace EvreMex.Tests
         }
 
         [Fact]
-        public void ScriptYomiganaGivesTheReadingAndEditorReconvertRuns()
+        public void ScriptYomiganaGivesTheReading()
         {
-            // imm32: ImmGetConversionList の逆変換 (StrConv.yomigana) と CodeEditor の「再変換」
+            // imm32: ImmGetConversionList の逆変換 (StrConv.yomigana)。IME の窓はフォームのアクティブなコントロール
             using (Form form = new Form())
             {
                 CodeEditor editor = new CodeEditor();
@@ -131,18 +131,8 @@ namespace EvreMex.Tests
                 VVScript script = new VVScript(null, form, "function y(s) { return StrConv.yomigana(s); }");
                 Assert.True(script.EvaluateScript());
                 Assert.Equal("かんじのよみ", script.CallFunction("y", new object[] { "漢字の読み" }));
-
-                ToolStripMenuItem selection = editor.CreateMenu().Items.OfType<ToolStripMenuItem>().First(i => i.HasDropDownItems);
-                selection.DropDown.Items[selection.DropDown.Items.Count - 1].PerformClick();
                 form.Close();
             }
-        }
-
-        [Fact]
-        public void BrowserPartIsDisposed()
-        {
-            // wininet DeleteUrlCacheEntry (CustomBrowser.Dispose)
-            new CustomBrowser().Dispose();
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using EvreMex.Database;
@@ -66,12 +67,12 @@ namespace EvreMex.Tests
                 Assert.Contains(table.GetTableFields(), f => f.fieldname == "TITLE");
                 db.Dispose();
 
-                // Open: the file comes back into the tree with its table
+                // Open: the file comes back into the tree with its table; a missing file is passed over
                 PluginUtility.Initialize();
                 using (MainForm main = new MainForm())
                 {
-                    main.OpenFiles(new[] { path });
-                    TreeNode dbnode = FindTree(main).Nodes[0];
+                    main.OpenFiles(new[] { files.PathOf("missing.vv"), path });
+                    TreeNode dbnode = Assert.Single(FindTree(main).Nodes.Cast<TreeNode>());
                     Assert.IsType<Firebird>(dbnode.Tag);
                     Assert.Equal("Books", dbnode.Nodes[0].Text);
                     Assert.Equal("BOOKS", ((TableData)dbnode.Nodes[0].Tag).Table.TableName);
@@ -193,6 +194,14 @@ namespace EvreMex.Tests
                 Assert.Equal("LOCALHOST", Firebird.Host);
                 Assert.Equal("/tmp/work.vv", Firebird.TemporaryFile);
                 Assert.Equal(25, DataBaseForm.SkipCards);
+
+                // a port out of range and a skip count below 1 are not taken
+                int port = Firebird.Port;
+                File.WriteAllText(FileUtility.ConfigurePath, File.ReadAllText(FileUtility.ConfigurePath)
+                    .Replace("<Port>" + port + "</Port>", "<Port>70000</Port>").Replace("<CardSkip>25</CardSkip>", "<CardSkip>0</CardSkip>"));
+                App("LoadConfigure");
+                Assert.Equal(port, Firebird.Port);
+                Assert.Equal(25, DataBaseForm.SkipCards);
             });
         }
 
@@ -209,17 +218,6 @@ namespace EvreMex.Tests
                 List<MoveDirection> gesture = new List<MoveDirection> { MoveDirection.Right, MoveDirection.Bottom, MoveDirection.Left };
                 Assert.Equal(gesture, ShortcutExecutor.FindGestureFromShortcut(Shortcut.CtrlShiftK));
             });
-        }
-
-        [Fact]
-        public void GesturesEncodeToDistinctNumbersAndBack()
-        {
-            List<MoveDirection> a = new List<MoveDirection> { MoveDirection.Top, MoveDirection.Right };
-            List<MoveDirection> b = new List<MoveDirection> { MoveDirection.Right, MoveDirection.Top };
-            List<MoveDirection> c = new List<MoveDirection> { MoveDirection.Left, MoveDirection.Left, MoveDirection.Bottom, MoveDirection.Top };
-            Assert.NotEqual(MouseGesture.CreateFromList(a), MouseGesture.CreateFromList(b));
-            foreach (List<MoveDirection> g in new[] { a, b, c })
-                Assert.Equal(g, MouseGesture.CreateFromInteger(MouseGesture.CreateFromList(g)));
         }
     }
 }

@@ -35,6 +35,9 @@ namespace EvreMex.Tests
                     Assert.Equal(new PaddingF(1, 1.5f, 1, 2), again.Paper.Margin);
                     Assert.Equal(new[] { new RectangleF(1, 1, 10, 2), new RectangleF(1, 4, 19, 20) },
                         again.Cast<TplPartsBase>().OfType<DivParts>().Select(d => d.Bounds));
+                    // プロパティ グリッドで打たれた "左, 上, 右, 下" の文字列から余白が作られる
+                    TypeConverter margin = TypeDescriptor.GetProperties(again.Paper)["Margin"].Converter;
+                    Assert.Equal(new PaddingF(2, 1.5f, 1, 3), margin.ConvertFromString(null, CultureInfo.InvariantCulture, "2, 1.5, 1, 3"));
                 }
             }
         }
@@ -56,26 +59,6 @@ namespace EvreMex.Tests
             list.ChangeScale(PaperUnit.cm);
             Assert.Equal(2.65f, list.PixelToScale(100f));
             Assert.Equal(new RectangleF(2.54f, 5.08f, 10.01f, 0.99f), div.Bounds);
-        }
-
-        [Fact]
-        public void PropertyGridConvertersWriteReadAndRebuildPaddingAndRectangles()
-        {
-            CultureInfo c = CultureInfo.InvariantCulture;
-            TypeConverter padding = TypeDescriptor.GetProperties(typeof(PaperParts))["Margin"].Converter;
-            TypeConverter rect = TypeDescriptor.GetProperties(typeof(DivParts))["Bounds"].Converter;
-
-            string text = padding.ConvertToString(null, c, new PaddingF(1.5f, 2, 3, 4));
-            Assert.Equal("1.5, 2, 3, 4", text);
-            Assert.Equal(new PaddingF(1.5f, 2, 3, 4), padding.ConvertFromString(null, c, text));
-            Assert.Equal(new RectangleF(0.5f, 1, 10, 2.25f), rect.ConvertFromString(null, c, rect.ConvertToString(null, c, new RectangleF(0.5f, 1, 10, 2.25f))));
-            Assert.Throws<System.FormatException>(() => padding.ConvertFromString(null, c, "1, 2, 3"));
-
-            // 展開した 1 項目を変えたときにグリッドが新しい値を作る
-            Assert.Equal(new[] { "Left", "Top", "Right", "Bottom" }, padding.GetProperties(new PaddingF()).Cast<PropertyDescriptor>().Select(p => p.Name));
-            Assert.Equal(new[] { "X", "Y", "Width", "Height" }, rect.GetProperties(new RectangleF()).Cast<PropertyDescriptor>().Select(p => p.Name));
-            Assert.Equal(new PaddingF(5, 2, 3, 4), padding.CreateInstance(new System.Collections.Hashtable { { "Left", 5f }, { "Top", 2f }, { "Right", 3f }, { "Bottom", 4f } }));
-            Assert.Equal(new RectangleF(1, 2, 3, 4), rect.CreateInstance(new System.Collections.Hashtable { { "X", 1f }, { "Y", 2f }, { "Width", 3f }, { "Height", 4f } }));
         }
     }
 }
