@@ -240,6 +240,7 @@ namespace EvreMex.Tests
                     part.Value = "<p>new</p><img src=\"images/a.png\">";
                     part.HTMLEditor.Images = new Dictionary<string, byte[]> { { "images/a.png", new byte[] { 1, 2, 3 } }, { "images/unused.png", new byte[] { 9 } } };
                     Assert.True(form.ApplyCard());
+                    Assert.True(form.ApplyCard());   // 読み直したカードの画像も保たれる
                     form.ExecuteCommand(ShortcutType.MoveNext);
                     Assert.Equal("<p>two</p>", part.Value);
                     form.ExecuteCommand(ShortcutType.MovePrev);

@@ -1236,6 +1236,13 @@ namespace EvreMex.DBForm
                         this.browser.BeginLoadCustomHtml();
                     }
                 }
+                else
+                {
+                    //  ブラウザが無いときは，ブラウザが求めるはずのカードの画像をここで読み込んでおく (書き込みで消えないように)
+                    foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(value,
+                        "<\\s*?img.+?src=[\\\"\\s]*(?<value>.+?)[\\\"\\s>]", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                        this.browser_OnReadImage(m.Groups["value"].Value);
+                }
                 this.editor.Text = value;
                 this.editor.ResetHistory();
             }

@@ -69,7 +69,7 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.lblFind.AutoSize = true;
 			this.lblFind.Location = new Point(12, 15);
 			this.lblFind.Name = "lblFind";
-			this.lblFind.Text = "Find what:";
+			this.lblFind.Text = Properties.Resources.str_html_FindWhat;
 			this.lblFind.TabIndex = 0;
 			// txtFind
 			this.txtFind.Location = new Point(90, 12);
@@ -81,13 +81,13 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.chkWord.AutoSize = true;
 			this.chkWord.Location = new Point(12, 50);
 			this.chkWord.Name = "chkWord";
-			this.chkWord.Text = "Match whole word only";
+			this.chkWord.Text = Properties.Resources.str_html_MatchWord;
 			this.chkWord.TabIndex = 2;
 			// chkCase
 			this.chkCase.AutoSize = true;
 			this.chkCase.Location = new Point(12, 74);
 			this.chkCase.Name = "chkCase";
-			this.chkCase.Text = "Match case";
+			this.chkCase.Text = Properties.Resources.str_html_MatchCase;
 			this.chkCase.TabIndex = 3;
 			// grpDirection
 			this.grpDirection.Controls.Add(this.rdoUp);
@@ -95,27 +95,27 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.grpDirection.Location = new Point(190, 40);
 			this.grpDirection.Name = "grpDirection";
 			this.grpDirection.Size = new Size(120, 56);
-			this.grpDirection.Text = "Direction";
+			this.grpDirection.Text = Properties.Resources.str_html_Direction;
 			this.grpDirection.TabIndex = 4;
 			// rdoUp
 			this.rdoUp.Location = new Point(8, 24);
 			this.rdoUp.Size = new Size(50, 20);
 			this.rdoUp.Name = "rdoUp";
-			this.rdoUp.Text = "Up";
+			this.rdoUp.Text = Properties.Resources.str_html_Up;
 			this.rdoUp.TabIndex = 0;
 			// rdoDown
 			this.rdoDown.Checked = true;
 			this.rdoDown.Location = new Point(60, 24);
 			this.rdoDown.Size = new Size(56, 20);
 			this.rdoDown.Name = "rdoDown";
-			this.rdoDown.Text = "Down";
+			this.rdoDown.Text = Properties.Resources.str_html_Down;
 			this.rdoDown.TabIndex = 1;
 			// btnFindNext
 			this.btnFindNext.Enabled = false;
 			this.btnFindNext.Location = new Point(322, 10);
 			this.btnFindNext.Name = "btnFindNext";
 			this.btnFindNext.Size = new Size(90, 23);
-			this.btnFindNext.Text = "Find Next";
+			this.btnFindNext.Text = Properties.Resources.str_html_FindNext;
 			this.btnFindNext.TabIndex = 5;
 			this.btnFindNext.Click += new EventHandler(this.btnFindNext_Click);
 			// btnClose
@@ -123,7 +123,7 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.btnClose.Location = new Point(322, 40);
 			this.btnClose.Name = "btnClose";
 			this.btnClose.Size = new Size(90, 23);
-			this.btnClose.Text = "Close";
+			this.btnClose.Text = Properties.Resources.str_html_Close;
 			this.btnClose.TabIndex = 6;
 			this.btnClose.Click += (s, e) => Close();
 			// FindForm
@@ -143,7 +143,7 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.ShowInTaskbar = false;
 			this.StartPosition = FormStartPosition.CenterParent;
 			this.Name = "FindForm";
-			this.Text = "Find";
+			this.Text = Plugin.Properties.Resources.str_Find;
 			this.grpDirection.ResumeLayout(false);
 			this.grpDirection.PerformLayout();
 			this.ResumeLayout(false);

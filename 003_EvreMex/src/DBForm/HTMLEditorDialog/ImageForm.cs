@@ -85,7 +85,7 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 				string path = txtFile.Text.Trim();
 				if (!File.Exists(path))
 				{
-					MessageBox.Show(this, path, EvreMex.DBForm.Properties.Resources.str_FileError, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+					MessageBox.Show(this, path.Length > 0 ? path : EvreMex.DBForm.Properties.Resources.str_html_NoImageFile, EvreMex.DBForm.Properties.Resources.str_FileError, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					return;
 				}
 				linkimg = false;
@@ -125,7 +125,7 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.rdoFile.Checked = true;
 			this.rdoFile.Location = new Point(12, 12);
 			this.rdoFile.Name = "rdoFile";
-			this.rdoFile.Text = "Image file (stored in the card)";
+			this.rdoFile.Text = EvreMex.DBForm.Properties.Resources.str_html_ImageFile;
 			this.rdoFile.TabIndex = 0;
 			this.rdoFile.CheckedChanged += (s, e) => UpdateControls();
 			// txtFile
@@ -137,14 +137,14 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.btnBrowse.Location = new Point(296, 34);
 			this.btnBrowse.Name = "btnBrowse";
 			this.btnBrowse.Size = new Size(76, 23);
-			this.btnBrowse.Text = "Browse...";
+			this.btnBrowse.Text = EvreMex.DBForm.Properties.Resources.str_html_Browse;
 			this.btnBrowse.TabIndex = 2;
 			this.btnBrowse.Click += new EventHandler(this.btnBrowse_Click);
 			// rdoUrl
 			this.rdoUrl.AutoSize = true;
 			this.rdoUrl.Location = new Point(12, 66);
 			this.rdoUrl.Name = "rdoUrl";
-			this.rdoUrl.Text = "Web address (link)";
+			this.rdoUrl.Text = EvreMex.DBForm.Properties.Resources.str_html_WebAddress;
 			this.rdoUrl.TabIndex = 3;
 			this.rdoUrl.CheckedChanged += (s, e) => UpdateControls();
 			// txtUrl
@@ -157,7 +157,7 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.lblAlt.AutoSize = true;
 			this.lblAlt.Location = new Point(12, 124);
 			this.lblAlt.Name = "lblAlt";
-			this.lblAlt.Text = "Alternative text:";
+			this.lblAlt.Text = EvreMex.DBForm.Properties.Resources.str_html_AltText;
 			this.lblAlt.TabIndex = 5;
 			// txtAlt
 			this.txtAlt.Location = new Point(120, 121);
@@ -168,14 +168,14 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.btnOK.Location = new Point(216, 156);
 			this.btnOK.Name = "btnOK";
 			this.btnOK.Size = new Size(75, 23);
-			this.btnOK.Text = "OK";
+			this.btnOK.Text = EvreMex.Plugin.Properties.Resources.str_OK;
 			this.btnOK.TabIndex = 7;
 			this.btnOK.Click += new EventHandler(this.btnOK_Click);
 			// btnCancel
 			this.btnCancel.Location = new Point(297, 156);
 			this.btnCancel.Name = "btnCancel";
 			this.btnCancel.Size = new Size(75, 23);
-			this.btnCancel.Text = "Cancel";
+			this.btnCancel.Text = EvreMex.Plugin.Properties.Resources.str_Cancel;
 			this.btnCancel.TabIndex = 8;
 			this.btnCancel.Click += new EventHandler(this.btnCancel_Click);
 			// ImageForm
@@ -197,7 +197,7 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.ShowInTaskbar = false;
 			this.StartPosition = FormStartPosition.CenterParent;
 			this.Name = "ImageForm";
-			this.Text = "Insert Image";
+			this.Text = EvreMex.DBForm.Properties.Resources.str_html_InsertImage;
 			this.ResumeLayout(false);
 			this.PerformLayout();
 		}

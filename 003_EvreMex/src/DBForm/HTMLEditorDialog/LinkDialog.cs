@@ -52,7 +52,7 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.lblUrl.AutoSize = true;
 			this.lblUrl.Location = new Point(12, 15);
 			this.lblUrl.Name = "lblUrl";
-			this.lblUrl.Text = "URL:";
+			this.lblUrl.Text = Properties.Resources.str_html_Url;
 			this.lblUrl.TabIndex = 0;
 			// txtUrl
 			this.txtUrl.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
@@ -66,7 +66,7 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.btnOK.Location = new Point(216, 44);
 			this.btnOK.Name = "btnOK";
 			this.btnOK.Size = new Size(75, 23);
-			this.btnOK.Text = "OK";
+			this.btnOK.Text = Plugin.Properties.Resources.str_OK;
 			this.btnOK.TabIndex = 2;
 			this.btnOK.Click += new EventHandler(this.btnOK_Click);
 			// btnCancel
@@ -74,7 +74,7 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.btnCancel.Location = new Point(297, 44);
 			this.btnCancel.Name = "btnCancel";
 			this.btnCancel.Size = new Size(75, 23);
-			this.btnCancel.Text = "Cancel";
+			this.btnCancel.Text = Plugin.Properties.Resources.str_Cancel;
 			this.btnCancel.TabIndex = 3;
 			this.btnCancel.Click += new EventHandler(this.btnCancel_Click);
 			// LinkDialog
@@ -91,7 +91,7 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.ShowInTaskbar = false;
 			this.StartPosition = FormStartPosition.CenterParent;
 			this.Name = "LinkDialog";
-			this.Text = "Insert Link";
+			this.Text = Properties.Resources.str_html_InsertLink;
 			this.ResumeLayout(false);
 			this.PerformLayout();
 		}

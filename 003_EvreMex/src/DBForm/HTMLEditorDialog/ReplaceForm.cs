@@ -89,7 +89,7 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.lblFind.AutoSize = true;
 			this.lblFind.Location = new Point(12, 15);
 			this.lblFind.Name = "lblFind";
-			this.lblFind.Text = "Find what:";
+			this.lblFind.Text = Properties.Resources.str_html_FindWhat;
 			this.lblFind.TabIndex = 0;
 			// txtFind
 			this.txtFind.Location = new Point(100, 12);
@@ -101,7 +101,7 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.lblReplace.AutoSize = true;
 			this.lblReplace.Location = new Point(12, 43);
 			this.lblReplace.Name = "lblReplace";
-			this.lblReplace.Text = "Replace with:";
+			this.lblReplace.Text = Properties.Resources.str_html_ReplaceWith;
 			this.lblReplace.TabIndex = 2;
 			// txtReplace
 			this.txtReplace.Location = new Point(100, 40);
@@ -112,20 +112,20 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.chkWord.AutoSize = true;
 			this.chkWord.Location = new Point(12, 76);
 			this.chkWord.Name = "chkWord";
-			this.chkWord.Text = "Match whole word only";
+			this.chkWord.Text = Properties.Resources.str_html_MatchWord;
 			this.chkWord.TabIndex = 4;
 			// chkCase
 			this.chkCase.AutoSize = true;
 			this.chkCase.Location = new Point(12, 100);
 			this.chkCase.Name = "chkCase";
-			this.chkCase.Text = "Match case";
+			this.chkCase.Text = Properties.Resources.str_html_MatchCase;
 			this.chkCase.TabIndex = 5;
 			// btnFindNext
 			this.btnFindNext.Enabled = false;
 			this.btnFindNext.Location = new Point(322, 10);
 			this.btnFindNext.Name = "btnFindNext";
 			this.btnFindNext.Size = new Size(90, 23);
-			this.btnFindNext.Text = "Find Next";
+			this.btnFindNext.Text = Properties.Resources.str_html_FindNext;
 			this.btnFindNext.TabIndex = 6;
 			this.btnFindNext.Click += new EventHandler(this.btnFindNext_Click);
 			// btnReplace
@@ -133,7 +133,7 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.btnReplace.Location = new Point(322, 38);
 			this.btnReplace.Name = "btnReplace";
 			this.btnReplace.Size = new Size(90, 23);
-			this.btnReplace.Text = "Replace";
+			this.btnReplace.Text = Plugin.Properties.Resources.str_Replace;
 			this.btnReplace.TabIndex = 7;
 			this.btnReplace.Click += new EventHandler(this.btnReplace_Click);
 			// btnReplaceAll
@@ -141,7 +141,7 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.btnReplaceAll.Location = new Point(322, 66);
 			this.btnReplaceAll.Name = "btnReplaceAll";
 			this.btnReplaceAll.Size = new Size(90, 23);
-			this.btnReplaceAll.Text = "Replace All";
+			this.btnReplaceAll.Text = Properties.Resources.str_html_ReplaceAll;
 			this.btnReplaceAll.TabIndex = 8;
 			this.btnReplaceAll.Click += new EventHandler(this.btnReplaceAll_Click);
 			// btnClose
@@ -149,7 +149,7 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.btnClose.Location = new Point(322, 94);
 			this.btnClose.Name = "btnClose";
 			this.btnClose.Size = new Size(90, 23);
-			this.btnClose.Text = "Close";
+			this.btnClose.Text = Properties.Resources.str_html_Close;
 			this.btnClose.TabIndex = 9;
 			this.btnClose.Click += (s, e) => Close();
 			// ReplaceForm
@@ -172,7 +172,7 @@ namespace EvreMex.DBForm.HTMLEditorDialog
 			this.ShowInTaskbar = false;
 			this.StartPosition = FormStartPosition.CenterParent;
 			this.Name = "ReplaceForm";
-			this.Text = "Replace";
+			this.Text = Plugin.Properties.Resources.str_Replace;
 			this.ResumeLayout(false);
 			this.PerformLayout();
 		}

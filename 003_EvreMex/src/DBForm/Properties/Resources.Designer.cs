@@ -489,5 +489,113 @@ namespace EvreMex.DBForm.Properties {
                 return ResourceManager.GetString("str_lst_SearchNotRef", resourceCulture);
             }
         }
+        
+        internal static string str_html_AltText {
+            get {
+                return ResourceManager.GetString("str_html_AltText", resourceCulture);
+            }
+        }
+        
+        internal static string str_html_Browse {
+            get {
+                return ResourceManager.GetString("str_html_Browse", resourceCulture);
+            }
+        }
+        
+        internal static string str_html_Close {
+            get {
+                return ResourceManager.GetString("str_html_Close", resourceCulture);
+            }
+        }
+        
+        internal static string str_html_Direction {
+            get {
+                return ResourceManager.GetString("str_html_Direction", resourceCulture);
+            }
+        }
+        
+        internal static string str_html_Down {
+            get {
+                return ResourceManager.GetString("str_html_Down", resourceCulture);
+            }
+        }
+        
+        internal static string str_html_FindNext {
+            get {
+                return ResourceManager.GetString("str_html_FindNext", resourceCulture);
+            }
+        }
+        
+        internal static string str_html_FindWhat {
+            get {
+                return ResourceManager.GetString("str_html_FindWhat", resourceCulture);
+            }
+        }
+        
+        internal static string str_html_ImageFile {
+            get {
+                return ResourceManager.GetString("str_html_ImageFile", resourceCulture);
+            }
+        }
+        
+        internal static string str_html_InsertImage {
+            get {
+                return ResourceManager.GetString("str_html_InsertImage", resourceCulture);
+            }
+        }
+        
+        internal static string str_html_InsertLink {
+            get {
+                return ResourceManager.GetString("str_html_InsertLink", resourceCulture);
+            }
+        }
+        
+        internal static string str_html_MatchCase {
+            get {
+                return ResourceManager.GetString("str_html_MatchCase", resourceCulture);
+            }
+        }
+        
+        internal static string str_html_MatchWord {
+            get {
+                return ResourceManager.GetString("str_html_MatchWord", resourceCulture);
+            }
+        }
+        
+        internal static string str_html_NoImageFile {
+            get {
+                return ResourceManager.GetString("str_html_NoImageFile", resourceCulture);
+            }
+        }
+        
+        internal static string str_html_ReplaceAll {
+            get {
+                return ResourceManager.GetString("str_html_ReplaceAll", resourceCulture);
+            }
+        }
+        
+        internal static string str_html_ReplaceWith {
+            get {
+                return ResourceManager.GetString("str_html_ReplaceWith", resourceCulture);
+            }
+        }
+        
+        internal static string str_html_Up {
+            get {
+                return ResourceManager.GetString("str_html_Up", resourceCulture);
+            }
+        }
+        
+        internal static string str_html_Url {
+            get {
+                return ResourceManager.GetString("str_html_Url", resourceCulture);
+            }
+        }
+        
+        internal static string str_html_WebAddress {
+            get {
+                return ResourceManager.GetString("str_html_WebAddress", resourceCulture);
+            }
+        }
     }
 }
