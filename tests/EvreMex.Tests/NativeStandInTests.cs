@@ -95,16 +95,20 @@ namespace EvreMex.Tests
                     tree.SelectedNode = tree.Nodes[0];
                     // 利用者の代わりに: 表の名前を空のまま zenity でファイルを決める。断られたら知らせを閉じ、戻ったダイアログを取り消す
                     Form owner = null;
-                    int round = 0;
+                    int round = 0, idle = 0;
                     Timer user = new Timer { Interval = 1000 };
                     user.Tick += (s, e) => {
                         Form box = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
                         if (box != null) {
                             owner = box.Owner;
                             box.Close();
-                        } else if (round == (owner == null ? 0 : 1))
-                            Process.Start("sh", "-c \"xdotool search --sync --onlyvisible --class zenity windowfocus --sync "
-                                + (round++ == 0 ? "key ctrl+l sleep 1 type " + define + "; sleep 1; xdotool key Return\"" : "key Escape\""));
+                        } else if (round == (owner == null ? 0 : 1) || ++idle % 20 == 0) {
+                            // zenity の窓はダイアログにはめ込まれてから鍵を受ける。届かなかったとき (負荷の高いとき) は 20 秒ごとに送り直す
+                            idle = 0;
+                            round = owner == null ? 1 : 2;
+                            Process.Start("sh", "-c \"sleep 2; xdotool search --sync --onlyvisible --class zenity windowfocus --sync "
+                                + (round == 1 ? "key ctrl+l sleep 1 type " + define + "; sleep 1; xdotool key Return\"" : "key Escape\""));
+                        }
                     };
                     user.Start();
                     typeof(MainForm).GetMethod("AddTableFromDefine", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, null);
