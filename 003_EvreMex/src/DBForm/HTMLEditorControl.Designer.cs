@@ -1176,6 +1176,9 @@ namespace EvreMex.DBForm
             }
         }
 
+        /// <summary>HTML の画像の src を value に取り出すパターン</summary>
+        private const string ImageSrcPattern = "<\\s*?img.+?src=[\\\"\\s]*(?<value>.+?)[\\\"\\s>]";
+
         /// <summary>HTMLエディタの画像（仮想URL）への参照</summary>
         public Dictionary<string, byte[]> Images
         {
@@ -1184,7 +1187,7 @@ namespace EvreMex.DBForm
             {
                 Dictionary<string, byte[]> reflist = new Dictionary<string, byte[]>();
                 System.Text.RegularExpressions.Regex reg =
-                    new System.Text.RegularExpressions.Regex("<\\s*?img.+?src=[\\\"\\s]*(?<value>.+?)[\\\"\\s>]",
+                    new System.Text.RegularExpressions.Regex(ImageSrcPattern,
                             System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
                 string key;
@@ -1240,7 +1243,7 @@ namespace EvreMex.DBForm
                 {
                     //  ブラウザが無いときは，ブラウザが求めるはずのカードの画像をここで読み込んでおく (書き込みで消えないように)
                     foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(value,
-                        "<\\s*?img.+?src=[\\\"\\s]*(?<value>.+?)[\\\"\\s>]", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                        ImageSrcPattern, System.Text.RegularExpressions.RegexOptions.IgnoreCase))
                         this.browser_OnReadImage(m.Groups["value"].Value);
                 }
                 this.editor.Text = value;
