@@ -12,6 +12,10 @@ export XDG_CONFIG_HOME="$out/config" XDG_DATA_HOME="$out/data"
 # Firebird の組み込みエンジンのロックファイルもこの実行だけのものにします (他のプロセスの古いロックに左右されない)
 export FIREBIRD_LOCK="$out/fblock"
 mkdir -p "$FIREBIRD_LOCK"
+# 音の出ない機械では Mono の SystemSounds (InputBox, MessageBox) が鳴らし終わらずに CPU を使い続け、
+# 後のテストのタイマーやダイアログを止めるので、既定の出力を ALSA の null にします
+printf '</usr/share/alsa/alsa.conf>\npcm.!default { type null }\n' > "$out/asound.conf"
+export ALSA_CONFIG_PATH="$out/asound.conf"
 xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" tests/EvreMex.Tests/bin/Debug/EvreMex.Tests.dll -noshadow -noappdomain -parallel none -xml "$out/result.xml" "$@"
 rc=$?
 python3 - "$out/result.xml" <<'PY'
