@@ -313,7 +313,8 @@ namespace EvreMex.Component
 				return;
 
 			edit.CustomDraw += new CustomDrawEvent(OnCustomDraw);
-			edit.Pages.HorzRuler.Height = Pages.HorzRuler.Height;
+			if (Pages.HorzRuler != null && edit.Pages.HorzRuler != null)
+				edit.Pages.HorzRuler.Height = Pages.HorzRuler.Height;
 			edit.ContextMenuStrip = this.ContextMenuStrip;
 		}
 
@@ -324,7 +325,8 @@ namespace EvreMex.Component
 				return;
 
 			edit.CustomDraw += new CustomDrawEvent(OnCustomDraw);
-			edit.Pages.HorzRuler.Height = Pages.HorzRuler.Height;
+			if (Pages.HorzRuler != null && edit.Pages.HorzRuler != null)
+				edit.Pages.HorzRuler.Height = Pages.HorzRuler.Height;
 			edit.ContextMenuStrip = this.ContextMenuStrip;;
 		}
 
@@ -875,7 +877,7 @@ namespace EvreMex.Component
 						RECONVERTSTRING r = (RECONVERTSTRING)Marshal.PtrToStructure(m.LParam, typeof(RECONVERTSTRING));
 						// The selected characters are written directly after the header, which is
 						// why dwStrOffset below equals the header size.
-						Marshal.Copy(selectedText.ToCharArray(), 0, (IntPtr)(m.LParam.ToInt32() + imelen), selectedText.Length);	
+						Marshal.Copy(selectedText.ToCharArray(), 0, (IntPtr)(m.LParam.ToInt64() + imelen), selectedText.Length);	
 						r.dwStrLen = (uint)selectedText.Length;
 						// Offsets are counted from the start of the structure, so the string
 						// begins right after the 32-byte header.
@@ -899,10 +901,10 @@ namespace EvreMex.Component
 						// struct was read by value, so changes to it are lost without this.
 						Marshal.StructureToPtr(r,m.LParam,false);	
 					}
-					// The reply is the header size plus the selected characters plus one. With the
-					// eight-uint header (32 bytes) and a 3-character selection, Result is 32 + 3 +
-					// 1 = 36.
-					m.Result = (IntPtr)(imelen + selectedText.Length + 1);
+					// The reply is the header size plus the selected characters plus one, at two
+					// bytes per character. With the eight-uint header (32 bytes) and a 3-character
+					// selection, Result is 32 + (3 + 1) * 2 = 40.
+					m.Result = (IntPtr)(imelen + (selectedText.Length + 1) * 2);
 					return;
 				}
 			}
