@@ -213,7 +213,7 @@ namespace EvreMex.Component
                     match = Regex.Match(line, @"(.*)\s*:\s*(.*)");
                     if (match.Success)
                     {
-                        string name = match.Result("$1").Replace('-', '_');
+                        string name = match.Result("$1").Replace('-', '_').ToUpperInvariant();
                         string value = match.Result("$2");
                         if (!name.StartsWith("CONTENT_"))
                         {
