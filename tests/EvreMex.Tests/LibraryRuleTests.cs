@@ -63,6 +63,7 @@ namespace EvreMex.Tests
                 table.Merge(2, new List<DictionaryEntry> { new DictionaryEntry("TITLE", "added") });
                 table.Delete(3);
                 table.UpdateComboBoxCache(UpdateType.Delete, 3);
+                table.UpdateComboBoxCache(UpdateType.Delete, 3);    // もう無い ID は何もしない
                 Assert.Equal(new[] { "note1", "added" }, table.ComboBoxCache.Select(d => d.title));
                 db.Dispose();
             }

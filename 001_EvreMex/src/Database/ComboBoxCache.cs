@@ -70,9 +70,10 @@ namespace EvreMex.Database
         {
             DBAttributedData data = new DBAttributedData();
             data.id = index;
-            // This search uses the default comparer rather than this class, and the result goes
-            // straight to RemoveAt, so an id not in the list gives a negative position.
-            int pos = this.comboboxcache.BinarySearch(data);
+            // This search orders by id through this class; an id not in the list gives a
+            // negative position and nothing is removed.
+            int pos = this.comboboxcache.BinarySearch(data, this);
+            if (pos < 0) return;
             this.comboboxcache.RemoveAt(pos);
             if (OnDelete != null) OnDelete(pos);
         }
