@@ -211,10 +211,14 @@ namespace EvreMex.Tests
             KeepingConfigFiles(() =>
             {
                 File.WriteAllText(FileUtility.ShortcutDefinePath,
-                    "<Shortcuts><Shortcut><Command>Connect</Command><Keys>CtrlShiftK</Keys><Gesture>R,B,L</Gesture></Shortcut></Shortcuts>");
+                    "<Shortcuts><Shortcut><Command>Connect</Command><Keys>CtrlShiftK</Keys><Gesture>R,B,L</Gesture></Shortcut>" +
+                    "<Shortcut><Command>Cut</Command><Keys>Del</Keys></Shortcut></Shortcuts>");
                 ShortcutExecutor.LoadShortcutData();
                 Assert.Equal(ShortcutType.Connect, ShortcutExecutor.GetShortcutType(Shortcut.CtrlShiftK));
                 Assert.Equal((Keys)Shortcut.CtrlShiftK, ShortcutExecutor.GetShortcutKey(ShortcutType.Connect));
+                // 組み込みの Del を別の命令に割り当てると、Delete にはキーが表示されない
+                Assert.Equal(ShortcutType.Cut, ShortcutExecutor.GetShortcutType(Shortcut.Del));
+                Assert.Equal(Keys.None, ShortcutExecutor.GetShortcutKey(ShortcutType.Delete));
                 List<MoveDirection> gesture = new List<MoveDirection> { MoveDirection.Right, MoveDirection.Bottom, MoveDirection.Left };
                 Assert.Equal(gesture, ShortcutExecutor.FindGestureFromShortcut(Shortcut.CtrlShiftK));
             });

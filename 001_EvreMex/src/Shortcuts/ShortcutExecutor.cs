@@ -125,9 +125,13 @@ namespace EvreMex.Shortcuts
         /// <param name="type">定義的命令</param>
         public static void AddShortcut(Shortcut shortcut, ShortcutType type)
         {
-            // Overwriting either map alone can leave a stale entry in the other. If the key was
-            // bound to another command, that command still points back to this key in table_type.
-            // If the command had another key, that old key still maps here in table_key.
+            // If the key was bound to another command, that command loses it. If the command had
+            // another key, that old key still maps here in table_key, so the built-in Del keeps
+            // Delete when the shortcut file gives Delete a key of its own.
+            ShortcutType oldType;
+            if (table_key.TryGetValue(shortcut, out oldType))
+                table_type.Remove(oldType);
+
             table_key[shortcut] = type;
             table_type[type] = shortcut;
         }
