@@ -31,6 +31,12 @@ namespace EvreMex.Tests
             Assert.True(new AmbigiousSearch("はは", null, 0).Search("ぱぱ"));
             Assert.False(new AmbigiousSearch("カタカナ", null, 0).Search("ひらがな"));
             Assert.Equal("キX", new AmbigiousSearch("ャノン", null, 0).Replase("キヤノン", "X"));
+            // 途中まで一致した直後の本当の一致、同義語、拡張オプション (イ段・エ段+母音、促音、漢数字)
+            Assert.True(new AmbigiousSearch("AAB", null, 0).Search("AAAB"));
+            Assert.True(new AmbigiousSearch("PC", new[] { "ABAC" }, 0).Search("ABABAC"));
+            Assert.True(new AmbigiousSearch("キア", null, AmbigiousOption.IEAYa).Search("キヤ"));
+            Assert.Equal("Xア", new AmbigiousSearch("アア", null, AmbigiousOption.DblConsonant).Replase("アッアア", "X"));
+            Assert.Equal("キX", new AmbigiousSearch("ャノン", null, AmbigiousOption.KanSuzi).Replase("キヤノン", "X"));
         }
 
         [Fact]

@@ -152,10 +152,11 @@ namespace EvreMex.Tool {
                             // 余分な長さは、MUSIで埋める
                             for (n = maxlen; n < kmax; n++)
                                 key[i + n] = MUSI;
+                            // Jumps past the characters just compared so that replaced text is
+                            // not matched again.
+                            i += j - 1;	// 重複置換防止
+                            break;
                         }
-                        // Jumps past the characters just compared so that replaced text is not
-                        // matched again.
-                        i += j - 1;	// 重複置換防止
                     }
                 }
             }
@@ -179,8 +180,14 @@ namespace EvreMex.Tool {
 
             SetSynonyms(ref src);
 
+            if (keyword_len == 0)
+                return false;
+            int first = 0;
+            while (first < keyword_len - 1 && key[first] == MUSI)
+                first++;
+
             for (int i = 0; i < src_len; i++) {
-                if (src[i] == MUSI || src[i] != key[0])
+                if (src[i] == MUSI || src[i] != key[first])
                     continue;
 
                 int j, k;
@@ -216,8 +223,9 @@ namespace EvreMex.Tool {
                         return true;
                     }
                 }
-                // Skips the compared characters so matches do not overlap.
-                i += j - 1;	// 重複置換防止
+                // After a match, skips past it so matches do not overlap.
+                if (j == keyword_len && k > i)
+                    i = k - 1;	// 重複置換防止
             }
 
             if (findall) {
@@ -361,8 +369,8 @@ namespace EvreMex.Tool {
                             tp2[0] -= (char)0x0009;
                         }
                         tp2[0] += (char)0xff10;
+                        key[i] = tp2[0];
                     }
-                    key[i] = tp2[0];
                 }
 
 
@@ -498,6 +506,7 @@ namespace EvreMex.Tool {
                             if (key[i + k] == Dan[n][0]) {
                                 key[i + k] = Dan[n][7];
                                 i += k;
+                                break;
                             }
                         }
                     }
@@ -525,6 +534,8 @@ namespace EvreMex.Tool {
             findrange = new List<CharRange>();
 
             if (!Search(originstr)) {
+                findall = false;
+                findrange = null;
                 return originstr;
             }
 
