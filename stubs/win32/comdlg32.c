@@ -36,7 +36,7 @@ extern char **environ;
 #include <X11/Xlib.h>
 #include "win32stub.h"
 
-typedef int (*LPOFNHOOKPROC)(HWND, int, int, int);
+typedef int (*LPOFNHOOKPROC)(HWND, int, intptr_t, intptr_t);
 
 typedef struct {
 	int lStructSize;
@@ -366,8 +366,7 @@ static int file_dialog(OPENFILENAME *ofn, int save)
 	stub_set_parent(hdlg, dlg);
 	stub_set_long(dlg, DWL_DLGPROC, (intptr_t)default_dlgproc);
 
-	/* WM_NOTIFY の lParam は呼び出し側で 32 ビットの int なので、下位 2GB に置く */
-	note = mmap(NULL, 4096, PROT_READ | PROT_WRITE, MAP_PRIVATE | MAP_ANONYMOUS | MAP_32BIT, -1, 0);
+	note = mmap(NULL, 4096, PROT_READ | PROT_WRITE, MAP_PRIVATE | MAP_ANONYMOUS, -1, 0);
 	if (note == MAP_FAILED) {
 		last_error = CDERR_GENERALCODES;
 		return 0;
@@ -396,7 +395,7 @@ static int file_dialog(OPENFILENAME *ofn, int save)
 			note->lpOFN = ofn;
 			note->pszFile = ofn->lpstrFile;
 			stub_set_long(hdlg, DWL_MSGRESULT, 0);
-			if (hook(hdlg, WM_NOTIFY, 0, (int)(intptr_t)note) != 0 || stub_get_long(hdlg, DWL_MSGRESULT) != 0)
+			if (hook(hdlg, WM_NOTIFY, 0, (intptr_t)note) != 0 || stub_get_long(hdlg, DWL_MSGRESULT) != 0)
 				continue;   /* フックが閉じるのを止めた: 選び直し */
 		}
 		ok = 1;

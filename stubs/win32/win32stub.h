@@ -29,7 +29,7 @@ void    *stub_control(HWND h);             /* Control.FromHandle(h) (Mono のコ
 
 #define GWL_STYLE   (-16)
 #define DWL_MSGRESULT 0
-#define DWL_DLGPROC   4   /* 32 ビット版の番号。呼び出し側 (FileDialogEx) はこの値を渡す */
+#define DWL_DLGPROC   ((int)sizeof(intptr_t))   /* DWLP_DLGPROC (64 ビットでは 8)。呼び出し側 (FileDialogEx) は IntPtr.Size を渡す */
 #define WM_DESTROY    2
 #define WM_SIZE       5
 #define WM_NOTIFY     78

@@ -65,7 +65,7 @@ namespace EvreMex.Tool
 			ofn.lpstrFileTitle = null;
 			ofn.nMaxFileTitle = 0;
 			ofn.lpstrDefExt = defaultext;
-			ofn.hwndOwner = parent.Handle;
+			ofn.hwndOwner = parent != null ? parent.Handle : IntPtr.Zero;
 			ofn.Flags = OFN_ENABLEHOOK | OFN_EXPLORER | OFN_HIDEREADONLY | OFN_NOTESTFILECREATE;
 			if(mustexist) ofn.Flags |= OFN_PATHMUSTEXIST;
 			if(overwriteprompt) ofn.Flags |= OFN_OVERWRITEPROMPT;
@@ -233,7 +233,7 @@ namespace EvreMex.Tool
 		static extern IntPtr SetWindowLongPtr64(IntPtr hWnd, int nIndex,IntPtr dwNewLong);
 
 		[DllImport("user32")]
-		static extern IntPtr CallWindowProc(IntPtr lpPrevWndFunc,IntPtr hWnd,int Msg,int wParam,int lParam);
+		static extern IntPtr CallWindowProc(IntPtr lpPrevWndFunc,IntPtr hWnd,int Msg,IntPtr wParam,IntPtr lParam);
 
 		[DllImport("user32")]
 		static extern bool GetWindowRect(IntPtr hWnd, ref RECT lpRect);
@@ -279,7 +279,7 @@ namespace EvreMex.Tool
 		const int WM_DESTROY = 2;
 		const int WM_NOTIFY = 78;
 		const int WM_SIZE = 5;
-		const int DWL_DLGPROC = 4;
+		static readonly int DWL_DLGPROC = IntPtr.Size;
 		const int CDN_FILEOK = -606;
 		const int CDN_HELP = -605;
 		const int CDN_TYPECHANGE = -607;
@@ -338,12 +338,12 @@ namespace EvreMex.Tool
 			public int bottom;
 		}
 		
-		delegate int DialogProcDelegate(IntPtr hdlg,int msg,int wParam,int lParam);
+		delegate int DialogProcDelegate(IntPtr hdlg,int msg,IntPtr wParam,IntPtr lParam);
 
 		/// <summary>
 		/// This method will intercept the messages posted for the dialog box.
 		/// </summary>
-		int DlgProc(IntPtr hdlg,int msg,int wParam,int lParam)
+		int DlgProc(IntPtr hdlg,int msg,IntPtr wParam,IntPtr lParam)
 		{
 			//let the original MS-Proc handle the messages
 			switch(msg)
@@ -371,7 +371,7 @@ namespace EvreMex.Tool
 		/// dialog's parent. It is required to process the notifications
 		/// for filter changes.
 		/// </summary>
-		int HookProc(IntPtr hdlg,int msg,int wParam,int lParam)
+		int HookProc(IntPtr hdlg,int msg,IntPtr wParam,IntPtr lParam)
 		{
 			switch(msg)
 			{			
@@ -393,7 +393,7 @@ namespace EvreMex.Tool
 				//------------------------------------------------
 				case WM_NOTIFY:
 				{					
-					OFNOTIFY ofnotify = (OFNOTIFY)Marshal.PtrToStructure(new IntPtr(lParam), typeof(OFNOTIFY));
+					OFNOTIFY ofnotify = (OFNOTIFY)Marshal.PtrToStructure(lParam, typeof(OFNOTIFY));
 					
 					switch ((int)ofnotify.hdr.Code)
 					{
@@ -458,7 +458,7 @@ namespace EvreMex.Tool
 					}
 
 					//Move to the center of the current screen
-					Rectangle parentrc = this.parentform.Bounds;
+					Rectangle parentrc = this.parentform != null ? this.parentform.Bounds : Screen.FromHandle(this.parent).WorkingArea;
 					int left = (parentrc.Right + parentrc.Left - (windowrc.right-windowrc.left))/2;
 					int top = (parentrc.Bottom + parentrc.Top - (windowrc.bottom - windowrc.top))/2;
 					MoveWindow(this.parent, left, top, windowrc.right - windowrc.left, windowrc.bottom - windowrc.top, true);
