@@ -189,26 +189,19 @@ namespace Grep
 				return;
 			}
 			targettype = ( (TargetData)cmbTarget.SelectedItem ).ttype;
-			// The tree is cleared before the worker starts, so results from a previous search
-			// never mix with new ones.
+			// The tree is cleared before the worker starts and again by the worker once old
+			// search threads have stopped, so results from a previous search never mix with new ones.
 			tree.Nodes.Clear();
 			w.RunWorkerAsync();
 		}
 
 		/// <summary>
-		/// Runs on the worker thread: queues every .vv file, stops any threads left from a previous
-		/// search, then starts one search thread per queue slot.
+		/// Runs on the worker thread: stops any threads left from a previous search, queues every
+		/// .vv file, then starts one search thread per queue slot.
 		/// </summary>
 		private void w_DoWork( object sender, DoWorkEventArgs e )
 		{
             String[] files = Directory.GetFiles(txtFolder.Text, "*.vv", chkSubFolder.Checked ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly);
-            SetProgressMaxValue(files.Length);
-            filequeue = new Queue<string>();
-            for (int i = 0; i < files.Length; i++)
-            {
-                filequeue.Enqueue(files[i]);
-            }
-
             // Abort everything first and join afterwards, so the old threads unwind in parallel
             // before the threads array is replaced.
             if (threads != null)
@@ -230,6 +223,17 @@ namespace Grep
                 }
             }
 
+            SetProgressMaxValue(files.Length);
+            if (tree.InvokeRequired)
+                tree.Invoke(new MethodInvoker(tree.Nodes.Clear));
+            else
+                tree.Nodes.Clear();
+            filequeue = new Queue<string>();
+            for (int i = 0; i < files.Length; i++)
+            {
+                filequeue.Enqueue(files[i]);
+            }
+
             // With zero files no thread is created and Dequeue is never called on an empty queue.
             if (files.Length < thread_max)
             {
@@ -243,7 +247,11 @@ namespace Grep
             {
                 threads[i] = new Thread(SearchThread);
 
-                SearchData dat = new SearchData(i, filequeue.Dequeue());
+                SearchData dat;
+                lock (filequeue)
+                {
+                    dat = new SearchData(i, filequeue.Dequeue());
+                }
                 threads[i].Start(dat);
             }
 		}
@@ -403,7 +411,7 @@ namespace Grep
                 // set other thread
                 threads[dat.thread_pos] = new Thread(SearchThread);
                 // Reuses the same SearchData; the slot index stays and only the path changes.
-                dat.path = filequeue.Dequeue();
+                lock (filequeue) { dat.path = filequeue.Dequeue(); }
                 threads[dat.thread_pos].Start(dat);
             }
             catch (ThreadAbortException)
