@@ -144,6 +144,9 @@ namespace EvreMex
           this.table.TableName, this.alterlist[0].before_name);
           this.table.Database.ExecNonQuery(sql);
 
+          // あとでリネームする
+          renamelist.Add(this.alterlist[0]);
+
           // A column with a sub-table has a companion table named "<table>$<field>", and that
           // table is moved to the temporary name along with the column.
           string tablename = this.table.TableName + "$" + alterlist[0].before_name;
@@ -155,9 +158,6 @@ namespace EvreMex
             this.RenameTable(tablename, tablename + "$$",
               this.alterlist[0].after_parts.SubSQLTypeDefine);
           }
-
-          // あとでリネームする
-          renamelist.Add(this.alterlist[0]);
 
           AppendText(Resources.str_Complete + Environment.NewLine);
         }
@@ -312,9 +312,13 @@ namespace EvreMex
     /// サブスレッド終了後の処理
     /// </summary>
     /// <param name="sender">無視</param>
-    /// <param name="e">無視</param>
+    /// <param name="e">作業で起きたエラーがあれば表示します</param>
     private void OnWorkComplete(object sender, RunWorkerCompletedEventArgs e)
     {
+      if (e.Error != null)
+      {
+        AppendText(Environment.NewLine + e.Error.Message + Environment.NewLine);
+      }
       // Only now may the user close the window; the form has no control box.
       this.btnOK.Enabled = true;
     }

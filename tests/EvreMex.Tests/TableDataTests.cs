@@ -202,6 +202,35 @@ namespace EvreMex.Tests
         }
 
         /// <summary>
+        /// 定義の変更が裏の処理で失敗すると (定義ファイルが消えた)、ログにそのエラーを出して OK を押せるようにします
+        /// </summary>
+        [Fact]
+        public void DefinitionChangeThatFailsShowsTheErrorInTheLog()
+        {
+            using (TestDatabase files = new TestDatabase())
+            {
+                Firebird db = files.Open("cards.vv");
+                FirebirdTable table = CreateBooks(db, "Kokoro", 400);
+                string path = files.PathOf("books2.vvfrm");
+                File.WriteAllBytes(path, FormFile("TITLE:Title:String", "PRICE:Price:Integer", "NOTE:Note:String"));
+
+                using (ChangeDefForm form = new ChangeDefForm(path, table))
+                {
+                    form.Show();
+                    ((Button)Child(form, "btnOK")).PerformClick();
+                    File.Delete(path);
+                    using (ChangeDefLogForm log = new ChangeDefLogForm(table, form.AlterList, path))
+                    {
+                        log.Show();
+                        Pump(() => Child(log, "btnOK").Enabled);
+                        Assert.Contains("books2.vvfrm", Child(log, "txtLog").Text);
+                    }
+                }
+                db.Dispose();
+            }
+        }
+
+        /// <summary>
         /// カードファイルを開き、パスワードの問いに答えます。開いている間に出た画面のタイトルを返します
         /// </summary>
         static List<string> OpenCardFile(string path, Firebird db, string password, out OpenTableFile file)
