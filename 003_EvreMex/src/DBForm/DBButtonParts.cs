@@ -32,9 +32,9 @@ namespace EvreMex.DBForm
 							byte[] v;
 							base.ReadData(r, out v);
 							if (v != null) {
+								// Image.FromStream needs its stream while the image lives, so m stays open.
 								var m = new System.IO.MemoryStream(v);
 								image = Image.FromStream(m);
-								m.Close();
 							}
 							break;
 						}
