@@ -126,10 +126,9 @@ namespace EvreMex.DBForm
 							}
 							else // 実行時の作成
 							{
-								// The stream is closed right after decoding the image.
+								// Image.FromStream needs its stream while the image lives, so it stays open.
 								MemoryStream inputStream = new MemoryStream(buffer);
 								background = Image.FromStream(inputStream);
-								inputStream.Close();
 							}
 						}
 						catch {}
