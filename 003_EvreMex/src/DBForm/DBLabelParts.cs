@@ -60,11 +60,10 @@ namespace EvreMex.DBForm
 						ReadData(r, out bin);
 						if (bin != null)
 						{
-							// Image.FromStream is given its own stream, which is closed right
-							// after loading.
+							// Image.FromStream is given its own stream, which stays open while the
+							// image lives.
 							MemoryStream s = new MemoryStream(bin);
 							this.image = Image.FromStream(s);
-							s.Close();
 						}
 						break;
 
