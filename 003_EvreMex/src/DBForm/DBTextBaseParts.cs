@@ -180,7 +180,9 @@ namespace EvreMex.DBForm
 		private void OnCompleteGetCandidates(object sender, RunWorkerCompletedEventArgs e)
 		{
 			// RunWorkerCompleted comes back on the UI thread, so the drop-down can be built here;
-			// an exception thrown by the provider would come up when Result is read.
+			// an exception thrown by the provider leaves e.Error set, and no list is shown.
+			if (e.Error != null)
+				return;
 			DropDownCandidates((string[])e.Result);
 		}
 
