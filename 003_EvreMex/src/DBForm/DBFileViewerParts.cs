@@ -399,9 +399,9 @@ namespace EvreMex.DBForm
 						FirebirdTable.str_id +" = "+ current_id +";") as byte[];
 					if (thumb != null)
 					{
+						// Image.FromStream needs its stream while the image lives, so s stays open.
 						MemoryStream s = new MemoryStream(thumb);
 						bmp = (Bitmap)Image.FromStream(s);
-						s.Close();
 					}
 					else
 					{

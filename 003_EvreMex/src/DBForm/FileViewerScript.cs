@@ -217,9 +217,9 @@ namespace EvreMex.DBForm
 
 					if (data != null)
 					{
+						// Image.FromStream needs its stream while the image lives, so msin stays open.
 						MemoryStream msin = new MemoryStream(data);
 						img = Image.FromStream(msin);
-						msin.Close();
 					}
 				}
 				else
@@ -278,6 +278,11 @@ namespace EvreMex.DBForm
 				// A clone is handed out, so the script's image is a separate object from the
 				// source image.
 				JSImage jsimg = new JSImage((Image)img.Clone());
+				if (this.control == null)
+				{
+					// Images loaded here in grid mode are owned by this method.
+					img.Dispose();
+				}
 				ret = vs.CreateClass(jsimg);
 			}
 			return ret;
