@@ -113,10 +113,26 @@ namespace EvreMex.DBForm
 				}
 				else
 				{
-					// Exactly ContentLength bytes are read. If the stream ends early, the rest of
-					// the array stays zero.
-					byte[] b = new byte[response.ContentLength];
+					// With a known ContentLength, exactly ContentLength bytes are read. If the stream
+					// ends early, the rest of the array stays zero. Otherwise the whole stream is read.
+					byte[] b;
 					int offset = 0;
+					if (response.ContentLength < 0)
+					{
+						MemoryStream ms = new MemoryStream();
+						byte[] buf = new byte[4096];
+						int n;
+						while ((n = sin.Read(buf, 0, buf.Length)) > 0)
+						{
+							ms.Write(buf, 0, n);
+						}
+						b = ms.ToArray();
+						offset = b.Length;
+					}
+					else
+					{
+						b = new byte[response.ContentLength];
+					}
 					while (offset < b.Length)
 					{
 						int read = sin.Read(b, offset, b.Length - offset);
