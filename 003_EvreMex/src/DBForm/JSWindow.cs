@@ -445,8 +445,8 @@ namespace EvreMex.DBForm
                 	//バイナリから
                 	byte[]	buffer = (byte[])table.Database.ExecScalar(string.Format(sql, FirebirdTable.str_thumb, thumbtable, FirebirdTable.str_id, id));
                 	System.IO.MemoryStream	st = new System.IO.MemoryStream(buffer);
+                	// Image.FromStream needs its stream while the image lives, so st stays open.
                 	jsimage.image = Image.FromStream(st);
-                	st.Close();
                 }
                 else{
                 	//ファイルから
@@ -477,8 +477,8 @@ namespace EvreMex.DBForm
                 {
 	        		byte[]	buffer = (byte[])table.Database.ExecScalar(string.Format("SELECT {0} FROM {1}${2} WHERE {3}={4};", FirebirdTable.str_binary, tablename, thumbtable, FirebirdTable.str_id, id));
 	        		System.IO.MemoryStream	st = new System.IO.MemoryStream(buffer);
+	        		// Image.FromStream needs its stream while the image lives, so st stays open.
 	        		jsimage.image = Image.FromStream(st);
-	        		st.Close();
                 }
                 catch(Exception ex)
                 {
