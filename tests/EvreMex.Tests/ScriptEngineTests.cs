@@ -1,18 +1,25 @@
 using System;
+using System.IO;
+using EvreMex.DBForm;
 using EvreMex.Script;
+using Microsoft.Win32;
 using Xunit;
 
 namespace EvreMex.Tests
 {
     public class ScriptEngineTests
     {
-        static ScriptEngine Engine(string code)
+        static void Init()
         {
             if (ScriptEngine.FindEngineClass(IntPtr.Zero) == null && !initialized)
             {
                 ScriptEngine.Init();
                 initialized = true;
             }
+        }
+        static ScriptEngine Engine(string code)
+        {
+            Init();
             ScriptEngine se = new ScriptEngine(code);
             Assert.True(se.EvaluateScript());
             return se;
@@ -86,6 +93,30 @@ namespace EvreMex.Tests
             {
                 Assert.Throws<InvalidOperationException>(() => se.CallFunction("call"));
                 Assert.Equal(i + 1, se.CallFunction("ok", new object[] { i }));
+            }
+        }
+
+        [Fact]
+        public void ScriptReadsTheAttributeOfADownloadedXmlElement()
+        {
+            // Network.downloadAsXml の要素で getAttribute が属性の文字列を返す (プロキシの設定はレジストリから読まれる)
+            const string settings = @"Software\Microsoft\Windows\CurrentVersion\Internet Settings";
+            bool had = Registry.CurrentUser.OpenSubKey(settings) != null;
+            string path = Path.GetTempFileName();
+            try
+            {
+                if (!had)
+                    using (RegistryKey key = Registry.CurrentUser.CreateSubKey(settings)) key.SetValue("ProxyEnable", 0);
+                File.WriteAllText(path, "<book title=\"吾輩は猫である\"><author>漱石</author></book>");
+                Init();
+                VVScript script = new VVScript(null, null, "function title(url) { return Network.downloadAsXml(url).getAttribute('title'); }");
+                Assert.True(script.EvaluateScript());
+                Assert.Equal("吾輩は猫である", script.CallFunction("title", new object[] { new Uri(path).AbsoluteUri }));
+            }
+            finally
+            {
+                File.Delete(path);
+                if (!had) Registry.CurrentUser.DeleteSubKey(settings);
             }
         }
     }

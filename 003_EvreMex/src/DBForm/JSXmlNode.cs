@@ -63,7 +63,7 @@ namespace EvreMex.DBForm
 
                 // Non-element nodes have no attribute collection, so the call ends in the catch
                 // and returns null.
-                rval = vs.ConvertValue(jxn.node.Attributes[(string)param[0]]);
+                rval = vs.ConvertValue(jxn.node.Attributes[(string)param[0]].Value);
             }
             catch (Exception)
             {
