@@ -208,14 +208,13 @@ namespace EvreMex.DBForm.List
                     ctrl.AttachComboBoxCache(col.ComboBoxCache);
                 }
 
-                if (this.Value == null)
+                if (!(this.Value is int))
             	{
                 	ctrl.SelectedIndex = 0;
 				}
                 else
                 {
-                    // This casts Value straight to int and reads the cache without a null check,
-                    // so a missing cache or a value that is not an int throws here.
+                    // This reads the cache without a null check, so a missing cache throws here.
                     int ind = col.ComboBoxCache.Find((int)this.Value);
                     
                     // An index that is not found or is past the item count falls back to the first
