@@ -110,7 +110,7 @@ namespace EvreMex.DBForm.List
 			// are trimmed to give 2024/05/01 12:00:00 inside the cast.
 			return string.Format(
 				 "CAST('{0}' AS TIMESTAMP)",
-				  time.ToString(TimeStampFormat).TrimStart(new char[]{'0'})
+				  time.ToString(TimeStampFormat, System.Globalization.CultureInfo.InvariantCulture).TrimStart(new char[]{'0'})
 			         );
 		}
 

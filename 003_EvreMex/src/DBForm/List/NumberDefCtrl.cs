@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Text;
+using System.Globalization;
 
 namespace EvreMex.DBForm.List
 {
@@ -110,9 +111,9 @@ namespace EvreMex.DBForm.List
 		/// <param name="sb">SQL文を書き出すストリーム</param>
 		public void AppendSQLValue(StringBuilder sb)
 		{
-			// The values are formatted through the current culture, so a double or decimal may be
-			// written with a comma as its decimal separator.
-			sb.AppendFormat("({0}.{1}>={2} AND {0}.{1}<={3})",
+			// The values are formatted through the invariant culture, so a double or decimal is
+			// always written with a period as its decimal separator.
+			sb.AppendFormat(CultureInfo.InvariantCulture, "({0}.{1}>={2} AND {0}.{1}<={3})",
 			                tablename,fieldname,
 			    			GetValue(true), GetValue(false)
 			               );
