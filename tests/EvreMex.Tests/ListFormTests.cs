@@ -135,6 +135,9 @@ namespace EvreMex.Tests
             }
         }
 
+        /// <summary>
+        /// 条件で絞り込みます。先頭の行を消すと、残った行が (AND / OR なしの) 先頭になります
+        /// </summary>
         [Fact]
         public void ConditionSearchNarrowsTheCards()
         {
@@ -142,9 +145,22 @@ namespace EvreMex.Tests
             using (ListForm list = new ListForm(new TreeNode(), table))
             using (SearchForm search = new SearchForm(table, new DBForm.DBFormData(table).EnumAllParts()))
             {
-                SetCondition(search.Controls.Find("pnlsearch", true)[0].Controls.OfType<SearchRevControl>().First(), "Author", "Soseki", WordScene.Entirety);
+                Control panel = search.Controls.Find("pnlsearch", true)[0];
+                SearchRevControl first = SetCondition(panel.Controls.OfType<SearchRevControl>().First(), "Title", "Rashomon", WordScene.Entirety);
+                Click(search, "btnNewDefine_Click");
+                SetCondition(panel.Controls.OfType<SearchRevControl>().Last(), "Author", "Soseki", WordScene.Entirety);
+                // 利用者のクリックと同じく先頭の行に入って (Enter) 選び、削除する
+                typeof(SearchRevControl).GetMethod("OnEnter", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(object), typeof(EventArgs) }, null)
+                    .Invoke(first, new object[] { first, EventArgs.Empty });
+                Click(search, "btnDelDefine_Click");
                 Click(search, "btnSearch_Click");
-                list.ApplySearch(search);
+                using (Timer dismiss = new Timer() { Interval = 50 })
+                {
+                    // SQL の誤りのお知らせが出たら閉じる (検索の結果で失敗がわかる)
+                    dismiss.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToList().ForEach(f => f.Close());
+                    dismiss.Start();
+                    list.ApplySearch(search);
+                }
                 Assert.Equal(new[] { "Kokoro", "Botchan" }, Titles(list));
             }
         }

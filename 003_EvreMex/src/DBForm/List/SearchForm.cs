@@ -176,6 +176,9 @@ namespace EvreMex.DBForm.List
 				// moves and deletes ignore it until another row activates.
 				current_src.Dispose();
 				current_src = null;
+				if (pnlsearch.Controls.Count > 0) {
+					((SearchRevControl)pnlsearch.Controls[0]).EnableOperator(false);
+				}
 			}
 			// なんらかの変な現象でDelを押すことがあるらしいので
 			btnDelDefine.Enabled = false;
