@@ -155,7 +155,7 @@ namespace EvreMex.DBForm
 				int row = (int)param[1];
 				string column = param[2].ToString();
 
-				rval = ScriptEngine.ConvertValue(cx, lctrl.Rows[row].Cells[column]);
+				rval = ScriptEngine.ConvertValue(cx, lctrl.Rows[row].Cells[column].Value);
 			}
 			catch (Exception)
 			{
