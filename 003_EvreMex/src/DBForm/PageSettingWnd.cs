@@ -72,7 +72,7 @@ public class PageSettingWnd: NativeWindow
                         break;
                     }
                 }
-                IntPtr chkLandscape = GetDlgItem(Handle,1056);
+                IntPtr chkLandscape = GetDlgItem(Handle,1057);
                 // A nonzero BM_GETCHECK result counts as checked.
                 bool isLandscape = SendMessage(chkLandscape,BM_GETCHECK,IntPtr.Zero,IntPtr.Zero) != IntPtr.Zero;
                 if (isLandscape == true) {
