@@ -94,9 +94,9 @@ namespace EvreMex.DBForm {
       if( eventlock )
         return;
       try {
-        // FindForm is called on control, so this path assumes a control; on a grid whose control
-        // is null the call throws, and the finally still resets the lock.
-        Form form = control.FindForm();
+        // FindForm is called on control, or on the grid when there is no control; the finally
+        // always resets the lock.
+        Form form = ( control != null ) ? control.FindForm() : view.FindForm();
         // Events run only for a list form, or a database form whose window is not locked; any
         // other form, or none, skips the script silently.
         if( form is ListForm || ( form is DataBaseForm && !( (DataBaseForm)form ).WindowLocked ) ) {
@@ -239,7 +239,7 @@ namespace EvreMex.DBForm {
     }
     private int Script_Prop_SetLeft( IntPtr cxp, IntPtr i, IntPtr argv, ref IntPtr rval ) {
       if( control != null ) {
-        control.Left = ( int )ScriptEngine.ConvertValue( cxp, rval );
+        control.Left = Convert.ToInt32( ScriptEngine.ConvertValue( cxp, rval ) );
       }
       return JS.TRUE;
     }
@@ -257,7 +257,7 @@ namespace EvreMex.DBForm {
     }
     private int Script_Prop_SetTop( IntPtr cxp, IntPtr i, IntPtr argv, ref IntPtr rval ) {
       if( control != null ) {
-        control.Top = ( int )ScriptEngine.ConvertValue( cxp, rval );
+        control.Top = Convert.ToInt32( ScriptEngine.ConvertValue( cxp, rval ) );
       }
       return JS.TRUE;
     }
@@ -275,7 +275,7 @@ namespace EvreMex.DBForm {
     }
     private int Script_Prop_SetWidth( IntPtr cxp, IntPtr i, IntPtr argv, ref IntPtr rval ) {
       if( control != null ) {
-        control.Width = ( int )ScriptEngine.ConvertValue( cxp, rval );
+        control.Width = Convert.ToInt32( ScriptEngine.ConvertValue( cxp, rval ) );
       }
       return JS.TRUE;
     }
@@ -293,7 +293,7 @@ namespace EvreMex.DBForm {
     }
     private int Script_Prop_SetHeight( IntPtr cxp, IntPtr i, IntPtr argv, ref IntPtr rval ) {
       if( control != null ) {
-        control.Height = ( int )ScriptEngine.ConvertValue( cxp, rval );
+        control.Height = Convert.ToInt32( ScriptEngine.ConvertValue( cxp, rval ) );
       }
       return JS.TRUE;
     }
@@ -430,7 +430,7 @@ namespace EvreMex.DBForm {
       string font = string.Empty;
       DataGridViewCell cell = GetTargetCell( parts.Name );
       if( cell != null ) {
-        font = cell.Style.Font.Name;
+        font = cell.InheritedStyle.Font.Name;
       } else if( control != null ) {
         font = control.Font.Name;
       }
@@ -442,9 +442,8 @@ namespace EvreMex.DBForm {
       DataGridViewCell cell = GetTargetCell( parts.Name );
       Font f = null;
       if( cell != null ) {
-        f = cell.Style.Font;
-        // Keeps the existing size and unit and changes only the family; the cell must already have
-        // a font in its style.
+        f = cell.InheritedStyle.Font;
+        // Keeps the size and unit of the font the cell displays and changes only the family.
         cell.Style.Font = new Font( font, f.Size, f.Unit );
       } else if( control != null ) {
         f = control.Font;
@@ -456,7 +455,7 @@ namespace EvreMex.DBForm {
       double font = 0d;
       DataGridViewCell cell = GetTargetCell( parts.Name );
       if( cell != null ) {
-        font = cell.Style.Font.Size;
+        font = cell.InheritedStyle.Font.Size;
       } else if( control != null ) {
         font = control.Font.Size;
       }
@@ -479,7 +478,7 @@ namespace EvreMex.DBForm {
       if( cell != null ) {
         // The new font uses the default unit (points), which may differ from the unit of the old
         // cell font.
-        cell.Style.Font = new Font( cell.Style.Font.Name, font );
+        cell.Style.Font = new Font( cell.InheritedStyle.Font.Name, font );
       } else if( control != null ) {
         ( ( DBPartsOnForm )parts ).FontSize = font;
       }
@@ -546,8 +545,8 @@ namespace EvreMex.DBForm {
     }
 
     private int Script_Prop_SetTabIndex( IntPtr cxp, IntPtr i, IntPtr argv, ref IntPtr rval ) {
-      // A non-int script value makes the cast throw here.
-      int idx = ( int )ScriptEngine.ConvertValue( cxp, rval );
+      // A non-numeric script value makes the conversion throw here.
+      int idx = Convert.ToInt32( ScriptEngine.ConvertValue( cxp, rval ) );
       DataGridViewCell cell = GetTargetCell( parts.Name );
       if( cell == null && control != null ) {
         control.TabIndex = idx;
