@@ -58,10 +58,12 @@ namespace EvreMex.DBForm {
             return 1;
         }
         protected void OnEditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e) {
-            // The grid reuses editing controls, so this handler can run many times and subscribe
-            // SelectedIndexChanged again on each showing.
-            if (e.Control is ComboBox) {
+            // The grid reuses editing controls, so this handler can run many times; any earlier
+            // SelectedIndexChanged subscription is removed before subscribing again. Only the
+            // editor of this part's column is taken.
+            if (e.Control is ComboBox && view.CurrentCell != null && view.CurrentCell.OwningColumn.Name == PartsOnForm.Name) {
                 control = e.Control;
+                ((ComboBox)control).SelectedIndexChanged -= OnValueChanged;
                 ((ComboBox)control).SelectedIndexChanged += OnValueChanged;
             }
         }
@@ -119,8 +121,8 @@ namespace EvreMex.DBForm {
                 rval = se.ConvertValue(radio.SelectedText);
             else if (control!=null) {
                 Int32 index = ((ComboBox)control).SelectedIndex;
-                // With no selection SelectedIndex is -1 and indexing the candidates throws.
-                rval = se.ConvertValue(radio.Candidates[index]);
+                // With no selection SelectedIndex is -1, so the editor text is used instead.
+                rval = se.ConvertValue(index < 0 ? ((ComboBox)control).Text : radio.Candidates[index]);
             } else {
                 Object val = se.GetValueFromGridView(this, true);
                 // A cell may hold a Int16 index; it is widened so the Int32 branch maps it to its
