@@ -262,7 +262,10 @@ namespace EvreMex.Tests
         {
             FirebirdTable table = CreateBooks(db, "Kokoro", 400, "Sanshiro", 350);
             string path = files.PathOf("books.vvcrd");
-            new SaveTableFile(path, null, new TableData(null, table), true, password).Save();
+            TableData data = new TableData(null, table);
+            new SaveTableFile(path, null, data, true, password).Save();
+            // 書き出している間にもう一度保存すると、前の保存を待ってから書き直す
+            new SaveTableFile(path, null, data, true, password).Save();
             Pump(() => !FileUtility.SaveHash.ContainsKey(path));
             // 同じデータベースへ開き直すため、元のテーブルを消す
             table.Drop();

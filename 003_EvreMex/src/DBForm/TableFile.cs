@@ -89,16 +89,25 @@ namespace EvreMex.DBForm
 		protected void Initialize( string path )
 		{
 			this.path = path;
-			if( loadhash.ContainsKey( path ) )
+			BackgroundWorker loadworker;
+			if( loadhash.TryGetValue( path, out loadworker ) )
 			{
-				while( loadhash[ path ].IsBusy )
+				while( loadworker.IsBusy )
 				{
 					Application.DoEvents();
 				}
 			}
-			if( savehash.ContainsKey( path ) )
+			BackgroundWorker saveworker;
+			if( savehash.TryGetValue( path, out saveworker ) )
 			{
-				savehash[ path ].CancelAsync();
+				if( saveworker.WorkerSupportsCancellation )
+				{
+					saveworker.CancelAsync();
+				}
+				while( saveworker.IsBusy )
+				{
+					Application.DoEvents();
+				}
 			}
 		}
 
@@ -603,6 +612,7 @@ namespace EvreMex.DBForm
 			Initialize( path );
 
 			BackgroundWorker worker = new BackgroundWorker();
+			worker.WorkerSupportsCancellation = true;
 			savehash.Add( path, worker );
 			worker.DoWork += new DoWorkEventHandler( OnWorkSaveTable );
 			worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler( OnRunComplete );
