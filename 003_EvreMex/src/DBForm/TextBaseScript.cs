@@ -52,11 +52,14 @@ namespace EvreMex.DBForm {
         }
         protected void OnEditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e) {
             if (e.Control is TextBoxBase) {
-                control = e.Control;
+                Control editor = e.Control;
+                // Only the editor of this part's column stands for the part.
+                if (view.CurrentCell != null && view.CurrentCell.OwningColumn.Name == PartsOnForm.Name)
+                    control = editor;
                 // The change_event state makes TextChanged hook only once, because the grid reuses
                 // the same editing control.
                 if (change_event == AddEventState.Need) {
-                    control.TextChanged += OnTextChanged;
+                    editor.TextChanged += OnTextChanged;
                     change_event = AddEventState.Added;
                 }
             }
@@ -276,7 +279,7 @@ namespace EvreMex.DBForm {
             if (control == null) {
                 if (view != null) {
                     DataGridViewRow row = view.CurrentRow;
-                    if (row != null) {
+                    if (row != null && row.Cells[EvreMex.Database.FirebirdTable.str_id].Value is Int32) {
                         VVScript vvs = (VVScript)se;
                         // The image table name joins the table name and part name with "$", and
                         // rows are matched by path and the current row's id. Quotes in the path
@@ -301,7 +304,6 @@ namespace EvreMex.DBForm {
                 // Image.FromStream wants its stream open while the image is used.
                 System.IO.MemoryStream ms = new System.IO.MemoryStream(data);
                 JSImage img = new JSImage(System.Drawing.Image.FromStream(ms));
-                ms.Close();
                 rval = se.CreateClass(img);
             }
             return 1;
