@@ -247,6 +247,35 @@ namespace EvreMex.Tests
         }
 
         /// <summary>
+        /// 一覧でもフォームのスクリプトが動く: ボタンの click を付けても開け、セルの編集で gotfocus が呼ばれます
+        /// </summary>
+        [Fact]
+        public void FormScriptRunsInTheListWithAButtonAndCellFocusEvents()
+        {
+            Script.ScriptEngine.Init();
+            string script =
+                "var focused = 0;\n" +
+                "BTN.attachEvent('click', function() { });\n" +
+                "TITLE.attachEvent('gotfocus', function() { focused++; });\n" +
+                "function focusCount() { return focused; }\n";
+            FirebirdTable table = CardFormTests.CreateTable(db, "SCRIPTED1", script,
+                CardFormTests.Part(DBForm.PartsType.Button, "BTN", 10, 10, 100, 24),
+                CardFormTests.Part(DBForm.PartsType.SimpleText, "TITLE", 10, 40, 200, 24));
+            new DBForm.DBFormData(table);
+            table.Merge(1, new List<DictionaryEntry> { new DictionaryEntry("TITLE", "Kokoro") });
+            using (ListForm list = new ListForm(new TreeNode(), table))
+            {
+                list.Show();
+                DataGridView grid = list.GridView;
+                grid.CurrentCell = grid.Rows[0].Cells["TITLE"];
+                Assert.True(grid.BeginEdit(true));
+                grid.EndEdit();
+                DBForm.VVScript vs = (DBForm.VVScript)typeof(ListForm).GetField("script", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(list);
+                Assert.Equal(1, Convert.ToInt32(vs.CallFunction("focusCount")));
+            }
+        }
+
+        /// <summary>
         /// 条件の行は順に AND / OR / NOT でつながり、LIKE の % は文字として探されます
         /// </summary>
         [Fact]

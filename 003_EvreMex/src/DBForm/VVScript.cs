@@ -465,10 +465,12 @@ namespace EvreMex.DBForm
             IntPtr fp = se.CreateFunctionPtr(argc, argv, out ename);
             if (ename == event_click)
             {
-                // control is used without a null check, so attaching click on an element with no
-                // control throws.
-                control.Click += new EventHandler((sender, e) => ExecEvent(ename));
-                eventadded = true;
+                // Click is hooked only when the element has a live control.
+                if (control != null)
+                {
+                    control.Click += new EventHandler((sender, e) => ExecEvent(ename));
+                    eventadded = true;
+                }
             }
             if (eventadded)
             {
@@ -722,10 +724,12 @@ namespace EvreMex.DBForm
         {
             if (e.Control is ComboBox)
             {
-                control = e.Control;
+                // Only the editor of this part's column stands for the part.
+                if (view.CurrentCell != null && view.CurrentCell.OwningColumn.Name == PartsOnForm.Name)
+                    control = e.Control;
                 if (change_event == AddEventState.Need)
                 {
-                    ((ComboBox)control).SelectedIndexChanged += new EventHandler(OnSelIndexChanged);
+                    ((ComboBox)e.Control).SelectedIndexChanged += new EventHandler(OnSelIndexChanged);
                     change_event = AddEventState.Added;
                 }
             }
@@ -790,9 +794,9 @@ namespace EvreMex.DBForm
                     if (reftable != null)
                     {
                         var table = new FirebirdTable(vs.Table.Database, reftable);
-                        // This reads the first title row of the reference table and does not use
-                        // sel, so the text does not depend on which entry is selected.
-                        data = table.GetAttributedValue(Plugin.DBAttrType.Title)[0].title;
+                        // The text is taken from the reference table's title row whose id matches
+                        // the selection.
+                        data = table.GetAttributedValue(Plugin.DBAttrType.Title, sel).title;
                     }
                 }
                 catch (Exception) { }
