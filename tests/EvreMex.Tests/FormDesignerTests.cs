@@ -45,6 +45,12 @@ namespace EvreMex.Tests
                     Assert.Equal(Names(EnumParts(editor.partslist)), Names(EnumParts(opened.partslist)));
                     Assert.Equal(new Size(400, 300), opened.partslist.FormParts.partsrect.Size);
                 }
+
+                // 保存の後に 1 つ取り消して別の変更をすると、保存した形とは違うので変更あり (*) になる
+                Assert.False(editor.Text.EndsWith(" *"));
+                editor.Execute(ShortcutType.Undo);
+                editor.partslist.AppendParts(PartsType.Label, new Rectangle(20, 200, 120, 20));
+                Assert.EndsWith(" *", editor.Text);
             }
         }
 

@@ -506,6 +506,9 @@ namespace EvreMex.FormEditor
 
             int cnt = history.Count;
             int pos = historypos + 1;
+            // The saved position goes with the redo data, so no position matches it any more.
+            if (modifypos >= pos)
+                modifypos = -2;
             for (int i = pos; i < cnt; i++)
             {
                 // posを指定することで、連続削除を行うことができる
