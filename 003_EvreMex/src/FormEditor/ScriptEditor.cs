@@ -300,7 +300,7 @@ namespace EvreMex.FormEditor {
             AddListMember(members, "getDate", Properties.ScriptRes.str_js_date + Properties.ScriptRes.str_js_Date_getdate, type_number, null);
             AddListMember(members, "getDay", Properties.ScriptRes.str_js_date + Properties.ScriptRes.str_js_Date_getday, type_number, null);
             AddListMember(members, "getHours", Properties.ScriptRes.str_js_date + Properties.ScriptRes.str_js_Date_gethours, type_number, null);
-            AddListMember(members, "getSecounds", Properties.ScriptRes.str_js_date + Properties.ScriptRes.str_js_Date_getseconds, type_number, null);
+            AddListMember(members, "getSeconds", Properties.ScriptRes.str_js_date + Properties.ScriptRes.str_js_Date_getseconds, type_number, null);
             AddListMember(members, "getMinutes", Properties.ScriptRes.str_js_date + Properties.ScriptRes.str_js_Date_getminutes, type_number, null);
             AddListMember(members, "getMilliseconds", Properties.ScriptRes.str_js_date + Properties.ScriptRes.str_js_Date_getmilliseconds, type_number, null);
             AddListMember(members, "setFullYear", Properties.ScriptRes.str_js_date + Properties.ScriptRes.str_js_Date_setfullyear, type_void, new ParamDefine[] {
