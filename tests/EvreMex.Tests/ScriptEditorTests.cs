@@ -93,7 +93,7 @@ namespace EvreMex.Tests
                 using (Timer answer = new Timer() { Interval = 50 })
                 {
                     // 利用者の代わりに、保存の確認に Yes、適用のお知らせに OK と答える。ほかの画面
-                    // (保存の失敗) はお知らせを止めてから閉じる (閉じるだけでは保存がやり直され続ける)
+                    // (保存の失敗) はお知らせを止めてから閉じる
                     answer.Tick += (s, e) =>
                     {
                         foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToList())
@@ -113,6 +113,38 @@ namespace EvreMex.Tests
                 Assert.Equal(1, infos);
                 Assert.Equal("var n = 1;", new DBFormData(new FirebirdTable(db, "BOOKS")).ScriptCode);
                 db.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// 保存していないスクリプトを閉じるとき、保存に Yes と答えてファイルの選択をやめたら、閉じずに文字を残します
+        /// </summary>
+        [Fact]
+        public void ClosingStaysOpenWhenTheSaveDialogIsCancelled()
+        {
+            using (ScriptEditorForm form = new ScriptEditorForm())
+            using (Timer answer = new Timer() { Interval = 50 })
+            {
+                // 利用者の代わりに、保存の確認に Yes と答え、ファイルの選択 (保存ダイアログ) はやめる
+                answer.Tick += (s, e) =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToList())
+                    {
+                        if (f.Text == Resources.str_Confirm) f.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == "Yes").PerformClick();
+                        else f.Close();
+                    }
+                };
+                answer.Start();
+                form.Show();
+                Type(form.ScriptEditor, "var n = 1;");
+                form.Close();
+                answer.Stop();
+
+                Assert.False(form.IsDisposed);
+                Assert.True(form.Visible);
+                Assert.Equal("var n = 1;", form.ScriptEditor.Text);
+                form.ScriptEditor.Modified = false;
+                form.Close();
             }
         }
 

@@ -183,23 +183,21 @@ namespace EvreMex.FormEditor
                     MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
                 if (res == DialogResult.Yes)
                 {
-                    // Each failed save shows its message and is retried, so the form stays open
-                    // until OnClickSave returns without throwing. A cancelled file dialog also
-                    // returns normally, which ends the loop and lets the form close.
-                    while (true)
+                    try
                     {
-                        try
-                        {
-                            OnClickSave(false);//保存
-                        }
-                        catch (Exception ex)
-                        {
-                            //保存に失敗した場合はメッセージボックスでエラーを出す
-                            MessageBox.Show(ex.Message, Plugin.Properties.Resources.str_Information, MessageBoxButtons.OK,
-                                MessageBoxIcon.Warning);
-                            continue;
-                        }
-                        break;
+                        OnClickSave(false);//保存
+                    }
+                    catch (Exception ex)
+                    {
+                        //保存に失敗した場合はメッセージボックスでエラーを出す
+                        MessageBox.Show(ex.Message, Plugin.Properties.Resources.str_Information, MessageBoxButtons.OK,
+                            MessageBoxIcon.Warning);
+                    }
+                    // A failed save or a cancelled file dialog leaves the script modified, and the
+                    // form stays open.
+                    if (editor.Modified)
+                    {
+                        e.Cancel = true;
                     }
                 }
                 else if (res == DialogResult.Cancel)

@@ -316,7 +316,11 @@ namespace EvreMex.FormEditor
 				DialogResult res = MessageBox.Show(this, Res.str_ConfirmSave, PluginRes.str_Confirm,
 					MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
 				if (res == DialogResult.Yes)
+				{
 					OnClickSave(false);
+					// 保存を取りやめたときは閉じません
+					if (modified) e.Cancel = true;
+				}
 				else if (res == DialogResult.Cancel)
 					e.Cancel = true;
 			}
