@@ -9,6 +9,7 @@ using EvreMex.FormEditor.Properties;
 using EvreMex.PartsState;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 
 namespace EvreMex.FormEditor
 {
@@ -506,6 +507,9 @@ namespace EvreMex.FormEditor
                 {
                     int orglen = this.history.Count;
                     int pos = this.historypos + 1;
+                    // The saved position goes with the redo data, so no position matches it any more.
+                    if (this.modifypos >= pos)
+                        this.modifypos = -2;
                     for (int i = pos; i < orglen; i++)
                         this.history.RemoveAt(pos);
                 }
@@ -933,22 +937,22 @@ namespace EvreMex.FormEditor
             if (type == typeof(SizeF) || type == typeof(RectangleF) || type == typeof(EvreMex.PartsState.PartsFont) || type == typeof(PaddingF))
             {
                 // List values are comma separated, matching the format WriteData writes.
-                // float.Parse uses the current culture, like String.Format on write.
+                // float.Parse uses the invariant culture, like String.Format on write.
                 String[] d = n.InnerText.Split(new char[] { ',' });
                 if (type == typeof(SizeF))
-                    return new SizeF(float.Parse(d[0]), float.Parse(d[1]));
+                    return new SizeF(float.Parse(d[0], CultureInfo.InvariantCulture), float.Parse(d[1], CultureInfo.InvariantCulture));
                 else if (type == typeof(RectangleF))
-                    return new RectangleF(float.Parse(d[0]), float.Parse(d[1]), float.Parse(d[2]), float.Parse(d[3]));
+                    return new RectangleF(float.Parse(d[0], CultureInfo.InvariantCulture), float.Parse(d[1], CultureInfo.InvariantCulture), float.Parse(d[2], CultureInfo.InvariantCulture), float.Parse(d[3], CultureInfo.InvariantCulture));
                 else if (type == typeof(EvreMex.PartsState.PartsFont))
                 {
                     // Fonts are written as "name, size", so the name is d[0] and the size d[1].
                     // Any other count of fields gives size 0 with an empty name.
                     if (d.Length != 2)
                         return new EvreMex.PartsState.PartsFont(0, String.Empty);
-                    return new EvreMex.PartsState.PartsFont(float.Parse(d[1]), d[0].Trim());
+                    return new EvreMex.PartsState.PartsFont(float.Parse(d[1], CultureInfo.InvariantCulture), d[0].Trim());
                 }
                 else if (type == typeof(PaddingF))
-                    return new PaddingF(float.Parse(d[0]), float.Parse(d[1]), float.Parse(d[2]), float.Parse(d[3]));
+                    return new PaddingF(float.Parse(d[0], CultureInfo.InvariantCulture), float.Parse(d[1], CultureInfo.InvariantCulture), float.Parse(d[2], CultureInfo.InvariantCulture), float.Parse(d[3], CultureInfo.InvariantCulture));
                 return n.InnerText;
             }
             else if (type == typeof(PaperUnit) || type == typeof(System.Windows.Forms.HorizontalAlignment)
@@ -1003,8 +1007,8 @@ namespace EvreMex.FormEditor
                 doc.Attributes.Append(xa_version);
                 xmldoc.AppendChild(doc);
 
-                // Defaults to cm when the list has no paper. Divs are then stamped with this unit.
-                PaperUnit unit = PaperUnit.cm;
+                // Defaults to the current paper's unit when the list has no paper. Divs are then stamped with this unit.
+                PaperUnit unit = (this.partslist.Count > 0 && this.partslist[0] is PaperParts) ? this.Paper.Unit : PaperUnit.cm;
               
                 XmlElement divs = null;
                 foreach (TplPartsBase p in list)
@@ -1049,7 +1053,7 @@ namespace EvreMex.FormEditor
                         this.WriteData(part, "ImageAlign", dp.ImageAlign);
                         this.WriteData(part, "ImageRepeat", dp.ImageRepeat);
                         // Serializing also changes the part: its unit tag is set to the paper's
-                        // unit, or cm when no paper came before it in the list.
+                        // unit, or the current paper's unit when no paper came before it in the list.
                         dp.SetSizeScale(unit);
                         divs.AppendChild(part);
                     }
@@ -1072,25 +1076,25 @@ namespace EvreMex.FormEditor
             if (data is RectangleF)
             {
                 RectangleF rc = (RectangleF)data;
-                xd.InnerText = String.Format("{0}, {1}, {2}, {3}",
+                xd.InnerText = String.Format(CultureInfo.InvariantCulture, "{0}, {1}, {2}, {3}",
                rc.X, rc.Y, rc.Width, rc.Height);
             }
             else if (data is PaddingF)
             {
                 PaddingF pad = (PaddingF)data;
-                xd.InnerText = String.Format("{0}, {1}, {2}, {3}",
+                xd.InnerText = String.Format(CultureInfo.InvariantCulture, "{0}, {1}, {2}, {3}",
                pad.Left, pad.Top, pad.Right, pad.Bottom);
             }
             else if (data is SizeF)
             {
                 SizeF sz = (SizeF)data;
-                xd.InnerText = String.Format("{0}, {1}",
+                xd.InnerText = String.Format(CultureInfo.InvariantCulture, "{0}, {1}",
                   sz.Width, sz.Height);
             }
             else if (data is EvreMex.PartsState.PartsFont)
             {
                 EvreMex.PartsState.PartsFont ft = (EvreMex.PartsState.PartsFont)data;
-                xd.InnerText = String.Format("{0}, {1}",
+                xd.InnerText = String.Format(CultureInfo.InvariantCulture, "{0}, {1}",
                  ft.FontName, ft.FontSize);
             }
             else if (data is System.Drawing.Color)
