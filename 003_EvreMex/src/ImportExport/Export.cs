@@ -31,8 +31,8 @@ namespace EvreMex.ImportExport {
 				op.table = table;
 				op.files = eOpt.WithFiles;
 				op.inlist = eOpt.Inlist;
-				// Export runs on a background thread and returns at once. Errors are swallowed
-				// there, so the user gets no failure report.
+				// Export runs on a background thread and returns at once. Errors are reported
+				// from there in a message box.
 				System.Threading.Thread td = new System.Threading.Thread( ExportAsXml );
 				td.Start( op );
 			} else if( ext == ".xls" ) {
@@ -190,8 +190,9 @@ namespace EvreMex.ImportExport {
 					AppendField( op.table, h, cn );
 				}
 			}
-			catch( Exception ) {
-				//  とりあえず何もしない
+			catch( Exception ex ) {
+				//  エラーを通知する
+				System.Windows.Forms.MessageBox.Show( ex.Message );
 			}
 			finally {
 				if( cn != null ) {
@@ -269,8 +270,9 @@ namespace EvreMex.ImportExport {
 				// XmlDocumentの保存
 				doc.Save( op.path );
 			}
-			catch( Exception ) {
-				//  とりあえず何もしない
+			catch( Exception ex ) {
+				//  エラーを通知する
+				System.Windows.Forms.MessageBox.Show( ex.Message );
 			}
 		}
 
@@ -329,8 +331,9 @@ namespace EvreMex.ImportExport {
 				}
 				sr.Flush();
 			}
-			catch( Exception ) {
-				//  とりあえずなんもしない
+			catch( Exception ex ) {
+				//  エラーを通知する
+				System.Windows.Forms.MessageBox.Show( ex.Message );
 			}
 			finally {
 				if( fs != null ) {
