@@ -134,13 +134,14 @@ namespace EvreMex.ImportExport {
 			}
 			catch( Exception ) {
 			  // DB読み込みで何かエラーが起こった
+			  throw;
 			}
 			finally {
 				if( fres != null ) {
 					fres.Close();
 				}
 			}
-			// A failed query is treated like the end of data, which ends the caller's loop.
+			// A row that comes back empty is treated like the end of data, which ends the caller's loop.
 			if( table == null ) {	//  正しい値が返ってこないとき
 				return null;
 			}
