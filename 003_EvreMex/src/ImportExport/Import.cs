@@ -33,13 +33,12 @@ namespace EvreMex.ImportExport {
 				//SELECT コマンドを使用する場合には、ExecuteReader メソッドを使用します。
 				//ExecuteReader メソッドは、SELECT コマンドを実行して、結果セットを OleDbDataReader オブジェクトに返します。
 				reader = com.ExecuteReader();
-				// The first row read is taken as the header, and its cells give the field names;
-				// GetString assumes each of them is text.
-				reader.Read();
+				// The provider takes the first row as the header, and its column names give the field names;
+				// GetName returns each of them as text.
 				int fields = reader.FieldCount;
 				fieldnames = new string[fields];
 				for( int i = 0; i < fields; i++ ) {
-					fieldnames[i] = reader.GetString( i );
+					fieldnames[i] = reader.GetName( i );
 				}
 			} catch( Exception ex ) {
 				string msg = ex.Message;
