@@ -80,7 +80,7 @@ namespace EvreMex
 			{
 				errmsg = String.Format( Properties.Resources.str_NoImportData, Path.GetFileName( path ) );
 				// If a reader constructor throws, idata is still null at this point.
-				idata.Close();
+				if (idata != null) idata.Close();
 				DialogResult = DialogResult.Cancel;
 				return;
 			}

@@ -142,6 +142,9 @@ namespace EvreMex.Tests
                 Assert.Equal(3, table.Count);
                 Assert.Equal("Botchan", table.GetSingleFieldData(1)["TITLE"]);
                 Assert.Equal(700, table.GetSingleFieldData(3)["PRICE"]);
+                // 読めないファイルはエラーのメッセージになる
+                using (ImportForm missing = new ImportForm(files.PathOf("missing.csv"), table))
+                    Assert.Contains("missing.csv", missing.ErrMsg);
                 db.Dispose();
             }
         }

@@ -125,7 +125,9 @@ namespace EvreMex.ImportExport {
 		}
 
 		public void Close() {
-			parser.Close();
+			if( parser != null ) {
+				parser.Close();
+			}
 		}
 	}
 
