@@ -247,7 +247,7 @@ namespace EvreMex
 						ShortcutData item_sdata = (ShortcutData)item.Tag;
 						// Returning here leaves the dialog open with nothing changed. This happens
 						// when the key or a non-empty gesture is already used by another row.
-						if (sdata.key != Keys.None && item_sdata.key == key
+						if (item_sdata.key == key
 							|| gesture.Data.Count > 0 && EqualGesture( item_sdata.gesture, gesture.Data ))
 						{
 							return;
@@ -258,9 +258,12 @@ namespace EvreMex
 				// the dialog opened.
 				li.SubItems[1].Text = lblKeyRes.Text;
 				li.SubItems[2].Text = lblMouseRes.Text;
-				// The gesture's list is stored as is, so sdata refers to the same list as this
-				// form's gesture object.
-				sdata.gesture = gesture.Data;
+				// A changed gesture's list is stored as is, so sdata then refers to the same list as
+				// this form's gesture object; an unchanged one stays.
+				if (lblMouseRes.Text != MouseGesture.ConvertToString(sdata.gesture))
+				{
+					sdata.gesture = gesture.Data;
+				}
 				sdata.key = key;
 				DialogResult = DialogResult.OK;
 			}
