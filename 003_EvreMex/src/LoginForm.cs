@@ -146,6 +146,15 @@ namespace EvreMex
 		//通信が終わったら実行する
 		void OnCompleteConnect(object sender, RunWorkerCompletedEventArgs e)
 		{
+			// The dialog has already returned Cancel, so any opened connection is released.
+			if(((BackgroundWorker)sender).CancellationPending){
+				if(database != null){
+					database.Dispose();
+					database = null;
+				}
+				return;
+			}
+
 			if(e.Result is Exception){
 				Exception ex = (Exception)e.Result;
 
