@@ -372,10 +372,10 @@ namespace EvreMex.PartsState {
             Rectangle trect = GridArea;
             trect.X = trect.Y = 0;
             // Every page is adjusted, not only the visible one, so hidden pages stay inside the
-            // limit too.
+            // grid area too.
             foreach (List<PartsBase> z in children) {
                 foreach (PartsOnForm p in z) {
-                    p.AdjustRectangle(limitrect);
+                    p.AdjustRectangle(trect);
                 }
             }
         }
@@ -390,13 +390,12 @@ namespace EvreMex.PartsState {
             }
             if (tabalign == TabAlignment.Top ||
                 tabalign == TabAlignment.Bottom) {
-                // Integer division by the truncated page width. Example: strip 216 wide with 3
-                // pages gives 72, so X offset 150 maps to page 2. When the width is fractional,
-                // points near the right end can give an index equal to the page count.
-                return (pt.X - rect.Left) / (int)other;
+                // Division by the fractional page width, capped at the last page. Example: strip
+                // 216 wide with 3 pages gives 72, so X offset 150 maps to page 2.
+                return Math.Min((int)((pt.X - rect.Left) / other), TabPageNames.Length - 1);
             }
             else {
-                return (pt.Y - rect.Top) / (int)other;
+                return Math.Min((int)((pt.Y - rect.Top) / other), TabPageNames.Length - 1);
             }
         }
         /// <summary>
