@@ -1060,7 +1060,7 @@ namespace EvreMex.FormEditor {
 
             // A '.' right after the word means only a receiver was typed, for example "Math.". The
             // word is then the class and there is no method.
-            bool classonly = (text[pos + 1] == '.') ? true : false;
+            bool classonly = text[pos + 1] == '.';
             string m = GetKeyword(ref pos);
 
             if (classonly) {
