@@ -617,12 +617,12 @@ namespace EvreMex.Component
 		/// </summary>
 		private void OnClickConvTabSpace(object sender, EventArgs e)
 		{
-			string	twotabs = new string(' ', EditConsts.DefaultTabStop);
+			string	tabspaces = new string(' ', EditConsts.DefaultTabStop);
 			string	onetab = '\t'.ToString();
 			if (sender == menu_convtab)
-				Selection.SelectedText = Selection.SelectedText.Replace(twotabs, onetab);
+				Selection.SelectedText = Selection.SelectedText.Replace(tabspaces, onetab);
 			else
-				Selection.SelectedText = Selection.SelectedText.Replace(onetab, twotabs);
+				Selection.SelectedText = Selection.SelectedText.Replace(onetab, tabspaces);
 		}
 
 		/// <summary>
@@ -653,9 +653,9 @@ namespace EvreMex.Component
 		private void OnOpeningSelection(object sender, CancelEventArgs e)
 		{
 			ToolStripDropDown dropdown = sender as ToolStripDropDown;
-			bool isempty = !Selection.IsEmpty;
+			bool hasselection = !Selection.IsEmpty;
 			foreach (ToolStripItem item in dropdown.Items)
-				item.Enabled = isempty;
+				item.Enabled = hasselection;
 		}
 
 		/// <summary>

@@ -199,23 +199,23 @@ namespace EvreMex.DBForm {
     protected virtual void GetScriptBaseDefines(
       out List<JSFunctionSpec> function, out List<JSPropertySpec> property,
       out List<JSFunctionSpec> s_function, out List<JSPropertySpec> s_property ) {
-      List<JSFunctionSpec> tmp1 = new List<JSFunctionSpec>();
-      List<JSPropertySpec> tmp2 = new List<JSPropertySpec>();
-      List<JSFunctionSpec> tmp3 = new List<JSFunctionSpec>();
-      List<JSPropertySpec> tmp4 = new List<JSPropertySpec>();
+      List<JSFunctionSpec> funcs = new List<JSFunctionSpec>();
+      List<JSPropertySpec> props = new List<JSPropertySpec>();
+      List<JSFunctionSpec> static_funcs = new List<JSFunctionSpec>();
+      List<JSPropertySpec> static_props = new List<JSPropertySpec>();
 
       // スクリプト内から呼び出し可能
-      tmp3.Add( new JSFunctionSpec( func_attachevent, new JSFunctionExecHandler( Script_Func_AttachEvent ) ) );
-      tmp4.Add( new JSPropertySpec( prop_left,   new JSPropertyExecHandler( Script_Prop_GetLeft ),   new JSPropertyExecHandler( Script_Prop_SetLeft   ) ) );
-      tmp4.Add( new JSPropertySpec( prop_top,    new JSPropertyExecHandler( Script_Prop_GetTop ),    new JSPropertyExecHandler( Script_Prop_SetTop    ) ) );
-      tmp4.Add( new JSPropertySpec( prop_width,  new JSPropertyExecHandler( Script_Prop_GetWidth ),  new JSPropertyExecHandler( Script_Prop_SetWidth  ) ) );
-      tmp4.Add( new JSPropertySpec( prop_height, new JSPropertyExecHandler( Script_Prop_GetHeight ), new JSPropertyExecHandler( Script_Prop_SetHeight ) ) );
-      tmp4.Add( new JSPropertySpec( prop_bgcolor, new JSPropertyExecHandler( Script_Prop_GetBGColor ), new JSPropertyExecHandler( Script_Prop_SetBGColor ) ) );
-      tmp4.Add( new JSPropertySpec( prop_fgcolor, new JSPropertyExecHandler( Script_Prop_GetFGColor ), new JSPropertyExecHandler( Script_Prop_SetFGColor ) ) );
-      function = tmp1;
-      property = tmp2;
-      s_function = tmp3;
-      s_property = tmp4;
+      static_funcs.Add( new JSFunctionSpec( func_attachevent, new JSFunctionExecHandler( Script_Func_AttachEvent ) ) );
+      static_props.Add( new JSPropertySpec( prop_left,   new JSPropertyExecHandler( Script_Prop_GetLeft ),   new JSPropertyExecHandler( Script_Prop_SetLeft   ) ) );
+      static_props.Add( new JSPropertySpec( prop_top,    new JSPropertyExecHandler( Script_Prop_GetTop ),    new JSPropertyExecHandler( Script_Prop_SetTop    ) ) );
+      static_props.Add( new JSPropertySpec( prop_width,  new JSPropertyExecHandler( Script_Prop_GetWidth ),  new JSPropertyExecHandler( Script_Prop_SetWidth  ) ) );
+      static_props.Add( new JSPropertySpec( prop_height, new JSPropertyExecHandler( Script_Prop_GetHeight ), new JSPropertyExecHandler( Script_Prop_SetHeight ) ) );
+      static_props.Add( new JSPropertySpec( prop_bgcolor, new JSPropertyExecHandler( Script_Prop_GetBGColor ), new JSPropertyExecHandler( Script_Prop_SetBGColor ) ) );
+      static_props.Add( new JSPropertySpec( prop_fgcolor, new JSPropertyExecHandler( Script_Prop_GetFGColor ), new JSPropertyExecHandler( Script_Prop_SetFGColor ) ) );
+      function = funcs;
+      property = props;
+      s_function = static_funcs;
+      s_property = static_props;
     }
 
     private int Script_Func_Focus( IntPtr i1, IntPtr i2, uint argc, IntPtr argv, ref IntPtr rval ) {

@@ -283,9 +283,9 @@ namespace EvreMex.DBForm
 			{
 				fstream = File.OpenRead( path );
 
-				BinaryReader fwber = new BinaryReader( fstream );
+				BinaryReader fbr = new BinaryReader( fstream );
 				byte[] fileheadbuf = Encoding.ASCII.GetBytes( VVTableHeader );
-				byte[] filehead = fwber.ReadBytes( fileheadbuf.Length );
+				byte[] filehead = fbr.ReadBytes( fileheadbuf.Length );
 
 				for( int hi = 0; hi < fileheadbuf.Length; hi++ )
 				{
@@ -295,10 +295,10 @@ namespace EvreMex.DBForm
 					}
 				}
 
-				fwber.ReadUInt16();
+				fbr.ReadUInt16();
 
-				bool compress = fwber.ReadBoolean();
-				bool encrypt = fwber.ReadBoolean();
+				bool compress = fbr.ReadBoolean();
+				bool encrypt = fbr.ReadBoolean();
 
 				if( encrypt )
 				{
@@ -329,7 +329,7 @@ namespace EvreMex.DBForm
 				string balias = br.ReadString();
 				uint fbsize = br.ReadUInt32();
 				byte[] form = br.ReadBytes( ( int )fbsize );
-				string bhelp = br.ReadString();
+				string bscript = br.ReadString();
 
 				byte attcount = br.ReadByte();
 
@@ -350,7 +350,7 @@ namespace EvreMex.DBForm
 					datatable = new FirebirdTable( database, bname );
 				}
 				datatable.Alias = balias;
-				datatable.StoreFormDefine( form, bhelp, attributes );
+				datatable.StoreFormDefine( form, bscript, attributes );
 
 				ushort tcount = br.ReadUInt16();
 				for( ushort ti = 0; ti < tcount; ti++ )
@@ -644,13 +644,13 @@ namespace EvreMex.DBForm
 
 				byte[] buffer;
 				Dictionary<DBAttrType, string> atts;
-				string help;
+				string script;
 
-				tabledata.Table.ReadFormDefine( out buffer, out atts, out help );
+				tabledata.Table.ReadFormDefine( out buffer, out atts, out script );
 
 				bw.Write( ( uint )buffer.Length );
 				bw.Write( buffer );
-				bw.Write( help );
+				bw.Write( script );
 
 				bw.Write( ( byte )atts.Count );
 
@@ -660,7 +660,7 @@ namespace EvreMex.DBForm
 					bw.Write( kvp.Value );
 				}
 
-				int slist;
+				int rowcount;
 
 				IList<string> tables = database.GetRelationalTables( tablename );
 				bw.Write( ( ushort )tables.Count );
@@ -672,7 +672,7 @@ namespace EvreMex.DBForm
 						break;
 					}
 					comstr = string.Format( "SELECT COUNT(*) FROM {0};", bt );
-					slist = Convert.ToInt32( database.ExecScalar( comstr ) );
+					rowcount = Convert.ToInt32( database.ExecScalar( comstr ) );
 
 					if( bt.Length > rootlength )
 					{
@@ -750,9 +750,9 @@ namespace EvreMex.DBForm
 					}
 
 					string fstring = sb.ToString();
-					bw.Write( slist );
+					bw.Write( rowcount );
 
-					if( slist != 0 )
+					if( rowcount != 0 )
 					{
 						int fence = 0;
 						bool more;

@@ -516,9 +516,8 @@ namespace EvreMex.PartsState {
             // Tab length rounded to whole pixels for drawing; the running position stays in float
             // so rounding errors do not build up across tabs.
             int twi = (int)(tw + 0.5f);
-            // Named for the text being horizontal: true when tabs run along the top or bottom
-            // edge.
-            bool isv = (tabalign == TabAlignment.Top ||
+            // True when tabs run along the top or bottom edge, with their text horizontal.
+            bool horizontal = (tabalign == TabAlignment.Top ||
                 tabalign == TabAlignment.Bottom);
             Pen basepen = new Pen(SystemColors.WindowFrame);
             SolidBrush bg = new SolidBrush(SystemColors.Window);
@@ -539,7 +538,7 @@ namespace EvreMex.PartsState {
             g.ResetTransform();
             g.TranslateTransform(-arect.X, -arect.Y);
             rect2 = rect;
-            if (isv) {
+            if (horizontal) {
                 position = rect2.Left;
                 rect2.Width = twi;
             }
@@ -569,7 +568,7 @@ namespace EvreMex.PartsState {
             SolidBrush fg = new SolidBrush(SystemColors.WindowText);
             for (int j = 0; j < pagecount; j++) {
                 g.ResetClip();
-                if (isv) {
+                if (horizontal) {
                     g.DrawLine(basepen, rect2.X, rect2.Y, rect2.X, rect2.Y + TABHEIGHT);
                 }
                 else {
@@ -603,7 +602,7 @@ namespace EvreMex.PartsState {
                 }
                 // Clip to the current tab so a long name cannot run into the next tab.
                 g.SetClip(rect2);
-                if (isv) {
+                if (horizontal) {
                     // GenericDefault returns a new instance each time, so changing its flags does
                     // not affect other callers.
                     StringFormat sf = StringFormat.GenericDefault;
@@ -649,7 +648,7 @@ namespace EvreMex.PartsState {
                 // Tab edges come from the float position rounded per tab. Example: 66.67 per tab
                 // puts edges at 67 and 133.
                 position += tw;
-                if (isv) {
+                if (horizontal) {
                     rect2.X = (int)(position + 0.5f);
                 }
                 else {
