@@ -395,7 +395,7 @@ namespace EvreMex.Tool
 				{					
 					OFNOTIFY ofnotify = (OFNOTIFY)Marshal.PtrToStructure(lParam, typeof(OFNOTIFY));
 					
-					switch ((int)ofnotify.hdr.Code)
+					switch (ofnotify.hdr.Code)
 					{
 						case CDN_FILEOK:
 						{

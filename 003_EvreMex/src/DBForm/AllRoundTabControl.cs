@@ -206,8 +206,7 @@ namespace EvreMex.DBForm
                         tbr = new Rectangle(0, ItemSize.Height, ClientRectangle.Width, ClientRectangle.Height - ItemSize.Height);
                         break;
                     case TabAlignment.Right:
-                        Size size = ItemSize;
-                        tbr = new Rectangle(size.Width, 0, ClientRectangle.Width - ItemSize.Width, ClientRectangle.Height);
+                        tbr = new Rectangle(ItemSize.Width, 0, ClientRectangle.Width - ItemSize.Width, ClientRectangle.Height);
                         break;
                     default:
                         tbr = ClientRectangle;

@@ -113,10 +113,9 @@ namespace EvreMex.DBForm
 		{
 			get
 			{
-				var o = ComboBox;
 				// A disabled combo returns the id captured by InitalizeValue rather than reading
 				// the selection.
-				if (!o.Enabled) //無効ならレコード追加時なので最初に見つかったものを使用する
+				if (!ComboBox.Enabled) //無効ならレコード追加時なので最初に見つかったものを使用する
 					return beginPosition;
 				DBAttributedData data = GetSelectedItem();
 				if (data != null)

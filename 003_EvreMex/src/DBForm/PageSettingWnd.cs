@@ -34,8 +34,8 @@ public class PageSettingWnd: NativeWindow
     [System.Runtime.InteropServices.DllImport("kernel32" ,EntryPoint="GetLocaleInfo")]
     public static extern Int32 GetLocaleInfo(Int32 Locale, Int32 LCType, StringBuilder lpLCData, Int32 cchData);
 
-    public UInt16 LOWORD(UInt32 l)	{ return (UInt16)((UInt32)(l) & 0xFFFF); }
-    public UInt16 HIWORD(UInt32 l)      { return (UInt16)((UInt32)l >> 16); }
+    public UInt16 LOWORD(UInt32 l)	{ return (UInt16)(l & 0xFFFF); }
+    public UInt16 HIWORD(UInt32 l)      { return (UInt16)(l >> 16); }
     public bool Canceled { get { return canceled;} }
     public Size PaperSize { get { return paper_size; } }
     public Padding Margin { get { return margin; } }

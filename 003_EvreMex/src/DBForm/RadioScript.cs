@@ -92,7 +92,7 @@ namespace EvreMex.DBForm {
                         String[] can = radio.Candidates;
                         for (int idx = 0; idx < can.Length; idx++) {
                             if (can[idx] == sval) {
-                                val = (Int32)idx;
+                                val = idx;
                                 break;
                             }
                         }
@@ -148,7 +148,7 @@ namespace EvreMex.DBForm {
                         else {
                             DataGridViewCell cell = GetTargetCell(PartsOnForm.Name);
                             if (cell == null) break;
-                            cell.Value = (String)sval;
+                            cell.Value = sval;
                         }
                         break;
                     }

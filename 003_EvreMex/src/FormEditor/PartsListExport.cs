@@ -91,7 +91,7 @@ namespace EvreMex.FormEditor
 			{
 				WritePartsData(p);
 			}
-			bw.Write((byte)ENDCODE);
+			bw.Write(ENDCODE);
 		}
 		private	XmlWriterSettings XMLSetting
 		{
@@ -179,7 +179,7 @@ namespace EvreMex.FormEditor
 				// Closes the group with ENDCODE, then goes back to the four-byte placeholder from
 				// BeginGroup and stores the byte count from just after it up to and including
 				// ENDCODE. A 10-byte body gives a length of 11.
-				bw.Write((byte)ENDCODE);
+				bw.Write(ENDCODE);
 				Stream	stream = bw.BaseStream;
 				long	e_group = stream.Position;
 				stream.Position = s_group -4;

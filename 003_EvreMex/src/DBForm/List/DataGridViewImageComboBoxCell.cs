@@ -165,7 +165,7 @@ namespace EvreMex.DBForm.List
 			{
 				// Stored values start at 1, but the cache indexer starts at 0, so value 3 draws
 				// entry 2.
-				val = ((DataGridViewImageComboBoxColumn)col).ComboBoxCache[((int)value) - 1];
+				val = col.ComboBoxCache[((int)value) - 1];
                 if (val != null)
                 {
 			        txt = ((val.title == null) ? null : val.title.ToString());
