@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
@@ -102,6 +103,9 @@ namespace EvreMex.Tests
                     // 利用者の代わりに: 表の名前を空のまま zenity でファイルを決める。断られたら知らせを閉じ、戻ったダイアログを取り消す
                     Form owner = null;
                     int round = 0, idle = 0;
+                    // 鍵を送る xdotool は 1 つだけ: 送り直す前と終わりに、前のもの (はめ込みの前に送り、フォーカスを待ち続けるもの) を止める
+                    List<Process> senders = new List<Process>();
+                    Action stop = () => { foreach (Process sender in senders) Process.Start("pkill", "-P " + sender.Id).WaitForExit(); senders.Clear(); };
                     Timer user = new Timer { Interval = 1000 };
                     user.Tick += (s, e) => {
                         Form box = Application.OpenForms.OfType<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
@@ -112,13 +116,16 @@ namespace EvreMex.Tests
                             // zenity の窓はダイアログにはめ込まれてから鍵を受ける。届かなかったとき (負荷の高いとき) は 20 秒ごとに送り直す
                             idle = 0;
                             round = owner == null ? 1 : 2;
-                            Process.Start("sh", "-c \"sleep 2; xdotool search --sync --onlyvisible --class zenity windowfocus --sync "
-                                + (round == 1 ? "key ctrl+l sleep 1 type " + define + "; sleep 1; xdotool key Return\"" : "key Escape\""));
+                            stop();
+                            // 見えてからはめ込まれるまで待つ。Ctrl+L は 2 度 (早すぎた 1 度目が落ちると、名前が検索に打たれる)
+                            senders.Add(Process.Start("sh", "-c \"sleep 2 && xdotool search --sync --onlyvisible --class zenity sleep 2 windowfocus --sync "
+                                + (round == 1 ? "key ctrl+l sleep 1 key ctrl+l sleep 1 type " + define + " && sleep 1 && xdotool key Return\"" : "key Escape\"")));
                         }
                     };
                     user.Start();
                     typeof(MainForm).GetMethod("AddTableFromDefine", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, null);
                     user.Stop();
+                    stop();
                     Assert.Equal(EvreMex.Properties.Resources.str_InputNewTableMsg, owner.Text);
                     Assert.Equal(2, round);
                     Assert.Empty(tree.Nodes[0].Nodes);
