@@ -171,6 +171,30 @@ namespace EvreMex.Tests
             }
         }
 
+        /// <summary>
+        /// NOTE を加えた定義ファイルでテーブルの定義を変え、OK を押せるまで待ってログの文字を返します。
+        /// lose なら変更の作業の前に定義ファイルを消します
+        /// </summary>
+        static string ChangeDefinition(TestDatabase files, FirebirdTable table, bool lose)
+        {
+            string path = files.PathOf("books2.vvfrm");
+            File.WriteAllBytes(path, FormFile("TITLE:Title:String", "PRICE:Price:Integer", "NOTE:Note:String"));
+
+            using (ChangeDefForm form = new ChangeDefForm(path, table))
+            {
+                Assert.Null(form.ErrMsg);
+                form.Show();
+                ((Button)Child(form, "btnOK")).PerformClick();
+                if (lose) File.Delete(path);
+                using (ChangeDefLogForm log = new ChangeDefLogForm(table, form.AlterList, path))
+                {
+                    log.Show();
+                    Pump(() => Child(log, "btnOK").Enabled);
+                    return Child(log, "txtLog").Text;
+                }
+            }
+        }
+
         [Fact]
         public void DefinitionChangeAddsColumnAndKeepsCards()
         {
@@ -178,20 +202,7 @@ namespace EvreMex.Tests
             {
                 Firebird db = files.Open("cards.vv");
                 FirebirdTable table = CreateBooks(db, "Kokoro", 400);
-                string path = files.PathOf("books2.vvfrm");
-                File.WriteAllBytes(path, FormFile("TITLE:Title:String", "PRICE:Price:Integer", "NOTE:Note:String"));
-
-                using (ChangeDefForm form = new ChangeDefForm(path, table))
-                {
-                    Assert.Null(form.ErrMsg);
-                    form.Show();
-                    ((Button)Child(form, "btnOK")).PerformClick();
-                    using (ChangeDefLogForm log = new ChangeDefLogForm(table, form.AlterList, path))
-                    {
-                        log.Show();
-                        Pump(() => Child(log, "btnOK").Enabled);
-                    }
-                }
+                ChangeDefinition(files, table, false);
 
                 Assert.Contains(table.GetTableFields(), f => f.fieldname == "NOTE");
                 Assert.Equal(3, new DBFormData(table).Parts.Count);
@@ -213,22 +224,7 @@ namespace EvreMex.Tests
             using (TestDatabase files = new TestDatabase())
             {
                 Firebird db = files.Open("cards.vv");
-                FirebirdTable table = CreateBooks(db, "Kokoro", 400);
-                string path = files.PathOf("books2.vvfrm");
-                File.WriteAllBytes(path, FormFile("TITLE:Title:String", "PRICE:Price:Integer", "NOTE:Note:String"));
-
-                using (ChangeDefForm form = new ChangeDefForm(path, table))
-                {
-                    form.Show();
-                    ((Button)Child(form, "btnOK")).PerformClick();
-                    File.Delete(path);
-                    using (ChangeDefLogForm log = new ChangeDefLogForm(table, form.AlterList, path))
-                    {
-                        log.Show();
-                        Pump(() => Child(log, "btnOK").Enabled);
-                        Assert.Contains("books2.vvfrm", Child(log, "txtLog").Text);
-                    }
-                }
+                Assert.Contains("books2.vvfrm", ChangeDefinition(files, CreateBooks(db, "Kokoro", 400), true));
                 db.Dispose();
             }
         }

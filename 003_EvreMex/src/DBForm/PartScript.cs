@@ -411,6 +411,11 @@ namespace EvreMex.DBForm {
       get { return ( DBPartsOnForm )parts; }
     }
 
+    // 表の中で、編集の始まったセルがこの部品の列にあるとき true (共有の編集コントロールはそのときだけこの部品のもの)
+    protected bool EditsOwnColumn() {
+      return view.CurrentCell != null && view.CurrentCell.OwningColumn.Name == PartsOnForm.Name;
+    }
+
     /// <summary>
     /// On a grid, focusing moves the current cell to this part's column in the current row rather
     /// than focusing a control.

@@ -61,7 +61,7 @@ namespace EvreMex.DBForm {
             // The grid reuses editing controls, so this handler can run many times; any earlier
             // SelectedIndexChanged subscription is removed before subscribing again. Only the
             // editor of this part's column is taken.
-            if (e.Control is ComboBox && view.CurrentCell != null && view.CurrentCell.OwningColumn.Name == PartsOnForm.Name) {
+            if (e.Control is ComboBox && EditsOwnColumn()) {
                 control = e.Control;
                 ((ComboBox)control).SelectedIndexChanged -= OnValueChanged;
                 ((ComboBox)control).SelectedIndexChanged += OnValueChanged;

@@ -53,8 +53,7 @@ namespace EvreMex.DBForm {
         protected void OnEditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e) {
             if (e.Control is TextBoxBase) {
                 Control editor = e.Control;
-                // Only the editor of this part's column stands for the part.
-                if (view.CurrentCell != null && view.CurrentCell.OwningColumn.Name == PartsOnForm.Name)
+                if (EditsOwnColumn())
                     control = editor;
                 // The change_event state makes TextChanged hook only once, because the grid reuses
                 // the same editing control.

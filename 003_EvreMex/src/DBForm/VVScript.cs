@@ -724,8 +724,7 @@ namespace EvreMex.DBForm
         {
             if (e.Control is ComboBox)
             {
-                // Only the editor of this part's column stands for the part.
-                if (view.CurrentCell != null && view.CurrentCell.OwningColumn.Name == PartsOnForm.Name)
+                if (EditsOwnColumn())
                     control = e.Control;
                 if (change_event == AddEventState.Need)
                 {
