@@ -73,7 +73,8 @@ namespace EvreMex.Tests
                 user.Tick += (s, e) => {
                     user.Stop();
                     ((CheckBox)options.Controls["chkFiles"]).Checked = true;
-                    Process.Start("xdotool", "search --sync --onlyvisible --class zenity windowfocus --sync key Return");
+                    // Return は窓を指さずに送る (新しい表のテストを見よ)
+                    Process.Start("sh", "-c \"xdotool search --sync --onlyvisible --class zenity windowfocus --sync && xdotool key Return\"");
                 };
                 user.Start();
                 Assert.Equal(DialogResult.OK, fd.ShowDialog(form));
@@ -103,7 +104,9 @@ namespace EvreMex.Tests
                     // 利用者の代わりに: 表の名前を空のまま zenity でファイルを決める。断られたら知らせを閉じ、戻ったダイアログを取り消す
                     Form owner = null;
                     int round = 0, idle = 0;
-                    // 鍵を送る xdotool は 1 つだけ: 送り直す前と終わりに、前のもの (はめ込みの前に送り、フォーカスを待ち続けるもの) を止める
+                    // 鍵を送る xdotool は 1 つだけ: 送り直す前と終わりに、前のもの (はめ込みの前に送り、フォーカスを待ち続けるもの) を止める。
+                    // 鍵は窓を指さずにフォーカスへ送る: 窓を指すと、押した後にその窓が消えたとき離す鍵を送れずに xdotool が落ち、
+                    // 押されたままの鍵 (自動の繰り返し) が後のテストのダイアログを閉じ続ける
                     List<Process> senders = new List<Process>();
                     Action stop = () => { foreach (Process sender in senders) Process.Start("pkill", "-P " + sender.Id).WaitForExit(); senders.Clear(); };
                     Timer user = new Timer { Interval = 1000 };
@@ -118,7 +121,7 @@ namespace EvreMex.Tests
                             round = owner == null ? 1 : 2;
                             stop();
                             // 見えてからはめ込まれるまで待つ。Ctrl+L は 2 度 (早すぎた 1 度目が落ちると、名前が検索に打たれる)
-                            senders.Add(Process.Start("sh", "-c \"sleep 2 && xdotool search --sync --onlyvisible --class zenity sleep 2 windowfocus --sync "
+                            senders.Add(Process.Start("sh", "-c \"sleep 2 && xdotool search --sync --onlyvisible --class zenity sleep 2 windowfocus --sync && xdotool "
                                 + (round == 1 ? "key ctrl+l sleep 1 key ctrl+l sleep 1 type " + define + " && sleep 1 && xdotool key Return\"" : "key Escape\"")));
                         }
                     };
