@@ -169,14 +169,28 @@ namespace EvreMex.Tests
                     "Form.attachEvent('readcard', function(id) { read = id; });\n" +
                     "Form.attachEvent('writecard', function(id) { return TITLE.value != 'no'; });\n" +
                     "Form.attachEvent('deletecard', function(id) { return read != 1; });\n" +
-                    "function lastRead() { return read; }\n";
+                    "function lastRead() { return read; }\n" +
+                    "function trimmed(s) { return StrConv.trim(s, '*'); }\n" +
+                    "function otherTitle(path) { return new Database(path).execScalar('SELECT TITLE FROM SHELF WHERE ID=1'); }\n" +
+                    "function ownTitle() { return Database.execScalar('SELECT TITLE FROM VETO WHERE ID=1'); }\n";
                 FirebirdTable table = CreateTable(db, "VETO", script, Text("TITLE", 10));
                 new DBFormData(table);
                 Card(table, 1, "TITLE", "keep");
                 Card(table, 2, "TITLE", "two");
+                // スクリプトが new Database(パス) で開く別のカードファイル
+                string other = Path.Combine(Path.GetDirectoryName(db.EditPath), "other.vv");
+                using (Firebird shelf = new Firebird(other))
+                {
+                    new FirebirdTable(shelf, "SHELF").Create(new List<SQLTypeDefine> { new SQLTypeDefine() { name = "TITLE", deftype = "VARCHAR(40)" } });
+                    Card(new FirebirdTable(shelf, "SHELF"), 1, "TITLE", "far");
+                }
 
                 using (DataBaseForm form = new DataBaseForm(null, table))
                 {
+                    VVScript vs = (VVScript)typeof(DataBaseForm).GetField("script", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(form);
+                    Assert.Equal("abc", vs.CallFunction("trimmed", new object[] { "**abc*" }));
+                    Assert.Equal("far", vs.CallFunction("otherTitle", new object[] { other }));
+                    Assert.Equal("keep", vs.CallFunction("ownTitle"));
                     PartOf(form, "TITLE").Control.Text = "no";
                     Assert.False(form.ApplyCard());
                     Assert.False(form.DeleteCard(false));
@@ -202,15 +216,18 @@ namespace EvreMex.Tests
                     Text("PRICE", 10, SimpleTextType.Currency), Text("QTY", 40, SimpleTextType.Integer),
                     Part(PartsType.Calculation, "TOTAL", 10, 70, 200, 24, p => { ((CalculationParts)p).Formula = "PRICE*QTY"; ((CalculationParts)p).CalcType = CalculationType.Currency; }),
                     Part(PartsType.Calculation, "HALF", 10, 100, 200, 24, p => { ((CalculationParts)p).Formula = "QTY/2"; ((CalculationParts)p).CalcType = CalculationType.Integer; ((CalculationParts)p).StoreDB = true; }),
+                    Part(PartsType.Calculation, "SPREAD", 10, 160, 200, 24, p => ((CalculationParts)p).Formula = "VAR_SAMP(QTY)"),
                     Part(PartsType.ComboBox, "SHOPREF", 10, 130, 200, 24));
                 new DBFormData(order);
                 order.CreateComboReference("SHOPREF", "SHOP");
                 Card(order, 1, "PRICE", 2.5m, "QTY", 3, "SHOPREF", 2);
+                Card(order, 2, "PRICE", 1m, "QTY", 5, "SHOPREF", 1);
 
                 using (DataBaseForm form = new DataBaseForm(null, order))
                 {
                     Assert.Equal(7.5m, PartOf(form, "TOTAL").Value);
                     Assert.Equal(1, PartOf(form, "HALF").Value);
+                    Assert.Equal(1.0, PartOf(form, "SPREAD").Value);   // 表全体の QTY 3, 5 から
                     Assert.Equal("south", ((DBAttributedData)((DBComboParts)PartOf(form, "SHOPREF")).ComboBox.SelectedItem).title);
                     Assert.True(form.ApplyCard());
                 }
@@ -306,6 +323,32 @@ namespace EvreMex.Tests
                 Dictionary<string, byte[]> images = editor.Images;
                 Assert.Equal(new byte[] { 7, 8 }, images["images/pic.png"]);
                 Assert.False(images.ContainsKey("images/missing.png"));   // 読めない画像は持たない
+            }
+        }
+
+        /// <summary>
+        /// ソース表示の整列は DIV を閉じ、字上げは選択の中の BLOCKQUOTE だけを外して残りの文字を残す
+        /// </summary>
+        [Fact]
+        public void SourceViewAlignmentClosesItsDivAndOutdentKeepsTheOtherText()
+        {
+            using (Form form = new Form())
+            {
+                HTMLEditorControl editor = new HTMLEditorControl();
+                form.Controls.Add(editor);
+                form.Show();
+                editor.HtmlText = "one two";
+                editor.Select(4, 3);
+                editor.OnClickJustifyCenter(null, null);
+                Assert.Equal("one <DIV ALIGN=\"CENTER\">two</DIV>", editor.HtmlText);
+
+                editor.HtmlText = "a\nb";
+                editor.Select(0, 3);
+                editor.OnClickIndent(null, null);
+                editor.HtmlText = editor.HtmlText + " c";
+                editor.Select(0, editor.HtmlText.Length);
+                editor.OnClickOutdent(null, null);
+                Assert.Equal("a\nb c", editor.HtmlText);
             }
         }
 

@@ -37,12 +37,14 @@ namespace EvreMex.Tests
             using (TestDatabase files = new TestDatabase())
             using (EditorForm editor = Design())
             {
+                ((CodeEditorParts)editor.partslist.AppendParts(PartsType.CodeEditor, new Rectangle(20, 180, 120, 60))).HighlightLine = true;
                 editor.LastSavePath = files.PathOf("card.vvtmp");
                 editor.OnClickSave(false);
 
                 using (EditorForm opened = EditorForm.Open(files.PathOf("card.vvtmp"), null))
                 {
                     Assert.Equal(Names(EnumParts(editor.partslist)), Names(EnumParts(opened.partslist)));
+                    Assert.True(((CodeEditorParts)new List<PartsBase>(EnumParts(opened.partslist)).Find(p => p is CodeEditorParts)).HighlightLine);
                     Assert.Equal(new Size(400, 300), opened.partslist.FormParts.partsrect.Size);
                 }
 

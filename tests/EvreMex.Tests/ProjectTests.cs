@@ -126,6 +126,7 @@ namespace EvreMex.Tests
             finally
             {
                 admin.DropDatabase();
+                admin.Dispose();   // 削除の後の Dispose は何もしない
             }
         }
 

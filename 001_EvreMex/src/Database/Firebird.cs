@@ -231,7 +231,8 @@ namespace EvreMex.Database
 		public void Dispose()
 		{
 			// The pool is cleared first so that no pooled attachment keeps the database file open
-			// after disposal.
+			// after disposal. DropDatabase or an earlier Dispose leaves no connection to release.
+			if (connection == null) return;
 			FbConnection.ClearPool(connection);
 			connection.Dispose();
 			connection = null;

@@ -1207,7 +1207,7 @@ namespace EvreMex.Database
                     string func = formula.Substring(forward + 1, pos - forward - 1);
                     string inside = GetFunctionIn(formula, pos, length, out c);
 
-                    int funcnum = Array.BinarySearch(tokei, func);
+                    int funcnum = Array.BinarySearch(tokei, func, StringComparer.Ordinal);
 
                     if (funcnum >= 0)
                     {

@@ -2030,12 +2030,17 @@ namespace EvreMex.DBForm
 
             System.Text.RegularExpressions.Regex reg =
                 new System.Text.RegularExpressions.Regex(string.Format("<{0}>(?<value>.+?)</{0}>", tag),
-                System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline);
             System.Text.StringBuilder builder = new StringBuilder();
+            // タグの外の文字列はそのまま残す
+            int last = 0;
             foreach (System.Text.RegularExpressions.Match m in reg.Matches(org))
             {
+                builder.Append(org, last, m.Index - last);
                 builder.Append(m.Groups["value"].Value);
+                last = m.Index + m.Length;
             }
+            builder.Append(org, last, org.Length - last);
             this.editor.SafeSetSelectedText(builder.ToString());
         }
 
@@ -2155,7 +2160,7 @@ namespace EvreMex.DBForm
             }
             else
             {
-                this.InsertTag(DIV, string.Format(ALIGN, "LEFT"), false);
+                this.InsertTag(DIV, string.Format(ALIGN, "LEFT"), true);
             }
         }
 
@@ -2170,7 +2175,7 @@ namespace EvreMex.DBForm
             }
             else
             {
-                this.InsertTag(DIV, string.Format(ALIGN, "RIGHT"), false);
+                this.InsertTag(DIV, string.Format(ALIGN, "RIGHT"), true);
             }
         }
 
@@ -2185,7 +2190,7 @@ namespace EvreMex.DBForm
             }
             else
             {
-                this.InsertTag(DIV, string.Format(ALIGN, "CENTER"), false);
+                this.InsertTag(DIV, string.Format(ALIGN, "CENTER"), true);
             }
         }
 

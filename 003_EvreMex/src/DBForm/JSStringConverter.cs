@@ -92,14 +92,13 @@ namespace EvreMex.DBForm {
       return JS.TRUE;
     }
     /// <summary>
-    /// Unlike the others, trim reads args[1] as the text and args[2] as the characters to strip;
-    /// args[0] is not used.
+    /// trim takes the text and then the characters to strip.
     /// </summary>
     public static int Trim( IntPtr cx, IntPtr obj, uint argc, IntPtr argv, ref IntPtr rval ) {
       ScriptEngine se = ScriptEngine.FindEngineClass( cx );
       object[] args   = se.ConvertArgs( argc, argv );
-      string   text   = ( string )args[ 1 ];
-      string   s      = ( string )args[ 2 ];
+      string   text   = ( string )args[ 0 ];
+      string   s      = ( string )args[ 1 ];
       rval            = se.ConvertValue( text.Trim( s.ToCharArray() ) );
       return JS.TRUE;
     }

@@ -506,13 +506,22 @@ namespace EvreMex.DBForm
         }
 
         //クラス定義
+        //new Database(...) のオブジェクトでも、静的な Database.execXXX でも使える
         public static void DefineClass(ScriptEngine se)
         {
-        	class_ptr = se.DefineClass(ClassName, new JSFunctionExecHandler(Init), null, null, new JSFunctionSpec[] {
+        	JSFunctionSpec[] functions = new JSFunctionSpec[] {
 				new JSFunctionSpec("execNonQuery", execNonQuery),
 				new JSFunctionSpec("execScalar", execScalar),
 				new JSFunctionSpec("execCommand", execCommand),
-			}, null);
+			};
+        	class_ptr = se.DefineClass(ClassName, new JSFunctionExecHandler(Init), functions, null, functions, null);
+        }
+
+        //new Database(...) で開いたデータベース、静的に呼ばれたらフォームのテーブルのデータベース
+        private static Firebird GetDatabase(VVScript se, JSObject obj)
+        {
+        	JSDatabase db = se.ConvertValue(obj) as JSDatabase;
+        	return db != null ? db.database : se.Table.Database;
         }
 
         public static int Init(JSContext cx, JSObject obj, uint argc, JSObject argv, ref JSObject rval)
@@ -544,7 +553,7 @@ namespace EvreMex.DBForm
         {
 	        VVScript se = (VVScript)ScriptEngine.FindEngineClass(cx);
             string cmdtext = (string)se.ConvertArgs(argc, argv)[0];
-            se.Table.Database.ExecNonQuery(cmdtext);
+            GetDatabase(se, obj).ExecNonQuery(cmdtext);
 	        return (int)JSBool.True;
         }
 
@@ -553,7 +562,7 @@ namespace EvreMex.DBForm
         {
 	        VVScript se = (VVScript)ScriptEngine.FindEngineClass(cx);
             string cmdtext = (string)se.ConvertArgs(argc, argv)[0];
-            object	scalar = se.Table.Database.ExecScalar(cmdtext);
+            object	scalar = GetDatabase(se, obj).ExecScalar(cmdtext);
             rval = se.ConvertValue(scalar);
 	        return (int)JSBool.True;
         }
@@ -566,7 +575,7 @@ namespace EvreMex.DBForm
             IFbResult	result = null;
             JSField		field = new JSField();
             try{
-	            result = se.Table.Database.ExecCommand(cmdtext);
+	            result = GetDatabase(se, obj).ExecCommand(cmdtext);
 	            if(result.MoveNext()){
             		field.field = result.Current as Hashtable;
 	            }

@@ -1165,6 +1165,7 @@ namespace EvreMex.PartsState
             highlighturl = bool.Parse(FileUtility.GetXmlInnerText(node, "URL"));
             showhorzruler = bool.Parse(FileUtility.GetXmlInnerText(node, "HorzRuler"));
             linenumber = bool.Parse(FileUtility.GetXmlInnerText(node, "LineNum"));
+            highlightline = bool.Parse(FileUtility.GetXmlInnerText(node, "HighlightLine"));
             lineseparator = bool.Parse(FileUtility.GetXmlInnerText(node, "Separator"));
             wordwrap = bool.Parse(FileUtility.GetXmlInnerText(node, "WordWrap"));
         }
