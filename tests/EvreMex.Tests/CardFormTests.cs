@@ -172,7 +172,8 @@ namespace EvreMex.Tests
                     "function lastRead() { return read; }\n" +
                     "function trimmed(s) { return StrConv.trim(s, '*'); }\n" +
                     "function otherTitle(path) { return new Database(path).execScalar('SELECT TITLE FROM SHELF WHERE ID=1'); }\n" +
-                    "function ownTitle() { return Database.execScalar('SELECT TITLE FROM VETO WHERE ID=1'); }\n";
+                    "function ownTitle() { return Database.execScalar('SELECT TITLE FROM VETO WHERE ID=1'); }\n" +
+                    "function noRow() { return Database.execCommand('SELECT TITLE FROM VETO WHERE ID=99').getValue('TITLE'); }\n";
                 FirebirdTable table = CreateTable(db, "VETO", script, Text("TITLE", 10));
                 new DBFormData(table);
                 Card(table, 1, "TITLE", "keep");
@@ -191,6 +192,7 @@ namespace EvreMex.Tests
                     Assert.Equal("abc", vs.CallFunction("trimmed", new object[] { "**abc*" }));
                     Assert.Equal("far", vs.CallFunction("otherTitle", new object[] { other }));
                     Assert.Equal("keep", vs.CallFunction("ownTitle"));
+                    Assert.Null(vs.CallFunction("noRow"));
                     PartOf(form, "TITLE").Control.Text = "no";
                     Assert.False(form.ApplyCard());
                     Assert.False(form.DeleteCard(false));
@@ -217,20 +219,28 @@ namespace EvreMex.Tests
                     Part(PartsType.Calculation, "TOTAL", 10, 70, 200, 24, p => { ((CalculationParts)p).Formula = "PRICE*QTY"; ((CalculationParts)p).CalcType = CalculationType.Currency; }),
                     Part(PartsType.Calculation, "HALF", 10, 100, 200, 24, p => { ((CalculationParts)p).Formula = "QTY/2"; ((CalculationParts)p).CalcType = CalculationType.Integer; ((CalculationParts)p).StoreDB = true; }),
                     Part(PartsType.Calculation, "SPREAD", 10, 160, 200, 24, p => ((CalculationParts)p).Formula = "VAR_SAMP(QTY)"),
+                    Part(PartsType.Calculation, "ABOVE", 10, 190, 200, 24, p => ((CalculationParts)p).Formula = "QTY-AVG(PRICE)"),
                     Part(PartsType.ComboBox, "SHOPREF", 10, 130, 200, 24));
                 new DBFormData(order);
                 order.CreateComboReference("SHOPREF", "SHOP");
                 Card(order, 1, "PRICE", 2.5m, "QTY", 3, "SHOPREF", 2);
-                Card(order, 2, "PRICE", 1m, "QTY", 5, "SHOPREF", 1);
+                Card(order, 2, "PRICE", -4m, "QTY", 5, "SHOPREF", 1);
 
-                using (DataBaseForm form = new DataBaseForm(null, order))
+                System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                try
                 {
-                    Assert.Equal(7.5m, PartOf(form, "TOTAL").Value);
-                    Assert.Equal(1, PartOf(form, "HALF").Value);
-                    Assert.Equal(1.0, PartOf(form, "SPREAD").Value);   // 表全体の QTY 3, 5 から
-                    Assert.Equal("south", ((DBAttributedData)((DBComboParts)PartOf(form, "SHOPREF")).ComboBox.SelectedItem).title);
-                    Assert.True(form.ApplyCard());
+                    using (DataBaseForm form = new DataBaseForm(null, order))
+                    {
+                        Assert.Equal(7.5m, PartOf(form, "TOTAL").Value);
+                        Assert.Equal(1, PartOf(form, "HALF").Value);
+                        Assert.Equal(1.0, PartOf(form, "SPREAD").Value);   // 表全体の QTY 3, 5 から
+                        Assert.Equal(3.75, PartOf(form, "ABOVE").Value);   // 3 - (-0.75)、ドイツ語の小数点でも
+                        Assert.Equal("south", ((DBAttributedData)((DBComboParts)PartOf(form, "SHOPREF")).ComboBox.SelectedItem).title);
+                        Assert.True(form.ApplyCard());
+                    }
                 }
+                finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
                 Assert.Equal(1, order.GetSingleFieldData(1)["HALF"]);
                 Assert.Equal(2, order.GetSingleFieldData(1)["SHOPREF"]);
             });
@@ -341,6 +351,15 @@ namespace EvreMex.Tests
                 editor.Select(4, 3);
                 editor.OnClickJustifyCenter(null, null);
                 Assert.Equal("one <DIV ALIGN=\"CENTER\">two</DIV>", editor.HtmlText);
+
+                editor.HtmlText = "abc";
+                editor.Select(0, 3);
+                editor.OnClickOrderedList(null, null);
+                Assert.Equal("<OL><LI>abc</LI></OL>", editor.HtmlText);
+                // 文字の大きさはブラウザの命令なので、ソース表示では何もしない
+                ToolStripComboBox size = (ToolStripComboBox)typeof(HTMLEditorControl).GetField("cmbFontSize", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(editor);
+                size.SelectedIndex = 3;
+                Assert.Equal(0, size.SelectedIndex);
 
                 editor.HtmlText = "a\nb";
                 editor.Select(0, 3);

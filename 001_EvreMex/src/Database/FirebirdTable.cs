@@ -1282,7 +1282,8 @@ namespace EvreMex.Database
                             sbsql.Append(";");
                             object result = database.ExecScalar(sbsql.ToString());
                             if (result == null) result = 0;
-                            sb.AppendFormat("{0:g}", result);
+                            // 括弧で負の値の前の - と合わせて -- (注釈) にならないようにし、小数点はカルチャによらない
+                            sb.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, "({0:g})", result);
                         }
                     }
                     else

@@ -944,7 +944,8 @@ namespace EvreMex.DBForm
         private void cs_Closed(object sender, ToolStripDropDownClosedEventArgs e)
         {
             Tool.ColorSelector cs = sender as Tool.ColorSelector;
-            if (cs != null && cs.SelectColor != Color.Transparent)
+            // ブラウザが使えないときは色を付ける文書がない
+            if (cs != null && cs.SelectColor != Color.Transparent && this.browser != null)
             {
                 string tag = (cs.DropDownButton == this.btnColor) ? "ForeColor" : "BackColor";
                 if (cs.SelectColor == SystemColors.WindowText)
@@ -964,7 +965,7 @@ namespace EvreMex.DBForm
         private void cmbFontSize_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (this.cmbFontSize.SelectedIndex == 0) return;
-            this.browser.Document.ExecCommand("fontsize", false, this.cmbFontSize.SelectedIndex);
+            if (this.browser != null) this.browser.Document.ExecCommand("fontsize", false, this.cmbFontSize.SelectedIndex);
             this.cmbFontSize.SelectedIndex = 0;
         }
         
@@ -974,7 +975,7 @@ namespace EvreMex.DBForm
         private void cmbName_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (this.cmbName.SelectedIndex == 0) return;
-            this.browser.Document.ExecCommand("fontname", false, cmbName.Text);
+            if (this.browser != null) this.browser.Document.ExecCommand("fontname", false, cmbName.Text);
             this.cmbName.SelectedIndex = 0;
         }
 
@@ -2235,8 +2236,9 @@ namespace EvreMex.DBForm
             }
             else
             {
-                this.InsertTag("OL");
+                // 選択した文字を LI で囲み、それを OL で囲む
                 this.InsertTag("LI");
+                this.InsertTag("OL");
             }
         }
 
@@ -2251,8 +2253,9 @@ namespace EvreMex.DBForm
             }
             else
             {
-                this.InsertTag("UL");
+                // 選択した文字を LI で囲み、それを UL で囲む
                 this.InsertTag("LI");
+                this.InsertTag("UL");
             }
         }
 

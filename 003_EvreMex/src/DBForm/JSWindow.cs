@@ -608,7 +608,7 @@ namespace EvreMex.DBForm
 	        ScriptEngine se = ScriptEngine.FindEngineClass(cx);
             string fieldname = (string)se.ConvertArgs(argc, argv)[0];
             JSField	field = (JSField)se.ConvertValue(obj);
-            if(field.field.ContainsKey(fieldname)){
+            if(field.field != null && field.field.ContainsKey(fieldname)){
             	rval = se.ConvertValue(field.field[fieldname]);
             }
             else{
