@@ -337,7 +337,8 @@ namespace EvreMex.Tests
         }
 
         /// <summary>
-        /// ソース表示の整列は DIV を閉じ、字上げは選択の中の BLOCKQUOTE だけを外して残りの文字を残す
+        /// ソース表示の整列は DIV を閉じ、リストは LI を OL で囲み、文字の大きさは何もせず、
+        /// 字上げは選択の中の BLOCKQUOTE だけを外して残りの文字を残す
         /// </summary>
         [Fact]
         public void SourceViewAlignmentClosesItsDivAndOutdentKeepsTheOtherText()
