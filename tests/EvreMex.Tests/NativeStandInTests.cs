@@ -69,15 +69,20 @@ namespace EvreMex.Tests
                 FileDialogEx fd = new FileDialogEx(false) { Filter = "CSV (*.csv)|*.csv", FileName = path };
                 ExOptControl options = new ExOptControl(fd);
                 // 選択の間も Mono のメッセージが回るので、タイマーで利用者の代わりに操作する
+                // Return は窓を指さずに、はめ込みを待って送り、届かなければ 20 秒ごとに送り直す (新しい表のテストを見よ)
+                Process sender = null;
+                Action stop = () => { if (sender != null) Process.Start("pkill", "-P " + sender.Id).WaitForExit(); };
                 Timer user = new Timer { Interval = 1500 };
                 user.Tick += (s, e) => {
-                    user.Stop();
+                    user.Interval = 20000;
                     ((CheckBox)options.Controls["chkFiles"]).Checked = true;
-                    // Return は窓を指さずに送る (新しい表のテストを見よ)
-                    Process.Start("sh", "-c \"xdotool search --sync --onlyvisible --class zenity windowfocus --sync && xdotool key Return\"");
+                    stop();
+                    sender = Process.Start("sh", "-c \"sleep 2 && xdotool search --sync --onlyvisible --class zenity sleep 2 windowfocus --sync && xdotool key Return\"");
                 };
                 user.Start();
                 Assert.Equal(DialogResult.OK, fd.ShowDialog(form));
+                user.Stop();
+                stop();
                 Assert.Equal(path, fd.FileName);
                 Assert.True(options.WithFiles);
                 Assert.False(options.Inlist);
